@@ -1,0 +1,12 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Connectivity
+{
+    public enum ConnectivityType
+    {
+        Cellular,
+        WiFi,
+        Desktop,
+        Wimax,
+        Other,
+        Bluetooth
+    }
+}

@@ -1,0 +1,7 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core
+{
+    public class Consts
+    {
+        public const string ImageProcessingResponseUrl = "<processing>";
+    }
+}

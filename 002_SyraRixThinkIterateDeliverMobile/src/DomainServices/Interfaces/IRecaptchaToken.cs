@@ -1,0 +1,7 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Interfaces
+{
+    public interface IRecaptchaToken
+    {
+        string RecaptchaToken { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+/*
+ * Messenger message with only a sender; receiving this type is itself the whole signal.
+ */
+using MvvmCross.Plugin.Messenger;
+using SyraRix.ThinkIterateDeliver.Mobile.Core.Enums;
+
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Messages
+{
+    public class ClearVotingMessage : MvxMessage
+    {
+        public ClearVotingMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

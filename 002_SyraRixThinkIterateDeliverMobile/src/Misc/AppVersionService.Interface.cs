@@ -1,0 +1,9 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
+{
+    public interface IAppVersionService
+    {
+        void CheckAppVersion();
+
+        string GetAppVersion();
+    }
+}

@@ -1,0 +1,8 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
+{
+    public enum CollectionChangedDirection
+    {
+        Increase,
+        Decrease
+    }
+}

@@ -1,0 +1,13 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
+{
+    public enum HtmlEditorStyle
+    { 
+        Normal,
+        Bold,
+        Italic,
+        Underline,
+        Linked,
+        BulletList,
+        NumericList
+    }
+}

@@ -1,0 +1,7 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
+{
+    public abstract class PushNavigationAddressBase
+    {
+        public abstract NavigationAddressType NavigationAddressType { get; }
+    }
+}

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
+{
+    public class BaseChallengeItemCover : BaseChallengeCover
+    {
+        [JsonProperty(PropertyName = "originalUrl")]
+        public string OriginalUrl { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
+{
+    public class ChallengeIdeaCommentOpinion : EntityOpinion
+    {
+    }
+}

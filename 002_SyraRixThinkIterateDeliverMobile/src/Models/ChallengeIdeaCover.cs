@@ -1,0 +1,8 @@
+using Newtonsoft.Json;
+
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
+{
+    public class ChallengeIdeaCover : BaseChallengeItemCover
+    {
+    }
+}

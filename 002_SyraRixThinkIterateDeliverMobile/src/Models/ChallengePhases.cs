@@ -1,0 +1,11 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
+{
+    public enum ChallengePhases : short
+    {
+        None,
+        Learn,
+        Ideate,
+        Vote,
+        Experiment
+    }
+}

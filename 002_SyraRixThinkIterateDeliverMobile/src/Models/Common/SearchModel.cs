@@ -1,0 +1,7 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Common
+{
+    public class SearchModel
+    {
+        public string SearchQuery { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
+{
+    public class DateRangeModified
+    {
+        public int Index { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Deliver
+{
+    public class DeliverProjectCover : BaseChallengeCover
+    {
+    }
+}

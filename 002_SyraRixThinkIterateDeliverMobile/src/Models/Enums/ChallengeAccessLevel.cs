@@ -1,0 +1,10 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
+{
+    public enum ChallengeAccessLevel : short
+    {
+        None,
+        ReadOnly,
+        Contributor,
+        Full
+    }
+}

@@ -1,0 +1,10 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
+{
+    public enum DeliverProjectStages : short
+    {
+        None = 0,
+        Open,
+        InProgress,
+        Completed
+    }
+}

@@ -1,0 +1,8 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
+{
+    public enum MediaSelectionTypes
+    {
+        Camera,
+        Gallery
+    }
+}

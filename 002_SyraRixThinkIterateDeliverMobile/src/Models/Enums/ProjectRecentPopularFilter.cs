@@ -1,0 +1,12 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
+{
+
+    /// <summary>
+    /// Enum that shows filters in recent/popular dropdowns.
+    /// </summary>
+    public enum ProjectRecentPopularFilter
+    {
+        MostRecent,
+        MostPopular
+    }
+}

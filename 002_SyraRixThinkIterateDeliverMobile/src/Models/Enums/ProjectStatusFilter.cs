@@ -1,0 +1,12 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
+{
+    public enum ProjectStatusFilter : short
+    {
+        None = 0,
+        Active,
+        Urgent,
+        OnHold,
+        Closed,
+        Default = None
+    }
+}

@@ -1,0 +1,11 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
+{
+
+    public enum SignalRHubConnectionStates
+    {
+        Connected,
+        Disconnected,
+        Faulted,
+        LostConnection
+    }
+}

@@ -1,0 +1,8 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.LiveChat
+{
+    public enum MessageType
+    {
+        Incoming,
+        Outgoing
+    }
+}

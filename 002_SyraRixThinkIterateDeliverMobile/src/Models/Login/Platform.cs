@@ -1,0 +1,9 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Login
+{
+    public enum Platform
+    {
+        Android = 1,
+
+        iOS = 2
+    }
+}

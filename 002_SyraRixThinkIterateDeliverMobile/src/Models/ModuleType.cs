@@ -1,0 +1,9 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
+{
+    public enum ModuleType
+    {
+        Ideate = 0,
+        Iterate,
+        Deliver
+    }
+}

@@ -1,0 +1,9 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
+{
+    public enum RewardTypes : long
+    {
+        None = 0,
+        Monetary = 1,
+        Points
+    }
+}

@@ -1,0 +1,8 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
+{
+    public enum SortType
+    {
+        Recent,
+        Popular
+    }
+}

@@ -1,0 +1,9 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
+{
+    public enum StateFilterType
+    {
+        All = 0,
+        Urgent,
+        OnHold
+    }
+}

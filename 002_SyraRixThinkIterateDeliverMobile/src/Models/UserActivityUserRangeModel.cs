@@ -1,0 +1,7 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
+{
+    public class UserActivityUserRangeModel : DateRange
+    {
+        public string UserId { get; set; }
+    }
+}

@@ -1,0 +1,31 @@
+using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.DraftIdeas;
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.v2.Think.Suggestion
+{
+    public class SuggestionModel
+    {
+        public SuggestionModel()
+        {
+            Attachments = new List<AttachmentModel>();
+            Tags = new List<IdNamePairModel>();
+        }
+
+        public Guid Id { get; set; }
+        public string Title { get; set; }
+        public string Description { get; set; }
+        public Guid ChallengeId { get; set; }
+        public List<AttachmentModel> Attachments { get; set; }
+        public CoverModel Cover { get; set; }
+        public string ImgUrl { get; set; }
+        public byte[] RowVersion { get; set; }
+
+        [JsonIgnore]
+        public List<IdNamePairModel> Tags { get; set; }
+
+        [JsonIgnore]
+        public int AttachmentsCount { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.NativeServices
+{
+    public interface IActivityService
+    {
+        void SetNetworkActivity(bool isActive);
+    }
+}

@@ -1,0 +1,11 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.NativeServices
+{
+    public interface IAppVersionProvider
+    {
+        string GetAppVersion();
+
+        string GetShortAppVersion();
+
+        void GoToStore();
+    }
+}

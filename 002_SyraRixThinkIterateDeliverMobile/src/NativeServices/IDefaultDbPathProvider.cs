@@ -1,0 +1,7 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.NativeServices
+{
+    public interface IDefaultDbPathProvider
+    {
+        string DefaultDbPath { get; }
+    }
+}

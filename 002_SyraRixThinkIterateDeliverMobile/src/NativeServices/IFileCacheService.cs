@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.NativeServices
+{
+    public interface IFileCacheService
+    {
+        Task CleanUpFromCache(string fileUrl);
+        Task CreanUpAllCache();
+    }
+}

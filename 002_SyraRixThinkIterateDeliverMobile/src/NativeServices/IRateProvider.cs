@@ -1,0 +1,9 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.NativeServices
+{
+    public interface IRateProvider
+    {
+        void RequesForRate();
+
+        void RateOrGiveFeedbackApp();
+    }
+}

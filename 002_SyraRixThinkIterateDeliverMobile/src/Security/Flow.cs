@@ -1,0 +1,11 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Security
+{
+    public enum Flow
+    {
+        ResourceOwner = 0,
+        Hybrid,
+        Facebook,
+        Google,
+        AppleId
+    }
+}

@@ -1,0 +1,8 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ValueConverters
+{
+    public enum ChallengeItemToVoteConverterType
+    {
+        ConstraintActive,
+        ControlHidden
+    }
+}

@@ -1,0 +1,14 @@
+using MvvmCross.Converters;
+using System;
+using System.Globalization;
+
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ValueConverters
+{
+    public class CountToStringConverter : MvxValueConverter<int, string>
+    {
+        protected override string Convert(int value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value > 999 ? "999+" : value.ToString();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ValueConverters.Enums
+{
+    public enum StageLabelType
+    {
+        Short,
+        Long
+    }
+}
