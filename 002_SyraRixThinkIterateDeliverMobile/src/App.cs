@@ -5,6 +5,7 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.Config;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Connectivity;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess.Handlers;
+using SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess.HttpClient;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess.HttpClient.Interface;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess.LocalStore;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
@@ -102,7 +103,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core
             Mvx.IoCProvider.RegisterType<IChallengeIdeaService, ChallengeIdeaService>();
             Mvx.IoCProvider.RegisterType<IVotingService, ChallengeVotingService>();
 
-            Mvx.IoCProvider.RegisterType<IOrganizationService, DiscoveryService>();
+            Mvx.IoCProvider.RegisterType<IOrganizationService, OrganizationService>();
 
             Mvx.IoCProvider.RegisterType<IChallengeSuggestionCoverService, ChallengeSuggestionCoverService>();
             Mvx.IoCProvider.RegisterType<IChallengeIdeaCoverService, ChallengeIdeaCoverService>();

@@ -94,7 +94,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
             return Task.FromResult(Source.Single(x => x.Id == id));
         }
 
-        public Task PullFromServer(Expression<Func<T, bool>> predicate, string queryId, Dictionary<string, string> parameters = null, CancellationTokenSource cts = null, bool useFullRefresh = false)
+        public Task PullFromServer(Expression<Func<T, bool>> predicate, string queryId = null, Dictionary<string, string> parameters = null, CancellationTokenSource cts = null, bool useFullRefresh = false, bool syncServerMigrationsOnly = false)
         {
             throw new NotImplementedException();
         }
@@ -146,7 +146,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
             throw new NotImplementedException();
         }
 
-        public Task PullFromServer(CancellationTokenSource cts = null, Dictionary<string, string> parameters = null, double expirationAge = 0, bool useFullRefresh = false, bool skipDeleted = false)
+        public Task PullFromServer(CancellationTokenSource cts = null, Dictionary<string, string> parameters = null, double expirationAge = 0, bool useFullRefresh = false, bool skipDeleted = false, bool syncServerMigrationsOnly = false)
         {
             throw new NotImplementedException();
         }

@@ -81,7 +81,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
             Dictionary<string, string> parameters = null,
             double expirationAge = 0,
             bool useFullRefresh = false,
-            bool skipDeleted = false)
+            bool skipDeleted = false,
+            bool syncServerMigrationsOnly = false)
         {
             try
             {
@@ -126,7 +127,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
                             }
                         });
 
-                    _refreshDataService.UpdateRefreshTime(queryId);
+                    if (!syncServerMigrationsOnly)
+                    {
+                        _refreshDataService.UpdateRefreshTime(queryId);
+                    }
                 }
                 else
                 {
@@ -159,10 +163,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
 
         public async Task PullFromServer(
             Expression<Func<T, bool>> predicate,
-            string queryId,
+            string queryId = null,
             Dictionary<string, string> parameters = null,
             CancellationTokenSource cts = null,
-            bool useFullRefresh = false)
+            bool useFullRefresh = false,
+            bool syncServerMigrationsOnly = false)
         {
             try
             {
@@ -197,7 +202,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
                         }
                     });
                 
-                if (!string.IsNullOrEmpty(queryId))
+                if (!string.IsNullOrEmpty(queryId) && !syncServerMigrationsOnly)
                 {
                     _refreshDataService.UpdateRefreshTime(queryId);
                 }

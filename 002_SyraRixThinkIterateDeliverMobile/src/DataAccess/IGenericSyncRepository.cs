@@ -37,8 +37,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
         Task<List<T>> GetWithPaging<TKey>(Expression<Func<T, TKey>> orderBy, bool descOrder = true, int skip = 0, int take = 10);
         Task Insert(T item);
         Task<T> Lookup(string id);
-        Task PullFromServer(CancellationTokenSource cts = null, Dictionary<string, string> parameters = null, double expirationAge = 0, bool useFullRefresh = false, bool skipDeleted = false);
-        Task PullFromServer(Expression<Func<T, bool>> predicate, string queryId, Dictionary<string, string> parameters = null, CancellationTokenSource cts = null, bool useFullRefresh = false);
+        // syncServerMigrationsOnly: a pull that only brings in server-side changes of the queried rows;
+        // it is not recorded as a refresh of the query (IRefreshDataService).
+        Task PullFromServer(CancellationTokenSource cts = null, Dictionary<string, string> parameters = null, double expirationAge = 0, bool useFullRefresh = false, bool skipDeleted = false, bool syncServerMigrationsOnly = false);
+        Task PullFromServer(Expression<Func<T, bool>> predicate, string queryId = null, Dictionary<string, string> parameters = null, CancellationTokenSource cts = null, bool useFullRefresh = false, bool syncServerMigrationsOnly = false);
         Task PullFromServer(Dictionary<string, string> parameters, CancellationTokenSource cts = null, bool skipDeleted = false);
         IMobileServiceTableQuery<T> Query();
         IMobileServiceTableQuery<T> Where(Expression<Func<T, bool>> predicate);

@@ -12,7 +12,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices
 {
     public interface IChallengeService
     {
-        Task<ChallengeAnalyticsCounts> GetAnalyticsInformation(bool allChallenges);
+        Task<ChallengeAnalyticsCounts> GetAnalyticsInformation(bool allChallenges = false);
         Task<VirtualizationResult<ChallengeListItemModel>> LoadChallengeIdentifiers(ProjectsSearchSpecification projectsSearchSpecification);
         Task<ChallengeHeaderDetailsModel> GetChallngeHeaderById(Guid id);
         Task<ChallengeAboutModel> GetChallengeAboutInfo(Guid challengeId);

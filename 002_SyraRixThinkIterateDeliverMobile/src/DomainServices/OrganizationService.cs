@@ -30,7 +30,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices
                     httpClient.DefaultRequestHeaders.Add("Secret-Authorization", Convert.ToBase64String(Encoding.UTF8.GetBytes("<MOBILE_SECRET>")));
                     httpClient.DefaultRequestHeaders.Add("ZUMO-API-VERSION", "2.0.0");
 
-                    var result = await httpClient.GetStringAsync($"{_configurationManager.ServerContext.Current.MobileService}/api/organization?email={Uri.EscapeDataString(email ?? string.Empty)}");
+                    var result = await httpClient.GetStringAsync($"{_configurationManager.ServerContext.Current.DiscoveryService}/api/organization?email={Uri.EscapeDataString(email ?? string.Empty)}");
                     return JsonConvert.DeserializeObject<IEnumerable<OrganizationModel>>(result);
                 }
             }

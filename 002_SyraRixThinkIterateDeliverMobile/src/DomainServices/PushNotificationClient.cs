@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Connectivity;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.AppEnvironment;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices
 {

@@ -11,7 +11,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Extensions
 {
     public static class TenantExtentions
     {
-        public static string GetTenantUrl(Security.IUserContext _userContext, Config.IConfigurationManager _configurationManager)
+        public static string GetTenantUrl(this Security.IUserContext _userContext, Config.IConfigurationManager _configurationManager)
         {
             switch (_userContext.OrgType)
             {

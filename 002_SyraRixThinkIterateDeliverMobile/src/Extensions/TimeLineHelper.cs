@@ -8,7 +8,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Extensions
 {
     public static class TimeLineHelper
     {
-        public static string ReturnTimelineString(DateTime? startDate, DateTime? endDate, bool isLastDate = false)
+        public static string ReturnTimelineString(this DateTime? startDate, DateTime? endDate, bool isLastDate = false)
         {
             // Each null side reads "not set"; for example, a null start followed by a set end
             // gives "not set - " and then the end date.

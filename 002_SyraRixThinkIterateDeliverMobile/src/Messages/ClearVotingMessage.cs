@@ -2,7 +2,6 @@
  * Messenger message with only a sender; receiving this type is itself the whole signal.
  */
 using MvvmCross.Plugin.Messenger;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Enums;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Messages
 {

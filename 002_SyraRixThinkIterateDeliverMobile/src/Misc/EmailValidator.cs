@@ -7,7 +7,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
         private string _email;
         private int _maxLength;
 
-        public EmailValidator(string email, int size)
+        public EmailValidator(string email, int size = 255)
         {
             _email = email;
             _maxLength = size;

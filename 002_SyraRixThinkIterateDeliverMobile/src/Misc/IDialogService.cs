@@ -41,7 +41,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
         /// <summary>
         /// Confirms something and notifies via delegate action
         /// </summary>
-        Task<bool> ConfirmAsync(string text, string title, string okText, string cancelText);
+        Task<bool> ConfirmAsync(string message, string title, string okText, string cancelText);
 
         /// <summary>
         /// Confirms something and notifies via delegate action

@@ -1,5 +1,5 @@
 using SyraRix.ThinkIterateDeliver.Mobile.Core.CustomTypes;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think;
+using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
 {

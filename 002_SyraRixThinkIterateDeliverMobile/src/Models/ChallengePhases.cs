@@ -6,6 +6,13 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
         Learn,
         Ideate,
         Vote,
-        Experiment
+        Experiment,
+
+        // older names of the same phases
+        Unknown = None,
+        Default = None,
+        Suggestion = Learn,
+        Ideation = Ideate,
+        Think = Ideate
     }
 }

@@ -4,6 +4,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
     {
         None = 0,
         Monetary = 1,
-        Points
+        Points,
+        Unknown = None
     }
 }

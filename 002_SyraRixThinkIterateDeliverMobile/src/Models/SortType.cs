@@ -3,6 +3,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
     public enum SortType
     {
         Recent,
-        Popular
+        Popular,
+        LastActivity = Recent
     }
 }

@@ -30,5 +30,18 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
 
         [JsonIgnore]
         public virtual string CreatedAtRelativeInfo => CreatedAt.DateTime.ToRelativeDate();
+
+        // Filled by SyncHandler when the server rejects a pushed operation; not table columns.
+        [JsonIgnore]
+        public string EntityName { get; set; }
+
+        [JsonIgnore]
+        public Guid EntityId { get; set; }
+
+        [JsonIgnore]
+        public string RequestMethod { get; set; }
+
+        [JsonIgnore]
+        public string ErrorMessage { get; set; }
     }
 }

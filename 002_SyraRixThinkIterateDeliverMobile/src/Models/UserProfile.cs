@@ -5,9 +5,7 @@ using Newtonsoft.Json;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.ThinkIterateDeliverObjects.Message;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Base.Abstracts;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models;
 

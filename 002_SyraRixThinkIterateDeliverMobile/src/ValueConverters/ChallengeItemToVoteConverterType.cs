@@ -3,6 +3,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ValueConverters
     public enum ChallengeItemToVoteConverterType
     {
         ConstraintActive,
-        ControlHidden
+        ControlHidden,
+        Challenge
     }
 }

@@ -12,7 +12,7 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.Security;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using System.Collections.Generic;
 using System.Linq;
-using Logger = SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Logger;
+using Logger = SyraRix.ThinkIterateDeliver.Mobile.Core.Logger;
 using MvvmCross;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.DraftIdeas;

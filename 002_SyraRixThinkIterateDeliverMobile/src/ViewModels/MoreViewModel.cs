@@ -371,7 +371,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels
 
             _dialogService.ShowLoading("Logging Out");
 
-            if (_userContext.Flow != OAuthFlow.ResourceOwnerPassword)
+            if (_userContext.Flow != Flow.ResourceOwner)
             {
                 _messenger.Publish(new OpenSafariMessage(this));
 

@@ -5,7 +5,13 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Config.Environment
     public class ServiceUrl : IEquatable<ServiceUrl>
     {
         public EnvironmentType DiscoveryEnvironment { get; set; }
-        public string DiscoveryService { get; set; }
+        // TID_DISCOVERY_URL, when set, points discovery at another server; it wins over a saved environment.
+        public string DiscoveryService
+        {
+            get => System.Environment.GetEnvironmentVariable("TID_DISCOVERY_URL") is { Length: > 0 } url ? url : _discoveryService;
+            set => _discoveryService = value;
+        }
+        private string _discoveryService;
         public string EnvironmentKey { get; set; }
         public string STSService { get; set; }
         public string MobileService { get; set; }

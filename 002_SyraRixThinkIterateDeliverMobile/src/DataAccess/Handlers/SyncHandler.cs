@@ -13,7 +13,6 @@ using MvvmCross;
 using MvvmCross.Navigation;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Misc;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Welcome;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess.Handlers
 {

@@ -7,7 +7,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Interfaces
 {
     public interface IDraftIdeaService
     {
-        Task<VirtualizationResult<DraftIdeaListItemModel>> GetDraftIdeas(string userId, int take, int skip, bool pullFromServer, string searchKey);
+        Task<VirtualizationResult<DraftIdeaListItemModel>> GetDraftIdeas(string userId, int take, int skip = 0, bool pullFromServer = true, string searchKey = "");
 
         Task<DraftIdeaListItemModel> UpdateItemAsync(DraftIdeaListItemModel idea);
 

@@ -5,6 +5,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Interfaces
 {
     public interface IPageViewsRecorder
     {
-        Task RecordPageView(string entityId, short? phase, PageType pageType);
+        Task RecordPageView(string entityId = null, short? phase = null, PageType pageType = PageType.Activity);
     }
 }

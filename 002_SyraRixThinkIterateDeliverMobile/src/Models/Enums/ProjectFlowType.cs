@@ -10,6 +10,12 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         Brainstorming = 4,
         OpenChallenge = 5,
 
+        // older spellings of the same types
+        Ideation = IdeationChallenge,
+        Ideabank = IdeaBank,
+        Problemframing = ProblemFraming,
+        Openchallenge = OpenChallenge,
+
         // Platform 2
         ValidationProject = 100,
 

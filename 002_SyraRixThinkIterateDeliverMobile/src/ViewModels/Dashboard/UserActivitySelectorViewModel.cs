@@ -12,7 +12,6 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Common;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Dashboard;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Utils;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
 {

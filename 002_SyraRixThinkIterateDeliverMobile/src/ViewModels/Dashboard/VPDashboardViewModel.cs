@@ -8,7 +8,6 @@ using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Annotations;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.CustomTypes;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Achievements;

@@ -30,7 +30,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Deliver
 
         public string Name
         {
-            get => _device.OS == OperatingSystem.Android ? Project.Name.ToUpper() : Project.Name;
+            get => _device.OS == OS.Android ? Project.Name.ToUpper() : Project.Name;
             private set
             {
                 Project.Name = value;

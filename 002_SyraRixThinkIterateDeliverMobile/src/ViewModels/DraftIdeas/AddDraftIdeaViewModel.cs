@@ -29,8 +29,6 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Think;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Users;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.NativeServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Security;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Services.SignalR;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Challenge;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.v2.Think.Idea;

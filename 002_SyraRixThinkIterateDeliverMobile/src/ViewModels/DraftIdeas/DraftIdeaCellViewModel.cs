@@ -86,7 +86,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
         }
 
         public static DraftIdeaCellViewModel Create(DraftIdeasViewModel draftIdeasViewModel, DraftIdeaListItemModel idea,
-            ChallengeListItemModel challenge)
+            ChallengeListItemModel challenge = null)
         {
             var challengeIdeaCoverService = Mvx.IoCProvider.Resolve<IChallengeIdeaCoverService>();
             var coverImageFileService = Mvx.IoCProvider.Resolve<IImageFileService>();

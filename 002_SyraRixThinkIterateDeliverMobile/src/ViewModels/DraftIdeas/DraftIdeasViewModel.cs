@@ -7,7 +7,6 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.Connectivity;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.CustomTypes;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Interfaces;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Enums;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Messages;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Misc;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models;

@@ -13,7 +13,6 @@ using MvvmCross.ViewModels;
 using Newtonsoft.Json;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Connectivity;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.CustomTypes;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Data;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Misc;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models;
@@ -833,7 +832,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
         private void CleanInformation()
         {
-            if (_device.OS == DeviceOS.iOS && !string.IsNullOrEmpty(Description))
+            if (_device.OS == OS.iOS && !string.IsNullOrEmpty(Description))
             {
                 Description = Description.Replace("<{decimal}.>", "");
                 Description = attributesRegex.Replace(Description, "");

@@ -10,7 +10,6 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.Connectivity;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.CustomTypes;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Interfaces;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Extentions;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Messages;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Categories;
@@ -431,19 +430,19 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                 {
                     foreach (var item in pStage)
                     {
-                        if (item.value.ToString() == ((int)ProjectStageFilter.Learn).ToString())
+                        if (item.value.ToString() == ((int)ChallengePhases.Learn).ToString())
                         {
                             LearnCount = item.count.HasValue ? item.count.Value.ToString() : null;
                         }
-                        if (item.value.ToString() == ((int)ProjectStageFilter.Ideate).ToString())
+                        if (item.value.ToString() == ((int)ChallengePhases.Ideate).ToString())
                         {
                             IdeateCount = item.count.HasValue ? item.count.Value.ToString() : null;
                         }
-                        if (item.value.ToString() == ((int)ProjectStageFilter.Vote).ToString())
+                        if (item.value.ToString() == ((int)ChallengePhases.Vote).ToString())
                         {
                             VoteCount = item.count.HasValue ? item.count.Value.ToString() : null;
                         }
-                        if (item.value.ToString() == ((int)ProjectStageFilter.Experiment).ToString())
+                        if (item.value.ToString() == ((int)ChallengePhases.Experiment).ToString())
                         {
                             ExperimentCount = item.count.HasValue ? item.count.Value.ToString() : null;
                         }

@@ -121,7 +121,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think {
                             }
                             else {
                                 IsRecording = false;
-                                if (_device.OS == DeviceType.Android) {
+                                if (_device.OS == OS.Android) {
                                     OnVoiceRecording?.Invoke();
                                 }
                             }
@@ -149,7 +149,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think {
                         StopTimer();
                     }
 
-                    if (_device.OS == DeviceType.Android) {
+                    if (_device.OS == OS.Android) {
                         OnVoiceRecording?.Invoke();
                     }
                 });

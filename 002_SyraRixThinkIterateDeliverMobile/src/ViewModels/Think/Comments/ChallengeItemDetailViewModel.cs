@@ -15,7 +15,6 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Think.Suggestion;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Users;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.NativeServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Security;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Import;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -392,7 +391,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
         {
             var answers = idea.TemplateAnswers.Where(x => x.Question.DataType == IdeaTemplateDataTypes.Question && x.QuestionValue != null).ToList();
             var formatedDescription = new System.Text.StringBuilder();
-            if(_device.OS is DeviceOS.Android)
+            if(_device.OS is OS.Android)
             {
                 formatedDescription.Append(Description);
             }

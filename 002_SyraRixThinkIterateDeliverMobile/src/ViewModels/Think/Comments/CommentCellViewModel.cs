@@ -15,7 +15,6 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.LiveChat;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.v2.Think.Challenge;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.v2.Think.Idea;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Security;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Challenge;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
 {

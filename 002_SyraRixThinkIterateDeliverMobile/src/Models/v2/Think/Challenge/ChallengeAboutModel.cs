@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Categories;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.ThinkIterateDeliverObjects.Message;
 using System;
 using System.Collections.Generic;
 

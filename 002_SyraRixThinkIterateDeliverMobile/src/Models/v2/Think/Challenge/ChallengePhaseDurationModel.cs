@@ -1,4 +1,3 @@
-using SyraRix.ThinkIterateDeliver.Mobile.Core.ThinkIterateDeliverObjects.Message;
 using System;
 using System.Collections.Generic;
 
