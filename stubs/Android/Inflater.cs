@@ -110,7 +110,7 @@ namespace Android.Util
             return id == 0 ? null : res.GetDrawable(id);
         }
 
-        public Color? Color(string value)
+        public Android.Graphics.Color? ColorValue(string value)
         {
             if (string.IsNullOrEmpty(value)) return null;
             if (value.StartsWith("#")) return Android.Graphics.Color.ParseColor(value);

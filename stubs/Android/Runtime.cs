@@ -168,7 +168,7 @@ namespace Android.Runtime
         public int ApiSince { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.Enum)]
+    [AttributeUsage(AttributeTargets.All)]
     public sealed class GeneratedEnumAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.All)]

@@ -187,7 +187,7 @@ namespace Android.Views
         public virtual int PaddingRight { get; private set; }
         public virtual int PaddingBottom { get; private set; }
         public virtual GravityFlags ForegroundGravity { get; private set; }
-        public Animation Animation { get; private set; }
+        public Android.Views.Animations.Animation Animation { get; private set; }
         public IBinder WindowToken => windowToken;
         public View RootView { get { View v = this; while (v.Parent is View p) v = p; return v; } }
         public bool IsAttachedToWindow => RootView is ViewGroup g && g.IsWindowRoot;
@@ -297,7 +297,7 @@ namespace Android.Views
         public virtual bool PostDelayed(Java.Lang.IRunnable action, long delayMillis) { action.Run(); return true; }
         public bool RemoveCallbacks(Java.Lang.IRunnable action) => true;
         public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
-        public void StartAnimation(Animation animation) { Animation = animation; animation?.RunAtOnce(); }
+        public void StartAnimation(Android.Views.Animations.Animation animation) { Animation = animation; animation?.RunAtOnce(); }
         public void ClearAnimation() => Animation = null;
         public virtual void Invalidate() { }
         public virtual void RequestLayout() { }

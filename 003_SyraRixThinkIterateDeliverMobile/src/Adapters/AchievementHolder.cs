@@ -5,7 +5,6 @@ using FFImageLoading.Cross;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Utils;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Teams_ResponseUsers;
 using System;
 using System.Drawing;

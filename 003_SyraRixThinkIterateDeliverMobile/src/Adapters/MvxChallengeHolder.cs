@@ -11,7 +11,7 @@ using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Plugin.Messenger;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.PubSub.LocalMessagingService;
+using static SyraRix.ThinkIterateDeliver.Mobile.Core.PubSub.LocalMessagingService;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Security;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ValueConverters;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think;

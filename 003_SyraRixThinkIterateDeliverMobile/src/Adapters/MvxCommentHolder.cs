@@ -7,6 +7,7 @@ using MvvmCross;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Converters;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Security;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think;
+using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.TargetBindings;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.UIConverters;

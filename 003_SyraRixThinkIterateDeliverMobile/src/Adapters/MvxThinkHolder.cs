@@ -179,7 +179,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters
 
                 (DataContext as ThinkItemCellViewModel).OnJoined += UpdateButton;
 
-                if (ThemesDecorator.Instance().GetCurentTheme() == Core.Constants.Themes.LightTheme)
+                if (ThemesDecorator.Instance().GetCurentTheme() == Themes.LightTheme)
                 {
                     llShadowRight.SetBackgroundColor(Color.LightGray);
                     llShadowLeft.SetBackgroundColor(Color.LightGray);

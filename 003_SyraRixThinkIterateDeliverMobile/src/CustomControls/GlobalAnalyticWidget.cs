@@ -15,7 +15,6 @@ using MikePhil.Charting.Data;
 using MvvmCross;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Themes;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard;
 using System.Windows.Input;
 using Button = Android.Widget.Button;
@@ -28,6 +27,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
     public class GlobalAnalyticWidget : RelativeLayout
     {
         public ICommand OpenCalendarCommand;
+        public List<CombinedStatistic> GlobalStatisticInfo { get => Statistics; set => Statistics = value; }
+        public ICommand GlobalStatisticOpenCalendarCommand { get => OpenCalendarCommand; set => OpenCalendarCommand = value; }
 
         public List<CombinedStatistic> Statistics
         {
@@ -231,7 +232,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
         {
             settings = Mvx.IoCProvider.Resolve<ISettings>();
 
-            if (settings.CurentTheme == ThemesTypes.White)
+            if (settings.CurentTheme == (int)Themes.White)
             {
                 _lblTotalCount.SetTextColor(Color.Black);
             }
@@ -286,7 +287,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                 else
                 {
                     phaseButton.SetBackgroundResource(Resource.Drawable.button_round_transparent_gray);
-                    if (settings.CurentTheme == ThemesTypes.White)
+                    if (settings.CurentTheme == (int)Themes.White)
                     {
                         phaseButton.SetTextColor(Color.Black);
                     }

@@ -19,6 +19,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
     public class PersonalAnalyticWidget : RelativeLayout
 
     {
+        public SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard.ChallengeAnalyticsCounts StatisticInfo { get => Statistics; set => Statistics = value; }
         public SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard.ChallengeAnalyticsCounts Statistics
         {
             get => _statistics;

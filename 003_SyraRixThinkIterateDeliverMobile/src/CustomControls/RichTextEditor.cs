@@ -97,6 +97,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                 FormattingChangedPropertyChanged?.Invoke();
             }
         }
+        public string HTMLAttributedText => HTMLText;
         public string HTMLText
         {
             get => _htmlText;

@@ -24,6 +24,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
         private LinearLayout _llTotalContributions;
         private LinearLayout _llTotalContributionsSingle;
 
+        public UserActivityBase UserActivityInfo { get => UsersActivityInfo; set => UsersActivityInfo = value; }
         private UserActivityBase _usersActivityInfo;
         public UserActivityBase UsersActivityInfo
         {

@@ -32,8 +32,6 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.Security;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Helpers;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Theme;
-using SyraRix.ThinkIterateDeliver.Mobile.Droid.ThinkActivityFragmentViews;
-using SyraRix.ThinkIterateDeliver.Mobile.Droid.ThinkFragments;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main;
 using System;
 using System.Drawing;

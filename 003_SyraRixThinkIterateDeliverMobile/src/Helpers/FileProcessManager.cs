@@ -505,7 +505,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Helpers
             return Convert.ToBase64String(bytes);
         }
 
-        public static async Task PrepareFileParams(FileResult file, 
+        public static async Task PrepareFileParams(this FileResult file, 
             Action<FileParams> OnSaveFileData, AttachingMode attachingMode)
         {
             if (file == null)

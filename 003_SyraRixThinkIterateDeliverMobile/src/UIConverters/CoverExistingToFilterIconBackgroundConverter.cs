@@ -13,7 +13,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.UIConverters
             {
                 return Resource.Mipmap.filterIconYellowBack;
             }
-            if (ThemesDecorator.Instance().GetCurentTheme() != Theme.Themes.DayTheme)
+            if (ThemesDecorator.Instance().GetCurentTheme() != Themes.DayTheme)
             {
                 return Resource.Mipmap.filterIconYellowBack;
             }

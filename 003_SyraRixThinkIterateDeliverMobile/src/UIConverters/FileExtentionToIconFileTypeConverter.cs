@@ -12,7 +12,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.UIConverters
         {
             var fileExtention = Path.GetExtension(value.ToLower());
 
-            bool isLightTheme = ThemesDecorator.Instance().GetCurentTheme() == Core.Themes.Light;
+            bool isLightTheme = ThemesDecorator.Instance().GetCurentTheme() == Themes.Light;
 
             switch (fileExtention)
             {

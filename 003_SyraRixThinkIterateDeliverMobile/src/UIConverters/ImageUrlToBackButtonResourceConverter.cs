@@ -12,7 +12,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.UIConverters
             {
                 return Resource.Mipmap.ic_left_arrow_white;
             }
-            if (ThemesDecorator.Instance().GetCurentTheme() != Theme.Themes.DayTheme)
+            if (ThemesDecorator.Instance().GetCurentTheme() != Themes.DayTheme)
             {
                 return Resource.Mipmap.ic_left_arrow_white;
             }

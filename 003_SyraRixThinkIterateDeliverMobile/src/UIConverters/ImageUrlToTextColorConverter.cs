@@ -11,7 +11,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.UIConverters
     {
         protected override Android.Graphics.Color Convert(string value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (string.IsNullOrEmpty(value) && ThemesDecorator.Instance().GetCurentTheme() == Core.Themes.Light)
+            if (string.IsNullOrEmpty(value) && ThemesDecorator.Instance().GetCurentTheme() == Themes.Light)
             {
                 return Android.Graphics.Color.Black;
             }

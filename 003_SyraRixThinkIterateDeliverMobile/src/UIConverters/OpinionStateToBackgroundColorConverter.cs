@@ -13,7 +13,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.UIConverters
         {
             if ( !value )
             {
-                if(ThemesDecorator.Instance().GetCurentTheme() != Theme.Themes.DayTheme)
+                if(ThemesDecorator.Instance().GetCurentTheme() != Themes.DayTheme)
                 {
                     return Color.White;
                 }

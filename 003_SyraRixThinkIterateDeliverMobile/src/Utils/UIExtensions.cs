@@ -52,7 +52,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Utils
 
         public static FragmentUserProfileWidget AddUserProfileWidget(this MvxFragment fragment,
             RelativeLayout root_view, MvxFragment root_fragment,
-            FloatingActionButton fabAddIdeaOrPost)
+            FloatingActionButton fabAddIdeaOrPost = null)
         {
             // Only the Context comes from the calling fragment. The container, parent fragment and
             // add button come from the arguments and may belong to a different fragment.

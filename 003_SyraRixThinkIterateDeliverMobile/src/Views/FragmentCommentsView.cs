@@ -11,7 +11,6 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters;
-using SyraRix.ThinkIterateDeliver.Mobile.Droid.Constants;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Misc;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.UIConverters;

@@ -19,7 +19,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc.NavigationParameters
 
 
         /// <summary>
-        /// Example: an edit in the Ideation phase yields "Challenge Id", "Phase" = "Ideation" and
+        /// Example: an edit in the Ideate phase yields "Challenge Id", "Phase" = "Ideate" and
         /// "Edit item Id", while a new item yields only the first two. Challenge must be set,
         /// because its Id is read unconditionally.
         /// </summary>

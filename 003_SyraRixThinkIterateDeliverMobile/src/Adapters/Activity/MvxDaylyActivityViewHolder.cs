@@ -13,7 +13,6 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.News;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.News;
-using SyraRix.ThinkIterateDeliver.Mobile.Droid.Fragments.ChatFragments;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.Activity

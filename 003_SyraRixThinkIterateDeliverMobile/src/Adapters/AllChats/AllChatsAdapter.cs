@@ -8,9 +8,7 @@ using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.AllChats;
-using SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.Base;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls;
-using SyraRix.ThinkIterateDeliver.Mobile.Droid.Fragments.AllChats;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.AllChats
 {

@@ -29,7 +29,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.Attachments
             var pbFileLoading = itemView.FindViewById<ProgressBar>(Resource.Id.pbSingleAttachmentFileLoading);
             var rlDownloadedOverlay = itemView.FindViewById<RelativeLayout>(Resource.Id.rlSingleAttachmentDownloadedOverlay);
 
-            if(Theme.ThemesDecorator.Instance().GetCurentTheme() == Core.Theme.Themes.Dark) {
+            if(Theme.ThemesDecorator.Instance().GetCurentTheme() == Themes.Dark) {
                 rlDownloadedOverlay.SetBackgroundColor(Color.ParseColor("#80f3f3f3"));
             } else {
                 rlDownloadedOverlay.SetBackgroundColor(Color.Transparent);

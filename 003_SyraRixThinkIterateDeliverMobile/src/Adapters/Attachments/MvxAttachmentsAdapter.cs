@@ -7,7 +7,6 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.ViewModels;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Interfaces;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.Attachments

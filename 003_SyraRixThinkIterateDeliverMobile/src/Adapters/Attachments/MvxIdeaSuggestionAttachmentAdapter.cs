@@ -4,7 +4,6 @@ using AndroidX.RecyclerView.Widget;
 using MvvmCross.Binding.Extensions;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Attachment.Base;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.Attachments
 {

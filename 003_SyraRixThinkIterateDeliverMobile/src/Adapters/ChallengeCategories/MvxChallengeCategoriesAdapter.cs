@@ -9,8 +9,6 @@ using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.ViewModels;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Categories;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Challenge;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Filter;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.ChallengeCategories
 {

@@ -13,10 +13,6 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.Views;
 using MvvmCross.ViewModels;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Extensions;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.General;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.General.Responses;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.ViewHolderChallengeIdea;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Home;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.DraftIdeas

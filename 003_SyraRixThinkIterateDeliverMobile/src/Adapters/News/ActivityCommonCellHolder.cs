@@ -15,7 +15,7 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.News;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Other;
+using SyraRix.ThinkIterateDeliver.Mobile.Droid.UIConverters;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.News;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main;

@@ -58,7 +58,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.SuccessCritera
 			ivArrowIconSubcategories.ImagePath = ArrowDownIcon;
 			rlExpandCategory.Click += IvArrowIconSubcategories_Click;
 
-			if (ThemesDecorator.Instance().GetCurentTheme() == Core.Models.Enums.Themes.Light)
+			if (ThemesDecorator.Instance().GetCurentTheme() == Themes.Light)
 			{
 				ivArrowIconSubcategories.SetColorFilter(new Color(Color.Black), PorterDuff.Mode.SrcIn);
 				tvCategoryName.SetTextColor(Color.ParseColor("#A3A3A3"));

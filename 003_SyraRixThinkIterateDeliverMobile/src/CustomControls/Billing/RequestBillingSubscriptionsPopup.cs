@@ -17,7 +17,6 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.Extensions;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Misc;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Users;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Security;
-using SyraRix.ThinkIterateDeliver.Mobile.Droid.Dialogs;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.More;
 using System;
 using System.Linq;

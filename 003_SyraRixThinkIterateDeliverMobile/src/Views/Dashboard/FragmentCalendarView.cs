@@ -96,7 +96,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Dashboard
                 .SetMaximumDate(CalendarDay.From(calMax))
                 .Commit();
 
-            calendar.ShowOtherDates = MaterialCalendarView.ShowOtherMonths;
+            calendar.ShowOtherDates = (int)MaterialCalendarView.ShowOtherDatesFlags.ShowOtherMonths;
             calendar.SetOnDateChangedListener(this);
             calendar.SetOnRangeSelectedListener(this);
 

@@ -231,7 +231,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Dashboard
             btnDiscardSelectedUserActivity.Click += BtnDiscardSelectedUserActivity_Click;
             vShareTypeFilter.Click += OpenActivitiesFilterDialog;
 
-            if (settings.CurentTheme == (byte)Core.Models.Theme.Dark)
+            if (settings.CurentTheme == (byte)Themes.Dark)
             {
                 vIdeateMoreForeground.SetBackgroundResource(Resource.Drawable.itemring_vote_dark);
             }
@@ -266,7 +266,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Dashboard
             _barChart.SetGridBackgroundColor((int)Color.Transparent);
             _barChart.SetBackgroundColor(Color.Transparent);
             _barChart.Legend.Enabled = false;
-            _barChart.XAxis.TextColor = (int)(settings.CurentTheme == (byte)Core.Models.Theme.Light ? Color.Black : Color.White);
+            _barChart.XAxis.TextColor = (int)(settings.CurentTheme == (byte)Themes.Light ? Color.Black : Color.White);
 			_barChart.Description.Text = string.Empty;
 
             _barChart.SetOnChartValueSelectedListener(new SelectedChartListener(rluserActivityWidgetForeground, tvSelectedDate, tvSelectedActiveUsers, ViewModel));

@@ -39,7 +39,6 @@ using static SyraRix.ThinkIterateDeliver.Mobile.Droid.Theme.ThemesDecorator;
 using FragmentManager = AndroidX.Fragment.App.FragmentManager;
 using AndroidX.Fragment.App;
 using Object = Java.Lang.Object;
-using SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.Main;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.DraftIdeas
 {

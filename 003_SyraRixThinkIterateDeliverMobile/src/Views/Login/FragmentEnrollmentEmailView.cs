@@ -19,7 +19,6 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Misc;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Gdpr;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Security;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Services;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls;

@@ -50,7 +50,6 @@ using SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.More;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.News;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think;
 using Xamarin.Essentials;
-using Themes = SyraRix.ThinkIterateDeliver.Mobile.Core.Themes;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
 {
@@ -200,7 +199,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
         {
             settings = Mvx.IoCProvider.Resolve<SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.ISettings>();
 
-            Themes theme = (settings.CurentTheme == SyraRix.ThinkIterateDeliver.Mobile.Core.Themes.Neon ? SyraRix.ThinkIterateDeliver.Mobile.Core.Themes.Neon : SyraRix.ThinkIterateDeliver.Mobile.Core.Themes.Classic);
+            Themes theme = (settings.CurentTheme == (int)Themes.Neon ? Themes.Neon : Themes.Classic);
             SetAppTheme(theme, false);
 
             _messenger = Mvx.IoCProvider.Resolve<IMvxMessenger>();
@@ -273,7 +272,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
             ShowPopup(new ShowNewAchievementPopupMessage(new AchievementModel() { BadgeId = Badges.ActionItemInYourLifeEntered, Progress = 111}));
         }
 
-        public void SetAppTheme(Themes theme = Core.Themes.Neon, bool shouldRestart = false)
+        public void SetAppTheme(Themes theme = Themes.Neon, bool shouldRestart = false)
         {
             SetTheme(theme);
         }
@@ -327,7 +326,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
         {
             base.OnResume();
 
-            Themes theme = (settings.CurentTheme == SyraRix.ThinkIterateDeliver.Mobile.Core.Themes.Neon ? SyraRix.ThinkIterateDeliver.Mobile.Core.Themes.Neon : SyraRix.ThinkIterateDeliver.Mobile.Core.Themes.Classic);
+            Themes theme = (settings.CurentTheme == (int)Themes.Neon ? Themes.Neon : Themes.Classic);
             SetAppTheme(theme, false);
 
             if (DataContext != null)
@@ -478,7 +477,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
                 var icons = (MvxSvgCachedImageView)_tabHost.TabWidget.GetChildAt(i).FindViewById(Resource.Id.ibTabIcon);
                 var textTitle = (TextView)_tabHost.TabWidget.GetChildAt(i).FindViewById(Resource.Id.tbTitle);
                 
-                if(settings.CurentTheme == SyraRix.ThinkIterateDeliver.Mobile.Core.Themes.Neon)
+                if(settings.CurentTheme == (int)Themes.Neon)
                 {
                     if(i == currentTabIndex)
                     {
@@ -605,7 +604,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
 
             var counter = (TextView)view.FindViewById(Resource.Id.tbTitle);
 
-            if (settings.CurentTheme == SyraRix.ThinkIterateDeliver.Mobile.Core.Themes.Neon)
+            if (settings.CurentTheme == (int)Themes.Neon)
             {
                 counter.SetTextColor(Android.Graphics.Color.ParseColor("#61000000"));
             }
@@ -628,7 +627,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
 
             int[] colors = null;
 
-            if (settings.CurentTheme == SyraRix.ThinkIterateDeliver.Mobile.Core.Themes.Neon)
+            if (settings.CurentTheme == (int)Themes.Neon)
             {
                 colors = new int[] { Android.Graphics.Color.ParseColor("#2893d8"), Android.Graphics.Color.ParseColor("#A3A3A3") };
             }
@@ -653,7 +652,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
                 var icons = (MvxSvgCachedImageView)_tabHost.TabWidget.GetChildAt(i).FindViewById(Resource.Id.ibTabIcon);
                 var textTitle = (TextView)_tabHost.TabWidget.GetChildAt(i).FindViewById(Resource.Id.tbTitle);
 
-                if (settings.CurentTheme == SyraRix.ThinkIterateDeliver.Mobile.Core.Themes.Neon)
+                if (settings.CurentTheme == (int)Themes.Neon)
                 {
                     if (textTitle.Text == newTag)
                     {
@@ -966,7 +965,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
                     tvNewAchievement_name.Text = newAchievementName;
                     tvNewAchievementDescription.Text = newAchievementDescription;
 
-                    if (settings.CurentTheme == SyraRix.ThinkIterateDeliver.Mobile.Core.Themes.Classic)
+                    if (settings.CurentTheme == (int)Themes.Classic)
                     {
                         tvNewAchievement_name.SetTextColor(Android.Graphics.Color.Black);
                     }

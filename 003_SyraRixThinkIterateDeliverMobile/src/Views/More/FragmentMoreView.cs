@@ -19,7 +19,6 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.NativeServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Security;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels;
 using CoverImageView = SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls.CoverImageView;
-using SyraRix.ThinkIterateDeliver.Mobile.Core.Additional;
 using FFImageLoading.Cross;
 using Android.Graphics;
 using MvvmCross.Plugin.Color.Platforms.Android;
@@ -169,7 +168,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.More
             var viewTutorialLayout = view.FindViewById<LinearLayout>(Resource.Id.viewTutorial);
             checkbox_dark_mode = view.FindViewById<CheckBox>(Resource.Id.checkbox_dark_mode);
             checkbox_dark_mode.Click += Checkbox_dark_mode_Click;
-            if (settings.CurentTheme == Themes.dark) checkbox_dark_mode.Checked = true;
+            if (settings.CurentTheme == (int)Themes.dark) checkbox_dark_mode.Checked = true;
 
             var rlViewStyle = view.FindViewById<RelativeLayout>(Resource.Id.rlViewStyle);
 
@@ -235,13 +234,13 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.More
             var isChecked = (sender as CheckBox).Checked;
             if (isChecked)
             {
-                settings.CurentTheme = Themes.dark;
+                settings.CurentTheme = (int)Themes.dark;
                 Activity.SetTheme(Resource.Style.AppTheme_Dark);
                 UpdateUIThemeImidiatelly(Themes.dark);
             }
             else 
             {
-                settings.CurentTheme = Themes.light;
+                settings.CurentTheme = (int)Themes.light;
                 Activity.SetTheme(Resource.Style.AppTheme_Light);
 
                 UpdateUIThemeImidiatelly(Themes.light);
@@ -324,7 +323,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.More
         {
             base.OnResume();
             SetProgress((Activity as MainActivity).InitialSyncState.LoadingProgress);
-            if (settings.CurentTheme == Themes.dark)
+            if (settings.CurentTheme == (int)Themes.dark)
             {
                 LoadDarkModeImages(true);
             }

@@ -1,0 +1,18 @@
+// Part of the plain stand-in of the platform's servers: deliver projects and their covers, held as the synced tables DeliverProject and DeliverProjectCover.
+using System;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Newtonsoft.Json.Linq;
+
+namespace Backend
+{
+    public static class Deliver
+    {
+        public static void Map(WebApplication app)
+        {
+            foreach (var table in new[] { "DeliverProject", "DeliverProjectCover" }) Store.Data.Tables.TryAdd(table, new System.Collections.Generic.List<JObject>());
+            // A project's keyResultCount and stage are its own; its cover row (same id) must belong to a project of the tenant.
+            Tables.Scope["DeliverProjectCover"] = (c, row) => Store.Data.Tables["DeliverProject"].Any(p => Tables.Id(p) == Tables.Id(row) && p.Value<string>("_org") == c.Org.Key);
+        }
+    }
+}

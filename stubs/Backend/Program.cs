@@ -1,0 +1,51 @@
+// Part of the plain stand-in of the platform's servers: starts Kestrel on 127.0.0.1:5080 (or --urls), loads the seed (--seed PATH) and maps each domain's routes.
+using System;
+using System.IO;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+
+namespace Backend
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            var seed = Path.Combine(AppContext.BaseDirectory, "seed.json");
+            for (var i = 0; i < args.Length - 1; i++)
+                if (args[i] == "--seed") seed = args[i + 1];
+            Store.Load(seed);
+            Files.Seed(Store.Data.Files);
+
+            var builder = WebApplication.CreateBuilder(args);
+            builder.Logging.SetMinimumLevel(LogLevel.Warning);
+            builder.Services.AddSignalR();
+            if (string.IsNullOrEmpty(builder.Configuration["urls"])) builder.WebHost.UseUrls("http://127.0.0.1:5080");
+            var app = builder.Build();
+
+            Identity.Map(app);
+            Discovery.Map(app);
+            Think.Map(app);
+            News.Map(app);
+            Dashboard.Map(app);
+            Profile.Map(app);
+            Drafts.Map(app);
+            Chats.Map(app);
+            Achievements.Map(app);
+            Deliver.Map(app);
+            Files.Map(app);
+            Billing.Map(app);
+            Tables.Map(app);
+            app.MapFallback(http =>
+            {
+                Console.Error.WriteLine($"[backend] no route: {http.Request.Method} {http.Request.Path}{http.Request.QueryString}");
+                http.Response.StatusCode = 404;
+                return System.Threading.Tasks.Task.CompletedTask;
+            });
+
+            Console.Error.WriteLine($"[backend] seed {seed}; listening on {string.Join(", ", builder.Configuration["urls"] ?? "http://127.0.0.1:5080")}");
+            app.Run();
+        }
+    }
+}
