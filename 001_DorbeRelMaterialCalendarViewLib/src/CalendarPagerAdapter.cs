@@ -11,7 +11,7 @@ namespace DorbeRel.MaterialCalendarViewLib
     // Metadata.xml XPath class reference: path="/api/package[@name='com.dorberel.materialcalendarview']/class[@name='CalendarPagerAdapter']"
     [global::Android.Runtime.Register("com/dorberel/materialcalendarview/CalendarPagerAdapter", DoNotGenerateAcw = true)]
     [global::Java.Interop.JavaTypeParameters(new string[] { "V extends com.dorberel.materialcalendarview.CalendarPagerView" })]
-    public abstract class CalendarPagerAdapter : global::AndroidX.ViewPager.Widget.PagerAdapter
+    public abstract unsafe class CalendarPagerAdapter : global::AndroidX.ViewPager.Widget.PagerAdapter
     {
         internal static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers("com/dorberel/materialcalendarview/CalendarPagerAdapter", typeof(CalendarPagerAdapter));
 

@@ -114,7 +114,8 @@ namespace AndroidX.Fragment.App
         public Bundle RequireArguments() => Arguments ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " does not have any arguments.");
         public string GetString(int resId) => Resources.GetString(resId);
         public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
-        public Java.Lang.ICharSequence GetText(int resId) => Resources.GetText(resId);
+        public string GetText(int resId) => Resources.GetString(resId);
+        public Java.Lang.ICharSequence GetTextFormatted(int resId) => Resources.GetText(resId);
         public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
         public void StartActivity(Intent intent) => RequireContext().StartActivity(intent);
         public void StartActivityForResult(Intent intent, int requestCode) => RequireActivity().StartActivityFromFragment(this, intent, requestCode);
@@ -512,78 +513,17 @@ namespace AndroidX.AppCompat.App
         public override Dialog OnCreateDialog(Bundle savedInstanceState) => new AppCompatDialog(Context);
     }
 
-    // Show prints "[dialog] title: message" and its buttons; a host answers with Choose(which).
-    public class AlertDialog : AppCompatDialog
+    public class AlertDialog : Android.App.AlertDialog
     {
-        public const int ButtonPositive = -1, ButtonNegative = -2, ButtonNeutral = -3;
-        readonly Dictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
-
         protected AlertDialog(Context context) : base(context) { }
-        public string Message { get; private set; }
-        public View CustomView { get; private set; }
-        public string[] Items { get; private set; }
-        EventHandler<DialogClickEventArgs> itemHandler;
-        public IReadOnlyDictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> Buttons => buttons;
 
-        public void SetMessage(string message) => Message = message;
-        public void SetView(View view) { CustomView = view; if (view != null) SetContentView(view); }
-        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton] = (text, handler);
-
-        protected override string Describe()
+        public new class Builder : Android.App.AlertDialog.Builder
         {
-            var head = string.Join(": ", new[] { Title, Message }.Where(s => !string.IsNullOrEmpty(s)));
-            var parts = new List<string> { head.Length > 0 ? head : "(alert)" };
-            if (Items != null) parts.Add(string.Join(" | ", Items.Select((t, i) => i + "=" + t)));
-            foreach (var kv in buttons.OrderBy(b => b.Key)) parts.Add("[" + (kv.Key == ButtonPositive ? "positive" : kv.Key == ButtonNegative ? "negative" : "neutral") + ": " + kv.Value.Text + "]");
-            return string.Join(" ", parts);
-        }
-
-        // Presses a button (ButtonPositive/Negative/Neutral) or, for a list dialog, picks item number which (0 and up).
-        public void Choose(int which)
-        {
-            if (which >= 0 && Items != null) itemHandler?.Invoke(this, new DialogClickEventArgs(which));
-            else if (buttons.TryGetValue(which, out var b)) b.Handler?.Invoke(this, new DialogClickEventArgs(which));
-            Dismiss();
-        }
-
-        public class Builder : Java.Lang.Object
-        {
-            readonly Context context;
-            string title, message;
-            View view;
-            bool cancelable = true;
-            string[] items;
-            EventHandler<DialogClickEventArgs> itemHandler;
-            readonly Dictionary<int, (string, EventHandler<DialogClickEventArgs>)> buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
-
-            public Builder(Context context) { this.context = context; }
-            public Builder(Context context, int themeResId) { this.context = context; }
-            public Context Context => context;
-            public Builder SetTitle(string title) { this.title = title; return this; }
-            public Builder SetTitle(int titleId) { title = context.GetString(titleId); return this; }
-            public Builder SetTitle(Java.Lang.ICharSequence title) { this.title = title?.ToString(); return this; }
-            public Builder SetMessage(string message) { this.message = message; return this; }
-            public Builder SetMessage(int messageId) { message = context.GetString(messageId); return this; }
-            public Builder SetMessage(Java.Lang.ICharSequence message) { this.message = message?.ToString(); return this; }
-            public Builder SetView(View view) { this.view = view; return this; }
-            public Builder SetView(int layoutResId) { view = LayoutInflater.From(context).Inflate(layoutResId, null); return this; }
-            public Builder SetCancelable(bool cancelable) { this.cancelable = cancelable; return this; }
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { buttons[ButtonPositive] = (text, handler); return this; }
-            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(context.GetString(textId), handler);
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { buttons[ButtonNegative] = (text, handler); return this; }
-            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(context.GetString(textId), handler);
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { buttons[ButtonNeutral] = (text, handler); return this; }
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { this.items = items; itemHandler = handler; return this; }
-            public AlertDialog Create()
-            {
-                var d = new AlertDialog(context) { Message = message, Items = items, itemHandler = itemHandler };
-                if (title != null) d.SetTitle(title);
-                d.SetCancelable(cancelable);
-                if (view != null) d.SetView(view);
-                foreach (var kv in buttons) d.buttons[kv.Key] = kv.Value;
-                return d;
-            }
-            public AlertDialog Show() { var d = Create(); d.Show(); return d; }
+            public Builder(Context context) : base(context) { }
+            public Builder(Context context, int themeResId) : base(context) { }
+            protected override Android.App.AlertDialog NewDialog(Context context) => new AlertDialog(context);
+            public new AlertDialog Create() => (AlertDialog)base.Create();
+            public new AlertDialog Show() { var d = Create(); d.Show(); return d; }
         }
     }
 }
@@ -652,45 +592,16 @@ namespace AndroidX.AppCompat.Widget
         public void PerformNavigationClick() => NavigationClick?.Invoke(this, new NavigationClickEventArgs());
     }
 
-    // Show prints its items; a host picks one with Choose.
-    public class PopupMenu : Java.Lang.Object
+    public class PopupMenu : PopupMenuBase
     {
         public class MenuItemClickEventArgs : EventArgs { public MenuItemClickEventArgs(bool handled, IMenuItem item) { Handled = handled; Item = item; } public bool Handled { get; set; } public IMenuItem Item { get; } }
         public class DismissEventArgs : EventArgs { public DismissEventArgs(PopupMenu menu) { Menu = menu; } public PopupMenu Menu { get; } }
-
-        public PopupMenu(Context context, View anchor) { Context = context; Anchor = anchor; }
-        public PopupMenu(Context context, View anchor, GravityFlags gravity) : this(context, anchor) { Gravity = gravity; }
-        public Context Context { get; }
-        public View Anchor { get; }
-        public GravityFlags Gravity { get; set; }
-        public MenuBuilder Menu { get; } = new MenuBuilder();
-        public MenuInflater MenuInflater => new MenuInflater(Context);
-        public bool IsShowing { get; private set; }
+        public PopupMenu(Context context, View anchor) : base(context, anchor) { }
+        public PopupMenu(Context context, View anchor, GravityFlags gravity) : base(context, anchor) { Gravity = gravity; }
         public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
         public event EventHandler<DismissEventArgs> DismissEvent;
-        public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, Menu);
-        public void Show()
-        {
-            IsShowing = true;
-            Console.Out.WriteLine("[menu] " + string.Join(" | ", Menu.Items.Where(i => i.IsVisible).Select((i, n) => n + "=" + i.Title)));
-            ActivityHost.OnShown(this);
-        }
-        public void Dismiss()
-        {
-            if (!IsShowing) return;
-            IsShowing = false;
-            DismissEvent?.Invoke(this, new DismissEventArgs(this));
-        }
-        // Picks the visible item number index (0 and up), as a tap on it would.
-        public bool Choose(int index)
-        {
-            var item = Menu.Items.Where(i => i.IsVisible).ElementAtOrDefault(index);
-            if (item == null) return false;
-            var args = new MenuItemClickEventArgs(true, item);
-            MenuItemClick?.Invoke(this, args);
-            Dismiss();
-            return args.Handled;
-        }
+        protected override bool RaiseItemClick(IMenuItem item) { var a = new MenuItemClickEventArgs(true, item); MenuItemClick?.Invoke(this, a); return a.Handled; }
+        protected override void RaiseDismiss() => DismissEvent?.Invoke(this, new DismissEventArgs(this));
     }
 }
 

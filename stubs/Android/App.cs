@@ -301,6 +301,83 @@ namespace Android.App
         public void Cancel() { if (!Cancelable) return; CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
     }
 
+    // Show prints "[dialog] title: message" and its buttons; a host answers with Choose(which).
+    public class AlertDialog : Dialog
+    {
+        public const int ButtonPositive = -1, ButtonNegative = -2, ButtonNeutral = -3;
+        readonly Dictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
+
+        protected AlertDialog(Context context) : base(context) { }
+        public string Message { get; private set; }
+        public View CustomView { get; private set; }
+        public string[] Items { get; private set; }
+        EventHandler<DialogClickEventArgs> itemHandler;
+        public IReadOnlyDictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> Buttons => buttons;
+
+        public void SetMessage(string message) => Message = message;
+        public void SetView(View view) { CustomView = view; if (view != null) SetContentView(view); }
+        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton] = (text, handler);
+
+        protected override string Describe()
+        {
+            var head = string.Join(": ", new[] { Title, Message }.Where(s => !string.IsNullOrEmpty(s)));
+            var parts = new List<string> { head.Length > 0 ? head : "(alert)" };
+            if (Items != null) parts.Add(string.Join(" | ", Items.Select((t, i) => i + "=" + t)));
+            foreach (var kv in buttons.OrderBy(b => b.Key)) parts.Add("[" + (kv.Key == ButtonPositive ? "positive" : kv.Key == ButtonNegative ? "negative" : "neutral") + ": " + kv.Value.Text + "]");
+            return string.Join(" ", parts);
+        }
+
+        // Presses a button (ButtonPositive/Negative/Neutral) or, for a list dialog, picks item number which (0 and up).
+        public void Choose(int which)
+        {
+            if (which >= 0 && Items != null) itemHandler?.Invoke(this, new DialogClickEventArgs(which));
+            else if (buttons.TryGetValue(which, out var b)) b.Handler?.Invoke(this, new DialogClickEventArgs(which));
+            Dismiss();
+        }
+
+        public class Builder : Java.Lang.Object
+        {
+            readonly Context context;
+            string title, message;
+            View view;
+            bool cancelable = true;
+            string[] items;
+            EventHandler<DialogClickEventArgs> itemHandler;
+            readonly Dictionary<int, (string, EventHandler<DialogClickEventArgs>)> buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
+
+            public Builder(Context context) { this.context = context; }
+            public Builder(Context context, int themeResId) { this.context = context; }
+            public Context Context => context;
+            public Builder SetTitle(string title) { this.title = title; return this; }
+            public Builder SetTitle(int titleId) { title = context.GetString(titleId); return this; }
+            public Builder SetTitle(Java.Lang.ICharSequence title) { this.title = title?.ToString(); return this; }
+            public Builder SetMessage(string message) { this.message = message; return this; }
+            public Builder SetMessage(int messageId) { message = context.GetString(messageId); return this; }
+            public Builder SetMessage(Java.Lang.ICharSequence message) { this.message = message?.ToString(); return this; }
+            public Builder SetView(View view) { this.view = view; return this; }
+            public Builder SetView(int layoutResId) { view = LayoutInflater.From(context).Inflate(layoutResId, null); return this; }
+            public Builder SetCancelable(bool cancelable) { this.cancelable = cancelable; return this; }
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { buttons[ButtonPositive] = (text, handler); return this; }
+            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(context.GetString(textId), handler);
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { buttons[ButtonNegative] = (text, handler); return this; }
+            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(context.GetString(textId), handler);
+            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { buttons[ButtonNeutral] = (text, handler); return this; }
+            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { this.items = items; itemHandler = handler; return this; }
+            protected virtual AlertDialog NewDialog(Context context) => new AlertDialog(context);
+            public AlertDialog Create()
+            {
+                var d = NewDialog(context);
+                d.Message = message; d.Items = items; d.itemHandler = itemHandler;
+                if (title != null) d.SetTitle(title);
+                d.SetCancelable(cancelable);
+                if (view != null) d.SetView(view);
+                foreach (var kv in buttons) d.buttons[kv.Key] = kv.Value;
+                return d;
+            }
+            public AlertDialog Show() { var d = Create(); d.Show(); return d; }
+        }
+    }
+
     // --- notifications ----------------------------------------------------------------------------
 
     public enum NotificationImportance { Unspecified = -1000, None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }

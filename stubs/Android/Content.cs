@@ -40,6 +40,18 @@ namespace Android
             public const int Text2 = 0x01020015;
             public const int Title = 0x01020016;
         }
+        public static class Attribute
+        {
+            public const int StateChecked = 0x010100a0;
+            public const int StateEnabled = 0x0101009e;
+            public const int StatePressed = 0x010100a7;
+            public const int StateSelected = 0x010100a1;
+        }
+        public static class String
+        {
+            public const int Cancel = 0x01040000;
+            public const int Ok = 0x0104000a;
+        }
         public static class Layout
         {
             public const int SimpleListItem1 = 0x01090003;
@@ -244,7 +256,14 @@ namespace Android.Content
     {
         internal static readonly ContentResolver Instance = new ContentResolver();
 
-        static string LocalPath(Android.Net.Uri uri) => uri == null ? null : uri.Scheme == null || uri.Scheme == "file" ? uri.Path : null;
+        // A file:// (or bare) path, or a content:// URI made by FileProvider (content://authority/root/path).
+        static string LocalPath(Android.Net.Uri uri)
+        {
+            if (uri == null) return null;
+            if (uri.Scheme == null || uri.Scheme == "file") return uri.Path;
+            if (uri.Scheme == "content" && uri.Path != null && uri.Path.StartsWith("/root/")) return uri.Path.Substring(5);
+            return null;
+        }
 
         public string GetType(Android.Net.Uri uri)
         {

@@ -50,7 +50,6 @@ namespace Android.Media
         public bool IsPrepared { get; private set; }
         public int Duration => 0;
         public int CurrentPosition => 0;
-        public event EventHandler Completion;
         public void SetDataSource(string path) => DataSource = path;
         public void SetDataSource(Context context, Android.Net.Uri uri) => DataSource = uri?.ToString();
         public void SetAudioAttributes(AudioAttributes attributes) { }

@@ -65,13 +65,14 @@ namespace Android.Content.Res
 
         Resources()
         {
-            foreach (var (type, cls) in new[] { ("id", typeof(Android.Resource.Id)), ("layout", typeof(Android.Resource.Layout)), ("color", typeof(Android.Resource.Color)) })
+            foreach (var (type, cls) in new[] { ("id", typeof(Android.Resource.Id)), ("layout", typeof(Android.Resource.Layout)), ("color", typeof(Android.Resource.Color)),
+                                                ("attr", typeof(Android.Resource.Attribute)), ("string", typeof(Android.Resource.String)) })
                 foreach (var f in cls.GetFields())
-                    AddFramework(type, ToResName(f.Name), (int)f.GetValue(null));
+                    AddFramework(type, type == "id" ? f.Name.ToLowerInvariant() : ToResName(f.Name), (int)f.GetValue(null));
         }
 
         void AddFramework(string type, string name, int id) { byId[id] = (type, "android:" + name); byName["android:" + type + "/" + name] = id; }
-        static string ToResName(string member) => Regex.Replace(member, "(?<=[a-z0-9])([A-Z])", "_$1").ToLowerInvariant();
+        static string ToResName(string member) => Regex.Replace(member, "(?<=[a-z0-9])([A-Z0-9])", "_$1").ToLowerInvariant();
 
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
         public Configuration Configuration { get; } = new Configuration();
@@ -238,7 +239,9 @@ namespace Android.Content.Res
             return value;
         }
 
-        public string GetString(int id) => Unescape(ResolveText(Value(id).Value));
+        public string GetString(int id) => byId.TryGetValue(id, out var e) && e.Type == "string" && e.Name.StartsWith("android:")
+            ? (e.Name == "android:ok" ? "OK" : "Cancel")
+            : Unescape(ResolveText(Value(id).Value));
         public string GetString(int id, params Java.Lang.Object[] formatArgs) => JavaFormat(GetString(id), formatArgs?.Select(a => (object)a?.ToString()).ToArray());
         public Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
         public string[] GetStringArray(int id) => Value(id).Elements("item").Select(e => Unescape(ResolveText(e.Value))).ToArray();

@@ -19,16 +19,17 @@ namespace Java.Interop
         public bool IsValid => Handle != IntPtr.Zero;
     }
 
+    // One JNI argument, kept as its raw 64 bits (a handle, an integer, a boolean or the bits of a float).
     public struct JniArgumentValue
     {
-        public readonly object Value;
-        public JniArgumentValue(IntPtr value) { Value = value; }
+        public readonly long Value;
+        public JniArgumentValue(IntPtr value) { Value = (long)value; }
         public JniArgumentValue(int value) { Value = value; }
         public JniArgumentValue(long value) { Value = value; }
-        public JniArgumentValue(bool value) { Value = value; }
-        public JniArgumentValue(float value) { Value = value; }
-        public JniArgumentValue(double value) { Value = value; }
-        public JniArgumentValue(JniObjectReference value) { Value = value.Handle; }
+        public JniArgumentValue(bool value) { Value = value ? 1 : 0; }
+        public JniArgumentValue(float value) { Value = BitConverter.SingleToInt32Bits(value); }
+        public JniArgumentValue(double value) { Value = BitConverter.DoubleToInt64Bits(value); }
+        public JniArgumentValue(JniObjectReference value) { Value = (long)value.Handle; }
     }
 
     public class JniType
@@ -131,6 +132,21 @@ namespace Java.Interop
         }
     }
 
+    public static class TypeManager
+    {
+        static readonly Dictionary<string, Converter<string, Type>> packages = new Dictionary<string, Converter<string, Type>>();
+        public static void RegisterPackages(string[] packageNames, Converter<string, Type>[] lookups)
+        {
+            for (int i = 0; i < packageNames.Length; i++) packages[packageNames[i]] = lookups[i];
+        }
+        public static string LookupTypeMapping(string[] mappings, string javaType)
+        {
+            foreach (var m in mappings)
+                if (m.StartsWith(javaType + ":", StringComparison.Ordinal)) return m.Substring(javaType.Length + 1);
+            return null;
+        }
+    }
+
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Method, AllowMultiple = false)]
     public sealed class JavaTypeParametersAttribute : Attribute
     {
@@ -193,16 +209,17 @@ namespace Android.Runtime
         public bool Conditional { get; set; }
     }
 
+    // One JNI argument of the older JNIEnv path, kept as its raw 64 bits.
     public struct JValue
     {
-        public readonly object Value;
-        public JValue(IntPtr value) { Value = value; }
+        public readonly long Value;
+        public JValue(IntPtr value) { Value = (long)value; }
         public JValue(int value) { Value = value; }
         public JValue(long value) { Value = value; }
-        public JValue(bool value) { Value = value; }
-        public JValue(float value) { Value = value; }
-        public JValue(double value) { Value = value; }
-        public JValue(IJavaObject value) { Value = value?.Handle ?? IntPtr.Zero; }
+        public JValue(bool value) { Value = value ? 1 : 0; }
+        public JValue(float value) { Value = BitConverter.SingleToInt32Bits(value); }
+        public JValue(double value) { Value = BitConverter.DoubleToInt64Bits(value); }
+        public JValue(IJavaObject value) { Value = (long)(value?.Handle ?? IntPtr.Zero); }
     }
 
     public static class JNINativeWrapper
@@ -276,21 +293,6 @@ namespace Android.Runtime
     {
         public static ICollection<T> FromJniHandle(IntPtr handle, JniHandleOwnership transfer) => handle == IntPtr.Zero ? null : new List<T>();
         public static IntPtr ToLocalJniHandle(ICollection<T> items) => IntPtr.Zero;
-    }
-
-    public static class TypeManager
-    {
-        static readonly Dictionary<string, Converter<string, Type>> packages = new Dictionary<string, Converter<string, Type>>();
-        public static void RegisterPackages(string[] packageNames, Converter<string, Type>[] lookups)
-        {
-            for (int i = 0; i < packageNames.Length; i++) packages[packageNames[i]] = lookups[i];
-        }
-        public static string LookupTypeMapping(string[] mappings, string javaType)
-        {
-            foreach (var m in mappings)
-                if (m.StartsWith(javaType + ":", StringComparison.Ordinal)) return m.Substring(javaType.Length + 1);
-            return null;
-        }
     }
 
     public class RaiseThrowableEventArgs : EventArgs

@@ -322,11 +322,20 @@ namespace Android.Views
         protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
         protected virtual void OnDraw(Canvas canvas) { }
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) { }
+        // No layout pass runs, so a measured size is not kept.
+        protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { }
+        public static class MeasureSpec
+        {
+            public static int GetSize(int measureSpec) => measureSpec & 0x3fffffff;
+        }
         protected virtual void OnFinishInflate() { }
         internal void FinishInflate() => OnFinishInflate();
 
         public override string ToString() => GetType().Name + (id == NoId ? "" : "#" + id.ToString("x"));
     }
+
+    // The listener interface by its short name, as the app's code names it.
+    public interface IOnFocusChangeListener : View.IOnFocusChangeListener { }
 
     public enum FeedbackConstants { LongPress = 0, VirtualKey = 1, KeyboardTap = 3, ContextClick = 6 }
 

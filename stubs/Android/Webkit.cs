@@ -124,13 +124,23 @@ namespace Android.Webkit
             LoadUrl(url);
         }
 
+        readonly List<string> forward = new List<string>();
         public bool CanGoBack() => history.Count > 1;
         public void GoBack()
         {
             if (!CanGoBack()) return;
+            forward.Add(history[history.Count - 1]);
             history.RemoveAt(history.Count - 1);
             var url = history[history.Count - 1];
             history.RemoveAt(history.Count - 1);
+            Load(url);
+        }
+        public bool CanGoForward() => forward.Count > 0;
+        public void GoForward()
+        {
+            if (!CanGoForward()) return;
+            var url = forward[forward.Count - 1];
+            forward.RemoveAt(forward.Count - 1);
             Load(url);
         }
         public void Reload() { if (Url != null) { history.RemoveAt(history.Count - 1); Load(Url); } }

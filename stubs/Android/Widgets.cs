@@ -921,4 +921,52 @@ namespace Android.Widget
         public void Dismiss() { if (!IsShowing) return; IsShowing = false; DismissEvent?.Invoke(this, EventArgs.Empty); }
         public void SetBackgroundDrawable(Drawable background) { }
     }
+
+    // What both popup menus (framework and AppCompat) do: Show prints the items; a host picks one with Choose.
+    public abstract class PopupMenuBase : Java.Lang.Object
+    {
+        protected PopupMenuBase(Context context, View anchor) { Context = context; Anchor = anchor; }
+        public Context Context { get; }
+        public View Anchor { get; }
+        public GravityFlags Gravity { get; set; }
+        public MenuBuilder Menu { get; } = new MenuBuilder();
+        public MenuInflater MenuInflater => new MenuInflater(Context);
+        public bool IsShowing { get; private set; }
+        public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, Menu);
+        public void Show()
+        {
+            IsShowing = true;
+            Console.Out.WriteLine("[menu] " + string.Join(" | ", Menu.Items.Where(i => i.IsVisible).Select((i, n) => n + "=" + i.Title)));
+            Android.App.ActivityHost.OnShown(this);
+        }
+        public void Dismiss()
+        {
+            if (!IsShowing) return;
+            IsShowing = false;
+            RaiseDismiss();
+        }
+        // Picks the visible item number index (0 and up), as a tap on it would.
+        public bool Choose(int index)
+        {
+            var item = Menu.Items.Where(i => i.IsVisible).ElementAtOrDefault(index);
+            if (item == null) return false;
+            bool handled = RaiseItemClick(item);
+            Dismiss();
+            return handled;
+        }
+        protected abstract bool RaiseItemClick(IMenuItem item);
+        protected abstract void RaiseDismiss();
+    }
+
+    public class PopupMenu : PopupMenuBase
+    {
+        public class MenuItemClickEventArgs : EventArgs { public MenuItemClickEventArgs(bool handled, IMenuItem item) { Handled = handled; Item = item; } public bool Handled { get; set; } public IMenuItem Item { get; } }
+        public class DismissEventArgs : EventArgs { public DismissEventArgs(PopupMenu menu) { Menu = menu; } public PopupMenu Menu { get; } }
+        public PopupMenu(Context context, View anchor) : base(context, anchor) { }
+        public PopupMenu(Context context, View anchor, GravityFlags gravity) : base(context, anchor) { Gravity = gravity; }
+        public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
+        public event EventHandler<DismissEventArgs> DismissEvent;
+        protected override bool RaiseItemClick(IMenuItem item) { var a = new MenuItemClickEventArgs(true, item); MenuItemClick?.Invoke(this, a); return a.Handled; }
+        protected override void RaiseDismiss() => DismissEvent?.Invoke(this, new DismissEventArgs(this));
+    }
 }

@@ -11,7 +11,7 @@ namespace Backend
         public static void Map(WebApplication app)
         {
             foreach (var table in new[] { "DeliverProject", "DeliverProjectCover" }) Store.Data.Tables.TryAdd(table, new System.Collections.Generic.List<JObject>());
-            // A project's keyResultCount and stage are its own; its cover row (same id) must belong to a project of the tenant.
+            // A cover row has the id of its project and is seen only with a project of the caller's tenant.
             Tables.Scope["DeliverProjectCover"] = (c, row) => Store.Data.Tables["DeliverProject"].Any(p => Tables.Id(p) == Tables.Id(row) && p.Value<string>("_org") == c.Org.Key);
         }
     }

@@ -64,7 +64,8 @@ namespace Backend
 
         private static StoredFile Save(Ctx c, out object error)
         {
-            error = c.File == null ? Web.Bad("A multipart file is required") : c.File.Length > MaxSize ? Web.Error(413, "The file is too large") : null;
+            error = !Identity.SecretOk(c) ? Web.Error(401, "Unknown application secret")
+                : c.File == null ? Web.Bad("A multipart file is required") : c.File.Length > MaxSize ? Web.Error(413, "The file is too large") : null;
             if (error != null) return null;
             using var data = new MemoryStream();
             c.File.CopyTo(data);

@@ -24,6 +24,11 @@ namespace Backend
             if (string.IsNullOrEmpty(builder.Configuration["urls"])) builder.WebHost.UseUrls("http://127.0.0.1:5080");
             var app = builder.Build();
 
+            app.Use(async (http, next) =>
+            {
+                await next();
+                if (http.Response.StatusCode == 405) Console.Error.WriteLine($"[backend] method not allowed: {http.Request.Method} {http.Request.Path}");
+            });
             Identity.Map(app);
             Discovery.Map(app);
             Think.Map(app);

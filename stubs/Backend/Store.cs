@@ -114,9 +114,10 @@ namespace Backend
         {
             if (!text.StartsWith("today", StringComparison.OrdinalIgnoreCase))
                 return DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
-            var parts = text.Substring(5).Trim().Split(' ', 2);
-            var day = Store.Today.AddDays(parts[0].Length > 0 ? int.Parse(parts[0], CultureInfo.InvariantCulture) : 0);
-            var time = parts.Length > 1 ? TimeSpan.Parse(parts[1], CultureInfo.InvariantCulture) : TimeSpan.FromHours(9);
+            var m = System.Text.RegularExpressions.Regex.Match(text, @"^today\s*([+-]\d+)?(?:\s+(\d{1,2}:\d{2}))?$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            if (!m.Success) throw new FormatException("Not a seed date: " + text);
+            var day = Store.Today.AddDays(m.Groups[1].Success ? int.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture) : 0);
+            var time = m.Groups[2].Success ? TimeSpan.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture) : TimeSpan.FromHours(9);
             return DateTime.SpecifyKind(day + time, DateTimeKind.Utc);
         }
 
@@ -135,7 +136,7 @@ namespace Backend
 
         public static void Load(string path)
         {
-            var settings = new JsonSerializerSettings { DateParseHandling = DateParseHandling.None, Converters = { new SeedDateConverter() } };
+            var settings = new JsonSerializerSettings { DateParseHandling = DateParseHandling.None, ObjectCreationHandling = ObjectCreationHandling.Replace, Converters = { new SeedDateConverter() } };
             Data = JsonConvert.DeserializeObject<Seed>(File.ReadAllText(path), settings);
             foreach (var rows in Data.Tables.Values)
                 foreach (var row in rows)

@@ -152,11 +152,11 @@ namespace Backend
         private static object Search(Ctx c)
         {
             var spec = c.Body as JObject ?? new JObject();
-            List<long> Nums(string name) => (Web.Get(spec, name) as JArray)?.Select(t => (long)t).ToList() ?? new List<long>();
+            List<long> Nums(string name) => (Web.Get(spec, name) as JArray)?.Select(Web.Num).OfType<long>().ToList() ?? new List<long>();
             var query = (c.S("SearchQuery") ?? "").Replace("*", "").Trim();
             var types = Nums("ProjectType");
             var flows = Nums("ProjectFlowType");
-            var access = (int?)Web.Get(spec, "ProjectAccessType") ?? 14;
+            var access = Web.Num(Web.Get(spec, "ProjectAccessType")) ?? 14;
             var statuses = Nums("ProjectStatus");
             var phases = Nums("ProjectStage");
             var categories = (Web.Get(spec, "Categories") as JArray)?.Select(t => t.ToString()).ToList() ?? new List<string>();
@@ -178,9 +178,9 @@ namespace Backend
                 {
                     1 => ch.CreatedBy == me, 2 => ch.Responsible.Contains(me), 3 => ch.Participants.Contains(me), 4 => ch.IsPublic && !Member(ch, me), _ => false
                 })));
-            found = (int?)Web.Get(spec, "RecentPopularFilter") == 1 ? found.OrderByDescending(Popularity).ThenByDescending(ch => ch.CreatedDate) : found.OrderByDescending(ch => ch.CreatedDate);
+            found = Web.Num(Web.Get(spec, "RecentPopularFilter")) == 1 ? found.OrderByDescending(Popularity).ThenByDescending(ch => ch.CreatedDate) : found.OrderByDescending(ch => ch.CreatedDate);
             var paging = Web.Get(spec, "Pagination");
-            return Web.Page(found, (int?)Web.Get(paging, "Skip") ?? 0, (int?)Web.Get(paging, "Take") ?? 30, ch => ListItem(c, ch));
+            return Web.Page(found, (int)(Web.Num(Web.Get(paging, "Skip")) ?? 0), (int)(Web.Num(Web.Get(paging, "Take")) ?? 30), ch => ListItem(c, ch));
         }
 
         private static JObject Header(Ctx c, Challenge ch)

@@ -39,6 +39,9 @@ namespace Backend
 
         public static string BaseUrl(HttpContext http) => http.Request.Scheme + "://" + http.Request.Host.Value + http.Request.PathBase.Value;
 
+        // A number sent as a number or as numeric text; null otherwise.
+        public static long? Num(JToken t) => t?.Type is JTokenType.Integer or JTokenType.Float ? (long)t : long.TryParse(t?.ToString(), out var n) ? n : null;
+
         public static JToken Get(JToken body, string name)
         {
             if (body is JObject o) return o.GetValue(name, StringComparison.OrdinalIgnoreCase);

@@ -101,10 +101,14 @@ namespace MvvmCross.Platforms.Android.Binding
             registry.AddOrOverwrite(typeof(MvxSwipeRefreshLayout), "Refreshing");
         }
 
+        /// <summary>Replaces the cross-platform "Visibility" / "InvertedVisibility" converters by ViewStates ones (an app's own converters of those names stay).</summary>
         public static void FillValueConverters(IMvxValueConverterRegistry registry)
         {
-            registry.AddOrOverwrite("Visibility", new MvxAndroidVisibilityValueConverter());
-            registry.AddOrOverwrite("InvertedVisibility", new MvxAndroidInvertedVisibilityValueConverter());
+            var lookup = registry as IMvxValueConverterLookup;
+            if (lookup?.Find("Visibility")?.GetType() is var visibility && (visibility == null || visibility == typeof(MvxVisibilityValueConverter)))
+                registry.AddOrOverwrite("Visibility", new MvxAndroidVisibilityValueConverter());
+            if (lookup?.Find("InvertedVisibility")?.GetType() is var inverted && (inverted == null || inverted == typeof(MvxInvertedVisibilityValueConverter)))
+                registry.AddOrOverwrite("InvertedVisibility", new MvxAndroidInvertedVisibilityValueConverter());
         }
 
         /// <summary>ViewStates from a bool, a ViewStates, a cross-platform MvxVisibility or any truthy value.</summary>

@@ -16,6 +16,8 @@ using MvvmCross.ViewModels;
 
 namespace MvvmCross.Platforms.Android
 {
+    using MvvmCross.Platforms.Android.Core;
+
     public interface IMvxAndroidGlobals
     {
         string ExecutableNamespace { get; }
@@ -53,7 +55,28 @@ namespace MvvmCross.Platforms.Android
 
 namespace MvvmCross.Platforms.Android.Core
 {
+    using MvvmCross.Base;
     using MvvmCross.Platforms.Android;
+
+    /// <summary>The setup's main-thread dispatcher. A host that runs a UI loop sets Post (queue an action on the loop) and IsMainThread;
+    /// without them actions run inline on the calling thread.</summary>
+    public class MvxAndroidMainThreadDispatcher : MvxMainThreadDispatcher
+    {
+        public static Action<Action> Post { get; set; }
+        public static Func<bool> IsMainThread { get; set; }
+
+        public override bool IsOnMainThread => IsMainThread?.Invoke() ?? true;
+
+        public override bool RequestMainThreadAction(Action action, bool maskExceptions = true)
+        {
+            var post = Post;
+            if (post == null || IsOnMainThread)
+                Run(action, maskExceptions);
+            else
+                post(() => Run(action, maskExceptions));
+            return true;
+        }
+    }
 
     /// <summary>The Android setup. On top of MvxSetup's order it registers IMvxAndroidGlobals and IMvxAndroidCurrentTopActivity
     /// (InitializePlatformServices), the presenter that places views for view models (CreateViewPresenter), the standard Android
@@ -66,6 +89,8 @@ namespace MvvmCross.Platforms.Android.Core
         {
             ApplicationContext = applicationContext;
         }
+
+        protected override MvxMainThreadDispatcher CreateMainThreadDispatcher() => new MvxAndroidMainThreadDispatcher();
 
         protected override void InitializePlatformServices()
         {

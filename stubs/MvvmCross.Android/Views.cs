@@ -1,5 +1,4 @@
-// Stand-in for MvvmCross's Android views: activities and fragments that own a binding context, get their view model from the presenter
-// (or load it), and call the view model's lifecycle at the matching Android lifecycle points; the splash activity and the tabs activity.
+// Stand-in for MvvmCross's Android views: binding-context activities and fragments that get their view model from the presenter (or load it) and drive its lifecycle; the splash and tabs activities.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -237,7 +236,7 @@ namespace MvvmCross.Platforms.Android.Views
     }
 
     /// <summary>The launcher: OnCreate initializes the setup, then starts the app (IMvxAppStart.Start), which navigates to the first view model.
-    /// The presenter finishes the splash once it has started the next activity.</summary>
+    /// It is finished as soon as the next activity is created.</summary>
     public abstract class MvxSplashScreenActivity : MvxActivity
     {
         private readonly int _resourceId;
@@ -300,8 +299,8 @@ namespace MvvmCross.Platforms.Android.Views
         {
             base.OnCreate(savedInstanceState);
             SetContentView(_layoutId);
-            _tabHost = FindViewById<TabHost>(global::Android.Resource.Id.TabHost)
-                ?? throw new InvalidOperationException("The layout of a tabs activity needs a TabHost with id @android:id/tabhost");
+            _tabHost = FindViewById<TabHost>(global::Android.Resource.Id.TabHost) ?? FindTabHost(ContentView)
+                ?? throw new InvalidOperationException("The layout of a tabs activity needs a TabHost (@android:id/tabhost)");
             _tabHost.Setup();
             _tabHost.SetOnTabChangedListener(this);
             AddTabs(savedInstanceState);
@@ -317,6 +316,9 @@ namespace MvvmCross.Platforms.Android.Views
             base.OnSaveInstanceState(outState);
         }
 
+        private static TabHost FindTabHost(View view)
+            => view as TabHost ?? (view as ViewGroup)?.Children.Select(FindTabHost).FirstOrDefault(found => found != null);
+
         protected abstract void AddTabs(Bundle args);
 
         protected void AddTab<TFragment>(Bundle args, IMvxViewModel viewModel, TabHost.TabSpec tabSpec)
@@ -331,7 +333,7 @@ namespace MvvmCross.Platforms.Android.Views
                 return;
             var manager = SupportFragmentManager;
             if (manager.BackStackEntryCount > 0)
-                manager.PopBackStackImmediate(null, FragmentManager.PopBackStackInclusive);
+                manager.PopBackStackImmediate(null, AndroidX.Fragment.App.FragmentManager.PopBackStackInclusive);
             var transaction = manager.BeginTransaction();
             if (_currentTab?.Fragment != null)
                 transaction.Detach(_currentTab.Fragment);

@@ -516,6 +516,13 @@ namespace MvvmCross.Binding.BindingContext
             _target = target;
         }
 
+        // The chained form `.Bind(a).To(..).Bind(b).To(..).Apply()`: each Bind applies the description before it.
+        public MvxFluentBindingDescription<TChildTarget, TSource> Bind<TChildTarget>(TChildTarget childTarget) where TChildTarget : class
+        {
+            Apply();
+            return new MvxFluentBindingDescription<TChildTarget, TSource>(_owner, childTarget);
+        }
+
         public MvxFluentBindingDescription<TTarget, TSource> For(string targetPropertyName) { _description.TargetName = targetPropertyName; return this; }
         public MvxFluentBindingDescription<TTarget, TSource> For(Expression<Func<TTarget, object>> targetPropertyPath) => For(MvxBindingExpression.MemberPath(targetPropertyPath));
 

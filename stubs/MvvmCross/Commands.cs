@@ -179,3 +179,10 @@ namespace MvvmCross.Commands
         public Task ExecuteAsync(T parameter) => CanExecute(parameter) ? Run(ct => _execute(parameter, ct)) : Task.CompletedTask;
     }
 }
+
+// MvvmCross lets a command run with no parameter: ICommand.Execute() passes null. Declared outside any namespace, so every
+// file that holds an ICommand can call it.
+public static class MvxCommandExtensions
+{
+    public static void Execute(this System.Windows.Input.ICommand command) => command.Execute(null);
+}

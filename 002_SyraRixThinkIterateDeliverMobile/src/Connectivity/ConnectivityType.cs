@@ -7,6 +7,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Connectivity
         Desktop,
         Wimax,
         Other,
-        Bluetooth
+        Bluetooth,
+        // names 003 uses
+        Mobile = Cellular
     }
 }

@@ -4,6 +4,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
     {
         TakeFromCamera = 0,
         PickFromGallery = 1,
-        Delete = 2
+        Delete = 2,
+        // names 003 uses
+        CapturePhotoAction = 3, DeleteAvatar, OpenGalleryAction, PickImageFromCamera, PickImageFromGallery
     }
 }

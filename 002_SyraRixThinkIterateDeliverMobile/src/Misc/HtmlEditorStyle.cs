@@ -8,6 +8,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
         Underline,
         Linked,
         BulletList,
-        NumericList
+        NumericList,
+        // names 003 uses
+        Default = 7, Large, Link
     }
 }

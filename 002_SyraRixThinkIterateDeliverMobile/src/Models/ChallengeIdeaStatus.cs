@@ -10,6 +10,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
         Workshop,
         Iterate,
         Deliver,
-        Pinned
+        Pinned,
+        // names 003 uses
+        inProgress = 8, question, selecton, shortlist, winner
     }
 }

@@ -13,6 +13,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
         Default = None,
         Suggestion = Learn,
         Ideation = Ideate,
-        Think = Ideate
+        Think = Ideate,
+        // names 003 uses
+        ideate = Ideate, learn = Learn, vote = Vote, AddIdeas = 100, Challenge, Closed, Ideahub, InnovationIdeation, Iterate, Open, PreDeliver, SeedingIdeation, Spark, Stage4, UnderReview, UnderThink, openInnovation
     }
 }

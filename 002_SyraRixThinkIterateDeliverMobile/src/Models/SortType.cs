@@ -4,6 +4,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
     {
         Recent,
         Popular,
-        LastActivity = Recent
+        LastActivity = Recent,
+        // names 003 uses
+        Ascendant = 2, Descendant
     }
 }

@@ -6,6 +6,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
         Last7Days,
         Last30Days,
         Last365Days,
-        CustomPeriod
+        CustomPeriod,
+        // names 003 uses
+        Custom = CustomPeriod, LastSevenDays = Last7Days, LastThirtyDays = Last30Days, LastYear = Last365Days, All = 5
     }
 }

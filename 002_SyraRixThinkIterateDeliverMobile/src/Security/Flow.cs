@@ -6,6 +6,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Security
         Hybrid,
         Facebook,
         Google,
-        AppleId
+        AppleId,
+        // names 003 uses
+        FACEBOOK = Facebook, GOOGLE = Google, Onboarding = 5, POST, SSO
     }
 }

@@ -4,6 +4,7 @@ using Android.Text.Method;
 using Android.Views;
 using Android.Widget;
 using MvvmCross;
+using MvvmCross.Binding.BindingContext;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Converters;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Security;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think;

@@ -5,7 +5,6 @@ using AndroidX.RecyclerView.Widget;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Deliver;
-using SyraRix.ThinkIterateDeliver.Mobile.Droid.ViewHolders;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters
 {

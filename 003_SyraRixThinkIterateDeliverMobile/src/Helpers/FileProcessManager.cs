@@ -523,7 +523,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Helpers
 
                 var content = new MultipartFormDataContent();
                 {
-                    Stream fileStream = await file.OpenReadAsync();
+                    System.IO.Stream fileStream = await file.OpenReadAsync();
                     content.Add(new StreamContent(fileStream), "file", file.FileName);
                     
                     byte[] bytes = System.IO.File.ReadAllBytes(file.FullPath);
@@ -554,11 +554,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Helpers
             }
         }
         
-        public static async Task<FileResult> SelectFile(string pickerTitle, FilePickerFileType fileType = null)
+        public static async Task<FileResult> SelectFile(string pickerTitle, FilePickerFileType filters = null)
         {
             FileResult fileResult = await FilePicker.PickAsync(new PickOptions
             {
-                FileTypes = fileType,
+                FileTypes = filters,
                 PickerTitle = pickerTitle
             });
 

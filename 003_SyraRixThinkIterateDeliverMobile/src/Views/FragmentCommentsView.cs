@@ -137,7 +137,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views
             set.Apply();
 
             infoView = this.AddInfoView();
-            infoView.OnSnackbarAction += () => ViewModel.RefreshCommentsAsync();
+            infoView.OnSnackbarAction += () => ViewModel.RefreshCommentsAsync(() => { });
 
             return view;
         }

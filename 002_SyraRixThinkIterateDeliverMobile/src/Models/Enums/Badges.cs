@@ -40,6 +40,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         /// <summary>
         /// User gets badge after completing 20 user tracks.
         /// </summary>
-        TheForceAwakens
+        TheForceAwakens,
+        // names 003 uses
+        ActionItemInYourLifeEntered = 8
     }
 }

@@ -5,6 +5,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         None,
         ReadOnly,
         Contributor,
-        Full
+        Full,
+        // names 003 uses
+        Admin = 4, ManageChallengeItems
     }
 }

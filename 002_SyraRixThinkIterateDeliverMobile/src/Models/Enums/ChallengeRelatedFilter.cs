@@ -8,6 +8,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         Responsible = 1,
         Contributor = 2,
         InternalChallenge = 3,
-        ExternalChallenge = 4
+        ExternalChallenge = 4,
+        // names 003 uses
+        ClearFilter = 5, ICommented, ICreated, IVoted
     }
 }

@@ -5,6 +5,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         None = 0,
         Open,
         InProgress,
-        Completed
+        Completed,
+        // names 003 uses
+        Version1 = 4, Version2
     }
 }

@@ -3,6 +3,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
     public enum FileTypeRoles
     {
         Cover,
-        Attachment
+        Attachment,
+        // names 003 uses
+        Audio = 2, MainForm, Screenshot, Tiq
     }
 }

@@ -9,6 +9,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         Workshop,
         Iterate,
         Deliver,
-        None = -1
+        None = -1,
+        // names 003 uses
+        Created = 7, Drafted, InReview, Published, Queued
     }
 }

@@ -3,6 +3,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
     public enum IdeaTemplateDataTypes : short
     {
         Metric = 1,
-        Question
+        Question,
+        // names 003 uses
+        Numeric = 3
     }
 }

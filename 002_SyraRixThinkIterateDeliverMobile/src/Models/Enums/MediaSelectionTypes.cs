@@ -3,6 +3,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
     public enum MediaSelectionTypes
     {
         Camera,
-        Gallery
+        Gallery,
+        // names 003 uses
+        CameraRoll = 2, PickFile
     }
 }

@@ -6,6 +6,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         Image,
         Video,
         Audio,
-        Voice
+        Voice,
+        // names 003 uses
+        AllFile = 5, Default, Record, Text
     }
 }

@@ -6,6 +6,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         StandardCall,
         UrgentCall,
         Neutral,
-        Negative
+        Negative,
+        // names 003 uses
+        Banner = 5, Common, Important, System, Warning
     }
 }

@@ -4,6 +4,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
     {
         Recent,
         Popular,
-        Default = Recent
+        Default = Recent,
+        // names 003 uses
+        ByCreateDateTime = 2, ByVisitCount
     }
 }

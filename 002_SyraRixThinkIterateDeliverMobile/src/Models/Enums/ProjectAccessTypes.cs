@@ -10,6 +10,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         External = 4,
         Private = 8,
         All = Internal | External | Private,
-        Default = All
+        Default = All,
+        // names 003 uses
+        ProjectAccessType_ThoroughOutSyrarix = All
     }
 }

@@ -7,6 +7,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
     public enum ProjectRecentPopularFilter
     {
         MostRecent,
-        MostPopular
+        MostPopular,
+        // names 003 uses
+        Recent = 2
     }
 }

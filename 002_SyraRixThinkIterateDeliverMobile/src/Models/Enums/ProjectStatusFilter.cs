@@ -7,6 +7,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         Urgent,
         OnHold,
         Closed,
-        Default = None
+        Default = None,
+        // names 003 uses
+        Create = 5
     }
 }

@@ -7,6 +7,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         AsResponsible,
         AsShared,
         AsCanJoin,
-        Default = None
+        Default = None,
+        // names 003 uses
+        All = 5, CanJoin, Created, ICommented, ICreated, Participate, Responsible
     }
 }

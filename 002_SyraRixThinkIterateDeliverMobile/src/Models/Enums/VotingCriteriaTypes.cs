@@ -7,6 +7,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         Smile,
         Point,
         Flag,
-        Dollar
+        Dollar,
+        // names 003 uses
+        Boolean = 7, Checkbox, CorporateContribution, CrazyIdea, Feasability, Impact, MultipleOptions, Originility, ProblemRelevance, Rating, Relevance, SmileFaces, Support, TeamCollaboration, TeamDynamics, Text, Unknown
     }
 }

@@ -175,6 +175,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.News
         ExternalSignUpDisabledForNews = 5015,
         ProjectAnnouncementAdded = 5022,
         ProjectAnnouncementEdited,
-        InsightCreated
+        InsightCreated,
+        // names 003 uses
+        AchievementAccepted = 5025, AchievementAssigned, AchievementDeleted, AchievementLikesViewerOpened, AchievementRejected, AchievementReported, AchievementUnaccepted, AchievementUnreported, AchievementUnverified, AchievementUpdated, AchievementVerified, Attachments, BlueprintAccessCanceled, BlueprintAccessReceived, BlueprintAccessRejected, BlueprintAccessRequested, BlueprintCreated, BlueprintDeleted, BlueprintInvitationAccepted, BlueprintInvitationCanceled, BlueprintInvitationDeclined, BlueprintInvitationRejected, BlueprintInvitationSent, BlueprintIsDraft, BlueprintLikesViewerOpened, BlueprintSubscribed, BlueprintUpdated, CommentDeleted, CommentLikesViewerOpened, CommentUpdated, Commented, CourseAssigned, CourseCompleted, CourseCreated, CourseDeleted, CourseStarted, CourseUpdated, DateTime, GoalArchived, GoalChecked, GoalCompleted, GoalCreated, GoalDelegated, GoalDeleted, GoalLikesViewerOpened, GoalSkipped, GoalSubscribed, GoalUnchecked, GoalUnskipped, GoalUpdated, Group, LectureAdded, LectureDeleted, LectureLikesViewerOpened, LectureUpdated, ProofAccepted, ProofCreated, ProofDeleted, ProofLikesViewerOpened, ProofRejected, ProofUpdated, PublicLinkActivity, ReportReceived, Summary, TeamConnected, TeamDisconnected, ToDoList, UpdateDeleted, UpdateLikesViewerOpened, UpdateRead, UpdateReceived, UserAchievementAccepted, UserAchievementCreated, UserAchievementDeleted, UserAchievementLikesViewerOpened, UserAchievementRejected, UserAchievementUpdated, UserLikeChatMessage, UserReplyChatMessage
     }
 }

@@ -7,6 +7,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ValueConverters.Enums
         Vote,
         OnHold,
         Urgent,
-        IsPublic
+        IsPublic,
+        // names 003 uses
+        ideate = Ideate, learn = Learn, onHold = OnHold, urgent = Urgent, vote = Vote, AddSuggestion = 6, ChallengesAreIneed, CountChallengesAvailableToJoin, CountOfChallengesCreatedByUser, Discuss, InThisChallengesWithoutVote, NewIdeas, NewIdeasAvailable, YourChallenges, YourChallengesWithoutSuggestion, openInnovation
     }
 }

@@ -3,6 +3,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ValueConverters.Enums
     public enum StageLabelType
     {
         Short,
-        Long
+        Long,
+        // names 003 uses
+        OnlyPhase = 2
     }
 }

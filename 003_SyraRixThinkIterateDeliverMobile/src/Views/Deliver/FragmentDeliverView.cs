@@ -90,7 +90,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Deliver
                 (Activity as MainActivity).InitialSyncState.SyncProgressChanged += SetProgress;
             }
 
-            infoView.OnSnackbarAction += () => ViewModel.InitialRefresh();
+            infoView.OnSnackbarAction += () => ViewModel.InitialRefresh(true);
 
             return view;
         }

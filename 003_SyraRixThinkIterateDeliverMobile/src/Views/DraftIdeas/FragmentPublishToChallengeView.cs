@@ -9,6 +9,7 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
+using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView;

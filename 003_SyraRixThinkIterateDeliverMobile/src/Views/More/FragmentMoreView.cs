@@ -340,7 +340,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.More
                 progressIndicator.Progress = (int)(progress * 100);
                 lnlClearCache.Enabled = progress == 0;
                 tvClearCache.Alpha = progress == 0 ? 1.0f : 0.26f;
-                if(settings.CurentTheme == Themes.light)
+                if(settings.CurentTheme == (int)Themes.light)
                     tvClearCache.SetTextColor(Color.Black);
                 else tvClearCache.SetTextColor(Color.White);
 

@@ -19,6 +19,7 @@ using FFImageLoading.Views;
 using Java.IO;
 using MvvmCross;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.DroidX;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
@@ -666,7 +667,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
 			View view = this.View.FindFocus();
 			if (view != null)
 			{
-				InputMethodManager inputMethodManager = (InputMethodManager)Activity.GetSystemService(Context.InputMethodService);
+				InputMethodManager inputMethodManager = (InputMethodManager)Activity.GetSystemService(Android.Content.Context.InputMethodService);
 				inputMethodManager.HideSoftInputFromWindow(view.WindowToken, HideSoftInputFlags.None);
 			}
 		}

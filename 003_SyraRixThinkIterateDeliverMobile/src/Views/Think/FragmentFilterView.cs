@@ -208,7 +208,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            Theme.Instance().SetAppTheme(Activity);
+            Theme.ThemesDecorator.Instance().SetAppTheme(Activity);
             _settings = Mvx.IoCProvider.Resolve<ISettings>();
             base.OnCreateView(inflater, container, savedInstanceState);
             var view = this.BindingInflate(Resource.Layout.fragment_filters_view, null);
@@ -478,7 +478,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
 
             set.Apply();
 
-            if (Theme.Instance().GetCurentTheme() == Themes.AppTheme)
+            if (Theme.ThemesDecorator.Instance().GetCurentTheme() == Themes.AppTheme)
             {
                 svMainBody.SetBackgroundColor(Color.White);
 

@@ -3,12 +3,14 @@ using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Android.Runtime;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
@@ -188,7 +190,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
             bindingSet.Apply();
 
             infoView = this.AddInfoView();
-            infoView.OnSnackbarAction += () => ViewModel.InitialRefresh(isInitialSync: true, isSearch: false);
+            infoView.OnSnackbarAction += () => ViewModel.InitialRefresh(pullFromServer: true, shouldScrollToTop: false);
             ViewModel.OnFilterApplied += ScrollToTop;
 
             return view;
@@ -206,7 +208,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
         {
             ViewModel.IsSearchEnable = false;
             ViewModel.SetSearchKeyWithoutChangePropertyNotification(string.Empty);
-            ViewModel.InitialRefresh(isInitialSync: true, isSearch: true);
+            ViewModel.InitialRefresh(pullFromServer: true, shouldScrollToTop: true);
             ShowHideSearchContainer(false);
         }
 

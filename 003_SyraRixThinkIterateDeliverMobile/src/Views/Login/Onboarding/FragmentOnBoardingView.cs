@@ -12,6 +12,7 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Theme;
 using AndroidX.ViewPager.Widget;
 using System;
+using Environment = System.Environment;
 using System.Collections.Generic;
 using System.Linq;
 
