@@ -128,7 +128,8 @@ namespace Android.Views
             this.context = context;
             if (attrs == null) return;
             var a = attrs.AsMap();
-            if (a.Reference("id") is int rid && rid != 0) id = rid;
+            // The id comes from the inflater once the view is built, so a control that inflates children with its own id in its
+            // constructor finds them and not itself.
             visibility = a.Value("visibility") switch { "gone" => ViewStates.Gone, "invisible" => ViewStates.Invisible, _ => ViewStates.Visible };
             if (a.Value("enabled") == "false") enabled = false;
             if (a.Value("clickable") == "true") clickable = true;

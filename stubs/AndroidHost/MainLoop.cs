@@ -36,7 +36,7 @@ namespace AndroidHost
         static void Run(Action action)
         {
             try { action(); }
-            catch (Exception e) { Console.Error.WriteLine($"[host] {e.GetType().Name}: {e.Message}"); }
+            catch (Exception e) { Console.Error.WriteLine($"[host] {e.GetType().Name}: {e.Message}"); if (Environment.GetEnvironmentVariable("TID_HOST_TRACE") != null) Console.Error.WriteLine(e.StackTrace); }
         }
     }
 }

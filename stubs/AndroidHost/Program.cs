@@ -1,5 +1,5 @@
 // Stand-in for the Android device: starts the app as Android does (the [Application] class, then the MainLauncher activity,
-// then whatever the app starts or presents) and takes typed commands on standard input: show, tap, type, back, quit.
+// then whatever the app starts or presents) and takes typed commands on standard input: show, tap, type, enter, back, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -141,11 +141,17 @@ namespace AndroidHost
                     if (Find(top, words[1]) is TextView text) text.Text = words.Length == 3 ? words[2] : string.Empty;
                     else Console.WriteLine($"[host] no text view {words[1]}");
                     break;
+                case "enter" when words.Length >= 2:
+                    var field = Find(top, words[1]);
+                    if (field == null) { Console.WriteLine($"[host] no view {words[1]}"); break; }
+                    field.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, Keycode.Enter));
+                    (field as TextView)?.OnEditorAction(Android.Views.InputMethods.ImeAction.Done);
+                    break;
                 case "back":
                     top?.PerformBackPressed();
                     break;
                 default:
-                    Console.WriteLine("[host] commands: show | tap ID [N] | type ID TEXT | back | quit");
+                    Console.WriteLine("[host] commands: show | tap ID [N] | type ID TEXT | enter ID | back | quit");
                     break;
             }
         }
@@ -212,6 +218,7 @@ namespace AndroidHost
         {
             var state = view switch
             {
+                Google.Android.Material.TextField.TextInputLayout l => l.ErrorEnabled && !string.IsNullOrEmpty(l.Error) ? $"  error: \"{l.Error}\"" : string.Empty,
                 CompoundButton c => (c.Checked ? "  [x]" : "  [ ]") + Quote(c.Text),
                 TextView t => Quote(t.Text),
                 RecyclerView r => $"  items={r.GetAdapter()?.ItemCount ?? 0}",

@@ -81,6 +81,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Login
             .Apply();
 
             tbPassword = view.FindViewById<EditText>(Resource.Id.tbPassword);
+            this.CreateBindingSet<FragmentLoginView, LoginViewModel>().Bind(tbPassword).To(vm => vm.Password).Apply();
             tbPassword.KeyPress += OnKeyPressed;
 
             return view;
