@@ -1,5 +1,5 @@
 // Stand-in for the Android device: starts the app as Android does (the [Application] class, then the MainLauncher activity,
-// then whatever the app starts or presents) and takes typed commands on standard input: show, tap, type, enter, back, quit.
+// then whatever the app starts or presents) and takes typed commands on standard input: show, tap, type, enter, link, back, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -119,6 +119,29 @@ namespace AndroidHost
             if (Activities.Count == 0) Console.WriteLine("[host] no activity left");
         }
 
+        // A link opened from outside the app: the activity whose intent filter takes it gets an ACTION_VIEW intent, as Android
+        // delivers it (a singleTask or singleTop activity that runs already gets it through OnNewIntent).
+        static void OpenLink(string url)
+        {
+            var uri = new System.Uri(url);
+            var app = Assembly.Load("SyraRix.ThinkIterateDeliver.Mobile.Droid");
+            var target = app.GetTypes().FirstOrDefault(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f =>
+                f.Actions.Contains(Intent.ActionView) && f.DataScheme == uri.Scheme
+                && (f.DataHost == uri.Host || f.DataHost?.StartsWith("*.") == true && uri.Host.EndsWith(f.DataHost.Substring(1)))
+                && (f.DataPathPrefix == null || uri.AbsolutePath.StartsWith(f.DataPathPrefix))));
+            if (target == null) { Console.WriteLine($"[host] no activity takes {url}"); return; }
+            var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)).SetClass(ActivityHost.CurrentApplication, target);
+            var running = Activities.LastOrDefault(a => a.GetType() == target);
+            var mode = target.GetCustomAttribute<ActivityAttribute>()?.LaunchMode;
+            if (running != null && (mode == Android.Content.PM.LaunchMode.SingleTask || mode == Android.Content.PM.LaunchMode.SingleTop && running == Activities.Last()))
+            {
+                foreach (var above in Activities.SkipWhile(a => a != running).Skip(1).Reverse().ToList()) Finish(above);
+                running.Intent = intent;
+                running.PerformNewIntent(intent);
+            }
+            else Launch(null, intent, null);
+        }
+
         // --- commands ------------------------------------------------------------------------------------------------
         static void Execute(string line)
         {
@@ -147,11 +170,14 @@ namespace AndroidHost
                     field.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, Keycode.Enter));
                     (field as TextView)?.OnEditorAction(Android.Views.InputMethods.ImeAction.Done);
                     break;
+                case "link" when words.Length >= 2:
+                    OpenLink(string.Join(' ', words.Skip(1)));
+                    break;
                 case "back":
                     top?.PerformBackPressed();
                     break;
                 default:
-                    Console.WriteLine("[host] commands: show | tap ID [N] | type ID TEXT | enter ID | back | quit");
+                    Console.WriteLine("[host] commands: show | tap ID [N] | type ID TEXT | enter ID | link URL | back | quit");
                     break;
             }
         }
