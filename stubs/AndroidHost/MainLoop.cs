@@ -22,14 +22,19 @@ namespace AndroidHost
 
         public void Post(Action action) => work.Add(action);
 
-        // Runs posted work until nothing has arrived for quietMs (the app's network calls answer on loopback), or until maxMs.
-        public void RunUntilIdle(int quietMs = 400, int maxMs = 20000)
+        // Async void handlers (and async commands) running on this loop: the app is busy until they end.
+        int operations;
+        public override void OperationStarted() => Interlocked.Increment(ref operations);
+        public override void OperationCompleted() => Interlocked.Decrement(ref operations);
+
+        // Runs posted work until no handler is running and nothing has arrived for quietMs, or until maxMs.
+        public void RunUntilIdle(int quietMs = 300, int maxMs = 30000)
         {
             var started = Environment.TickCount64;
             while (Environment.TickCount64 - started < maxMs)
             {
-                if (!work.TryTake(out var action, quietMs)) return;
-                Run(action);
+                if (work.TryTake(out var action, quietMs)) Run(action);
+                else if (Volatile.Read(ref operations) <= 0) return;
             }
         }
 

@@ -129,8 +129,17 @@ namespace MvvmCross.Commands
             }
         }
 
+        // Like an async void handler, a running command is an operation of the caller's synchronization context until it ends.
         protected static void Observe(Task task)
-            => task.ContinueWith(t => Console.Error.WriteLine($"[mvx] async command failed: {t.Exception?.GetBaseException()}"), TaskContinuationOptions.OnlyOnFaulted);
+        {
+            var context = SynchronizationContext.Current;
+            context?.OperationStarted();
+            task.ContinueWith(t =>
+            {
+                if (t.IsFaulted) Console.Error.WriteLine($"[mvx] async command failed: {t.Exception?.GetBaseException()}");
+                context?.OperationCompleted();
+            }, TaskScheduler.Default);
+        }
     }
 
     public class MvxAsyncCommand : MvxAsyncCommandBase, IMvxAsyncCommand
