@@ -901,6 +901,7 @@ namespace AndroidX.RecyclerView.Widget
         {
             foreach (var l in scrollListeners.ToList()) l.OnScrollStateChanged(this, ScrollState = ScrollStateDragging);
             foreach (var l in scrollListeners.ToList()) l.OnScrolled(this, dx, dy);
+            RaiseScrollChange(ScrollX, ScrollY, ScrollX, ScrollY); // as RecyclerView's dispatchOnScrolled calls onScrollChanged
             foreach (var l in scrollListeners.ToList()) l.OnScrollStateChanged(this, ScrollState = ScrollStateIdle);
         }
 
@@ -928,7 +929,7 @@ namespace AndroidX.RecyclerView.Widget
         internal void Rebind(int start, int count)
         {
             if (adapter == null || adapter.ItemCount != holders.Count) { Rebuild(); return; }
-            for (int i = start; i < start + count && i < holders.Count; i++)
+            for (int i = Math.Max(start, 0); i < start + count && i < holders.Count; i++) // positions outside the list change nothing
             {
                 if (adapter.GetItemViewType(i) != holders[i].ItemViewType) { Rebuild(); return; }
                 adapter.OnBindViewHolder(holders[i], i, new List<Java.Lang.Object>());

@@ -23,6 +23,8 @@ namespace Android.App
         public static Action<Activity> FinishHandler { get; set; }
         public static Action<Activity> FinishAffinityHandler { get; set; }
         public static Action<Activity, string[], int> RequestPermissionsHandler { get; set; }
+        // The file the next media or file pick is answered with (the host's `pick PATH`); null: the user cancels the picker.
+        public static string PendingPick { get; set; }
         public static readonly List<(Context From, Intent Intent, int? RequestCode)> StartRequests = new List<(Context, Intent, int?)>();
         public static readonly List<Activity> FinishRequests = new List<Activity>();
         public static readonly List<(Activity Activity, string[] Permissions, int RequestCode)> PermissionRequests = new List<(Activity, string[], int)>();
@@ -70,8 +72,18 @@ namespace Android.App
 
         internal readonly List<IActivityLifecycleCallbacks> callbacks = new List<IActivityLifecycleCallbacks>();
 
-        public Application() : base(null) { ActivityHost.CurrentApplication ??= this; }
-        protected Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { ActivityHost.CurrentApplication ??= this; }
+        public Application() : base(null) { ActivityHost.CurrentApplication ??= this; UsePrivateFolder(); }
+        protected Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { ActivityHost.CurrentApplication ??= this; UsePrivateFolder(); }
+
+        // On Android, Environment.SpecialFolder.Personal is the app's private folder; here it is the device's data folder
+        // ($TID_DATA_DIR, else "device-data" beside the program), which .NET on Linux takes from XDG_DOCUMENTS_DIR.
+        static void UsePrivateFolder()
+        {
+            var dir = System.Environment.GetEnvironmentVariable("TID_DATA_DIR");
+            dir = System.IO.Path.GetFullPath(string.IsNullOrEmpty(dir) ? System.IO.Path.Combine(AppContext.BaseDirectory, "device-data") : dir);
+            System.IO.Directory.CreateDirectory(dir);
+            System.Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", dir);
+        }
 
         public static Context Context => ActivityHost.CurrentApplication;
         public override Context ApplicationContext => this;

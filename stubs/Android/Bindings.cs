@@ -76,7 +76,7 @@ namespace Com.Theartofdev.Edmodo.Cropper
             public ActivityBuilder SetAspectRatio(int x, int y) { AspectRatioX = x; AspectRatioY = y; return this; }
             public Intent GetIntent(Context context)
             {
-                var intent = new Intent(ActionCrop, source);
+                var intent = new Intent(context, typeof(CropImageActivity)).SetAction(ActionCrop).SetData(source);
                 intent.PutExtra(CropImageExtraSource, source?.ToString());
                 return intent;
             }
@@ -89,6 +89,17 @@ namespace Com.Theartofdev.Edmodo.Cropper
             internal ActivityResult(Android.Net.Uri uri) { Uri = uri; }
             public Android.Net.Uri Uri { get; }
             public bool IsSuccessful => Uri != null;
+        }
+    }
+
+    // The cropper's own activity, plainly: the user keeps the whole picture, so the source image comes back as the crop.
+    public class CropImageActivity : Android.App.Activity
+    {
+        protected override void OnCreate(Android.OS.Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetResult(Android.App.Result.Ok, new Intent().SetData(Intent.Data));
+            Finish();
         }
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for the Android host's Java bridge (Java.Interop, Android.Runtime): there is no Java VM, so every JNI call does nothing and returns the default value.
+// Stand-in for the Android host's Java bridge (Java.Interop, Android.Runtime): there is no Java VM, so every JNI call does nothing and returns the default value (an object: a stand-in peer of the declared type).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 
 namespace Java.Interop
@@ -69,11 +70,11 @@ namespace Java.Interop
             public int InvokeVirtualInt32Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
             public long InvokeVirtualInt64Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
             public float InvokeVirtualSingleMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
-            public JniObjectReference InvokeVirtualObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => default;
+            public JniObjectReference InvokeVirtualObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => StandInPeers.Returned(encodedMember, self);
             public void InvokeAbstractVoidMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
             public bool InvokeAbstractBooleanMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => false;
             public int InvokeAbstractInt32Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
-            public JniObjectReference InvokeAbstractObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => default;
+            public JniObjectReference InvokeAbstractObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => StandInPeers.Returned(encodedMember, self);
             public void InvokeNonvirtualVoidMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
         }
 
@@ -83,7 +84,7 @@ namespace Java.Interop
             public bool InvokeBooleanMethod(string encodedMember, JniArgumentValue* parameters) => false;
             public int InvokeInt32Method(string encodedMember, JniArgumentValue* parameters) => 0;
             public long InvokeInt64Method(string encodedMember, JniArgumentValue* parameters) => 0;
-            public JniObjectReference InvokeObjectMethod(string encodedMember, JniArgumentValue* parameters) => default;
+            public JniObjectReference InvokeObjectMethod(string encodedMember, JniArgumentValue* parameters) => StandInPeers.Returned(encodedMember, null);
         }
 
         public sealed class JniInstanceFields
@@ -100,6 +101,49 @@ namespace Java.Interop
         {
             public JniObjectReference GetObjectValue(string encodedMember) => default;
             public int GetInt32Value(string encodedMember) => 0;
+        }
+    }
+
+    // What an object-returning JNI call answers: a new peer of the managed class registered for the declared return type (null when
+    // there is none, e.g. an interface). A call on an object answers the same peer each time it is made, as a Java field would.
+    static class StandInPeers
+    {
+        static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<IJavaPeerable, Dictionary<string, Java.Lang.Object>> returned =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<IJavaPeerable, Dictionary<string, Java.Lang.Object>>();
+        [ThreadStatic] static Java.Lang.Object last;   // keeps a static call's new peer alive until the caller wraps it
+
+        public static JniObjectReference Returned(string encodedMember, IJavaPeerable self)
+        {
+            if (self == null) return (last = New(encodedMember))?.PeerReference ?? default;
+            var known = returned.GetOrCreateValue(self);
+            lock (known)
+            {
+                if (!known.TryGetValue(encodedMember, out var peer)) known[encodedMember] = peer = New(encodedMember);
+                return peer?.PeerReference ?? default;
+            }
+        }
+
+        static Java.Lang.Object New(string encodedMember)
+        {
+            var result = encodedMember.Substring(encodedMember.LastIndexOf(')') + 1);
+            if (!result.StartsWith("L") || !result.EndsWith(";")) return null;
+            var type = TypeOf(result.Substring(1, result.Length - 2));
+            return type == null ? null : (Java.Lang.Object)Activator.CreateInstance(type, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                | System.Reflection.BindingFlags.NonPublic, null, new object[] { Java.Lang.Object.NewHandle(), Android.Runtime.JniHandleOwnership.DoNotTransfer }, null);
+        }
+
+        static Type TypeOf(string javaName)
+        {
+            lock (types)
+            {
+                if (types.TryGetValue(javaName, out var known)) return known;
+                var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+                    .FirstOrDefault(t => !t.IsAbstract && typeof(Java.Lang.Object).IsAssignableFrom(t) && t.GetCustomAttributes(typeof(Android.Runtime.RegisterAttribute), false)
+                        .Cast<Android.Runtime.RegisterAttribute>().Any(r => r.Name == javaName) && t.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                        | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(IntPtr), typeof(Android.Runtime.JniHandleOwnership) }, null) != null);
+                return types[javaName] = type;
+            }
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Android host's web view (Android.Webkit): nothing is fetched or rendered; a load remembers the URL and tells the clients it started and finished.
+// Stand-in for the Android host's web view (Android.Webkit): nothing is fetched or rendered; a load remembers the URL and tells the clients it started and finished; PostUrl really posts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -94,7 +94,7 @@ namespace Android.Webkit
         public WebChromeClient WebChromeClient { get; private set; }
         public string Url { get; private set; }
         public string Title { get; private set; }
-        // The HTML given to LoadData, when that was the last load.
+        // The HTML given to LoadData, or answered to PostUrl, when that was the last load.
         public string Data { get; private set; }
         public int Progress { get; private set; }
         public int InitialScale { get; private set; }
@@ -115,6 +115,18 @@ namespace Android.Webkit
             Progress = 100;
             WebChromeClient?.OnProgressChanged(this, 100);
             WebViewClient?.OnPageFinished(this, url);
+        }
+
+        // Posts a form body (application/x-www-form-urlencoded) to an http(s) URL; a redirect answer is followed as a navigation, else the URL loads with the answer as its Data.
+        public virtual void PostUrl(string url, byte[] postData)
+        {
+            using var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { AllowAutoRedirect = false });
+            var content = new System.Net.Http.ByteArrayContent(postData ?? Array.Empty<byte>());
+            content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
+            using var answer = http.PostAsync(url, content).GetAwaiter().GetResult();
+            var location = answer.Headers.Location;
+            if ((int)answer.StatusCode / 100 == 3 && location != null) Navigate(location.IsAbsoluteUri ? location.OriginalString : new System.Uri(new System.Uri(url), location).AbsoluteUri);
+            else { Load(url); Data = answer.Content.ReadAsStringAsync().GetAwaiter().GetResult(); }
         }
 
         // What following a link in the page does: the client may take the URL, else it loads.

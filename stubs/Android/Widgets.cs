@@ -386,6 +386,7 @@ namespace Android.Widget
             if (int.TryParse(a.Value("max"), out var m)) max = m;
             if (int.TryParse(a.Value("progress"), out var p)) progress = p;
             Indeterminate = a.Value("indeterminate") == "true";
+            if (a.Value("progressDrawable") is string pd) ProgressDrawable = a.Drawable(pd);
         }
         protected ProgressBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public virtual int Max { get => max; set { max = value; if (progress > max) progress = max; } }

@@ -20,7 +20,8 @@ namespace Backend
             app.On("POST", "/api/Achievement/enablepopup", c => { c.Me.ShowAchievementPopup = true; return Web.Empty(); });
             app.On("GET", "/api/Achievement/settings", c => new JObject { ["ScoreSettings"] = new JArray(Store.Data.Settings.ScoreLevels), ["ShowPopUp"] = c.Me.ShowAchievementPopup });
             app.On("GET", "/api/Achievement/earned/list", c => new JArray(Earned(c.Me).Select(b => Json(c.Me, b))));
-            app.On("GET", "/api/Achievement/missing/list", c => new JArray(Earned(c.Me).Where(b => !c.Me.ViewedBadges.Contains(Key(b))).Select(b => Json(c.Me, b))));
+            // New badges to announce; none while the user has turned the popup off.
+            app.On("GET", "/api/Achievement/missing/list", c => new JArray(Earned(c.Me).Where(b => c.Me.ShowAchievementPopup && !c.Me.ViewedBadges.Contains(Key(b))).Select(b => Json(c.Me, b))));
             app.On("POST", "/api/Achievement/missing/setviewed/{badge}", c =>
             {
                 var name = c.Route("badge");

@@ -57,7 +57,8 @@ namespace Backend
                 : DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out d) ? d : null;
         }
 
-        // The app sends a JSON string whose text is the JSON object {startDate, endDate}.
+        // The app sends a JSON string whose text is the JSON object {startDate, endDate}. Counted are the challenges and projects that
+        // existed by the period's end; new items are those created within it.
         private static object ProjectStatistics(Ctx c)
         {
             var body = c.Body;
@@ -67,9 +68,10 @@ namespace Backend
             }
             var from = ParseDate((string)Web.Get(body, "startDate")) ?? DateTime.MinValue;
             var to = (ParseDate((string)Web.Get(body, "endDate")) ?? DateTime.MaxValue.AddDays(-2)).Date.AddDays(1);
-            var list = Store.Data.Challenges.Where(ch => Think.Visible(c, ch)).ToList();
+            var list = Store.Data.Challenges.Where(ch => Think.Visible(c, ch) && ch.CreatedDate < to).ToList();
             var open = list.Where(ch => !ch.IsClosed).ToList();
-            var projects = Store.Data.Tables["DeliverProject"].Where(r => r.Value<string>("_org") == c.Org.Key && r.Value<bool?>("deleted") != true).ToList();
+            var projects = Store.Data.Tables["DeliverProject"].Where(r => r.Value<string>("_org") == c.Org.Key && r.Value<bool?>("deleted") != true && Existed(r["createdAt"])).ToList();
+            bool Existed(JToken date) => !DateTime.TryParse(date?.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal, out var d) || d < to;
             bool InPeriod(JToken date) => DateTime.TryParse(date?.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal, out var d) && d >= from && d < to;
             return new JObject
             {

@@ -61,7 +61,7 @@ namespace Backend
             ["ChallengeId"] = d.ChallengeId ?? Guid.Empty, ["RowVersion"] = Store.Version(d.RowVersion), ["Status"] = 0
         };
 
-        // Turns the draft into an idea of the challenge (keeping its cover and attachments) and removes the draft.
+        // Turns the draft into an idea of the challenge (keeping its id, cover and attachments: the app reads the idea by the draft's id) and removes the draft.
         private static object Publish(Ctx c)
         {
             if (Mine(c).FirstOrDefault(d => d.Id == c.Id()) is not Draft d) return Web.NotFound();
@@ -71,7 +71,7 @@ namespace Backend
             if (Think.Access(ch, c.Me.Id) < Think.Contributor) return Web.Forbidden("Join the challenge to contribute");
             var idea = new Post
             {
-                Id = Guid.NewGuid(), Kind = "Idea", ChallengeId = ch.Id, CreatedBy = c.Me.Id, CreatedDate = Store.Now, Title = d.Title, Description = d.Description,
+                Id = d.Id, Kind = "Idea", ChallengeId = ch.Id, CreatedBy = c.Me.Id, CreatedDate = Store.Now, Title = d.Title, Description = d.Description,
                 CoverUrl = d.CoverUrl, OriginalCoverUrl = d.OriginalCoverUrl, Attachments = d.Attachments
             };
             Store.Data.Ideas.Add(idea);

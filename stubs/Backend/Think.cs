@@ -156,7 +156,7 @@ namespace Backend
             var query = (c.S("SearchQuery") ?? "").Replace("*", "").Trim();
             var types = Nums("ProjectType");
             var flows = Nums("ProjectFlowType");
-            var access = Web.Num(Web.Get(spec, "ProjectAccessType")) ?? 14;
+            var access = Web.Num(Web.Get(spec, "ProjectAccessType")) is long chosen and not 0 ? chosen : 14; // none chosen: every access type
             var statuses = Nums("ProjectStatus");
             var phases = Nums("ProjectStage");
             var categories = (Web.Get(spec, "Categories") as JArray)?.Select(t => t.ToString()).ToList() ?? new List<string>();
@@ -165,7 +165,7 @@ namespace Backend
             var found = Store.Data.Challenges.Where(ch => Visible(c, ch)
                 && (query.Length == 0 || ch.Name.Contains(query, StringComparison.OrdinalIgnoreCase) || (ch.Description ?? "").Contains(query, StringComparison.OrdinalIgnoreCase)
                     || ch.Tags.Any(t => t.Contains(query, StringComparison.OrdinalIgnoreCase)))
-                && (types.Count == 0 || types.Contains(4)) // only challenges (SearchEntityType.Challenge) are held
+                && (types.Count == 0 || types.Contains(3)) // only challenges (SearchEntityType.Challenge) are held
                 && (flows.Count == 0 || flows.Contains(ch.ProjectType))
                 && (((ch.IsExternal ? 4 : 0) | (ch.IsPublic ? (ch.IsExternal ? 0 : 2) : 8)) & access) != 0
                 && (statuses.Count == 0 || statuses.Any(s => s switch
@@ -180,7 +180,22 @@ namespace Backend
                 })));
             found = Web.Num(Web.Get(spec, "RecentPopularFilter")) == 1 ? found.OrderByDescending(Popularity).ThenByDescending(ch => ch.CreatedDate) : found.OrderByDescending(ch => ch.CreatedDate);
             var paging = Web.Get(spec, "Pagination");
-            return Web.Page(found, (int)(Web.Num(Web.Get(paging, "Skip")) ?? 0), (int)(Web.Num(Web.Get(paging, "Take")) ?? 30), ch => ListItem(c, ch));
+            var page = Web.Page(found, (int)(Web.Num(Web.Get(paging, "Skip")) ?? 0), (int)(Web.Num(Web.Get(paging, "Take")) ?? 30), ch => ListItem(c, ch));
+            page["Facets"] = Facets(found.ToList());
+            return page;
+        }
+
+        // How many of the found challenges fall under each filter value (type, phase, status, access), as the filter page shows.
+        private static JObject Facets(List<Challenge> found)
+        {
+            static JArray Count<T>(IEnumerable<T> values) => new(values.GroupBy(v => v).Select(g => new JObject { ["value"] = JToken.FromObject(g.Key), ["count"] = g.Count() }));
+            IEnumerable<int> Statuses(Challenge ch) => new[] { !ch.IsClosed && !ch.IsOnHold ? 1 : 0, ch.IsUrgent && !ch.IsClosed ? 2 : 0, ch.IsOnHold && !ch.IsClosed ? 3 : 0, ch.IsClosed ? 4 : 0 }.Where(s => s != 0);
+            return new JObject
+            {
+                ["projectFlowType"] = Count(found.Select(ch => (int)ch.ProjectType)), ["challengeSubStageId"] = Count(found.Select(ch => (int)ch.Phase)),
+                ["challengeStateId"] = Count(found.SelectMany(Statuses)), ["challengeIsPrivate"] = Count(found.Where(ch => !ch.IsExternal).Select(ch => !ch.IsPublic)),
+                ["challengeIsExternal"] = Count(found.Select(ch => ch.IsExternal))
+            };
         }
 
         private static JObject Header(Ctx c, Challenge ch)
@@ -399,7 +414,12 @@ namespace Backend
             {
                 Id = id, Kind = kind, EntityId = post.Id, ParentId = parentId == Guid.Empty ? null : parentId, Message = c.S("Message"), CreatedBy = c.Me.Id, CreatedDate = Store.Now
             });
-            if (kind == "Idea") News.Add(ch.Org, post.Id, 3, parentId == Guid.Empty ? 1041 : 1059, c.Me.Id, ch, post.Title, new JObject { ["Comment"] = c.S("Message") });
+            if (kind == "Idea") News.Add(ch.Org, post.Id, 3, parentId == Guid.Empty ? 1041 : 1059, c.Me.Id, ch, post.Title, new JObject
+            {
+                ["Comment"] = c.S("Message"), ["Id"] = id.ToString(), ["IdeaId"] = post.Id.ToString(), ["IdeaName"] = post.Title,
+                ["ParentId"] = parentId == Guid.Empty ? null : parentId.ToString(),
+                ["ParentComment"] = Store.CommentsOf(post.Id).FirstOrDefault(x => x.Id == parentId)?.Message
+            });
             return new JValue(id);
         }
 

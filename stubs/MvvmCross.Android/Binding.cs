@@ -1,6 +1,7 @@
 // Stand-in for MvvmCross's Android binding layer: the Android binding context, BindingInflate, the standard Android target bindings and the ViewStates visibility converters.
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Input;
 using Android.Content;
 using Android.Graphics;
@@ -8,6 +9,7 @@ using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Binding.Bindings;
 using MvvmCross.Binding.Bindings.Target;
 using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Converters;
@@ -33,7 +35,7 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
     }
 
     /// <summary>A binding context that also inflates layouts: through the holder's inflater, or one made from the Android context.
-    /// Layouts carry no binding attributes in this app, so inflating is plain inflating; bindings come from binding sets.</summary>
+    /// A view's MvxBind attribute ("Target Source[, Converter=Name[, ConverterParameter=Value]]; ...") is bound in this context.</summary>
     public class MvxAndroidBindingContext : MvxBindingContext, IMvxAndroidBindingContext
     {
         private readonly Context _droidContext;
@@ -53,7 +55,42 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
 
         public virtual View BindingInflate(int resourceId, ViewGroup viewGroup) => BindingInflate(resourceId, viewGroup, viewGroup != null);
 
-        public virtual View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot) => LayoutInflater.Inflate(resourceId, viewGroup, attachToRoot);
+        public virtual View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
+        {
+            var outer = _declared;
+            var declared = _declared = new System.Collections.Generic.List<(View, string)>();
+            View view;
+            try { view = LayoutInflater.Inflate(resourceId, viewGroup, attachToRoot); }
+            finally { _declared = outer; }
+            foreach (var (target, bind) in declared)
+                foreach (var part in bind.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+                    Bind(target, part);
+            return view;
+        }
+
+        // The views of the innermost BindingInflate running on this thread that declare an MvxBind attribute.
+        [ThreadStatic] private static System.Collections.Generic.List<(View, string)> _declared;
+
+        static MvxAndroidBindingContext()
+            => LayoutInflater.ViewCreated += (view, attrs) => { if (_declared != null && attrs?.GetAttributeValue(null, "MvxBind") is string bind) _declared.Add((view, bind)); };
+
+        private void Bind(View target, string declaration)
+        {
+            var space = declaration.IndexOf(' ');
+            var options = (space < 0 ? "" : declaration.Substring(space + 1)).Split(',', StringSplitOptions.TrimEntries);
+            var description = new MvxBindingDescription { TargetName = space < 0 ? declaration : declaration.Substring(0, space), SourcePath = options[0] };
+            foreach (var option in options.Skip(1).Select(o => o.Split('=', 2, StringSplitOptions.TrimEntries)))
+                if (option[0] == "Converter")
+                    description.Converter = Mvx.IoCProvider.TryResolve<IMvxValueConverterLookup>(out var converters) ? converters.Find(option[1]) : null;
+                else if (option[0] == "ConverterParameter")
+                    description.ConverterParameter = option[1];
+            var factory = Mvx.IoCProvider.TryResolve<IMvxTargetBindingFactory>(out var registered) ? registered : new MvxTargetBindingFactoryRegistry();
+            var targetBinding = factory.CreateBinding(target, description.TargetName);
+            if (targetBinding == null)
+                Console.Error.WriteLine($"[mvx] no target binding for {target.GetType().Name}.{description.TargetName}");
+            else
+                RegisterBinding(target, new MvxFullBinding(description, targetBinding));
+        }
     }
 
     public static class MvxBindingContextOwnerExtensions

@@ -345,6 +345,8 @@ namespace MvvmCross.Platforms.Android.Views
                 {
                     mvxFragment.IsTabFragment = true;
                     mvxFragment.ViewModel = newTab.ViewModel;
+                    if (newTab.ViewModel is { InitializeTask: null } tabViewModel)
+                        tabViewModel.InitializeTask = MvxViewModelLoader.StartInitialize(tabViewModel);
                 }
                 transaction.Add(_tabContentId, newTab.Fragment, newTab.Tag);
             }

@@ -182,6 +182,7 @@ namespace MvvmCross.Binding.Bindings
         private readonly MvxBindingMode _mode;
         private object _dataContext;
         private bool _updatingSource;
+        private bool _updatingTarget;
         private bool _disposed;
 
         public MvxFullBinding(MvxBindingDescription description, IMvxTargetBinding target)
@@ -220,8 +221,11 @@ namespace MvvmCross.Binding.Bindings
             {
                 if (_disposed)
                     return;
+                // The target's change events raised by this very update are not written back to the source.
+                _updatingTarget = true;
                 try { _target.SetValue(value); }
                 catch (Exception e) { Console.Error.WriteLine($"[mvx] binding {_description.SourcePath} -> {_description.TargetName} failed to set target: {e.GetBaseException().Message}"); }
+                finally { _updatingTarget = false; }
             });
         }
 
@@ -248,7 +252,7 @@ namespace MvvmCross.Binding.Bindings
 
         private void OnTargetValueChanged(object sender, MvxTargetChangedEventArgs e)
         {
-            if (_disposed || _dataContext == null)
+            if (_disposed || _dataContext == null || _updatingTarget)
                 return;
             try
             {

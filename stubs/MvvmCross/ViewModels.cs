@@ -269,7 +269,7 @@ namespace MvvmCross.ViewModels
             viewModel.InitializeTask = StartInitialize(viewModel);
         }
 
-        private static Task StartInitialize(IMvxViewModel viewModel)
+        public static Task StartInitialize(IMvxViewModel viewModel)
         {
             Task task;
             try { task = viewModel.Initialize() ?? Task.CompletedTask; }

@@ -4,6 +4,7 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Dashboard;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Connectivity;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Microsoft.WindowsAzure.MobileServices.Sync;
@@ -37,9 +38,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices
                 var result = new List<CombinedStatistic>();
                 var predefinedPeriods = Enum.GetValues(typeof(StatisticsPeriod));
 
-                foreach (StatisticsPeriod period in predefinedPeriods)
+                foreach (StatisticsPeriod period in predefinedPeriods.Cast<StatisticsPeriod>().Distinct())
                 {
-                    if (period == StatisticsPeriod.CustomPeriod)
+                    if (period == StatisticsPeriod.CustomPeriod || period == StatisticsPeriod.All)
                     {
                         continue;
                     }

@@ -273,6 +273,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices
 							UserActivityTeamStatistic = httpResult.Result.UserActivityTeamStatistic,
 							ActiveUsersCount = httpResult.Result.ActiveUsersCount,
 							TotalUsersCount = httpResult.Result.TotalUsersCount,
+							ContributionsPerUser = httpResult.Result.UserContributions,
 							GroupId = range.GroupId,
 							DateRangeStartDate = range.StartDate,
 							DateRangeEndDate = range.EndDate

@@ -6,6 +6,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
         PickFromGallery = 1,
         Delete = 2,
         // names 003 uses
-        CapturePhotoAction = 3, DeleteAvatar, OpenGalleryAction, PickImageFromCamera, PickImageFromGallery
+        CapturePhotoAction = TakeFromCamera, PickImageFromCamera = TakeFromCamera, OpenGalleryAction = PickFromGallery, PickImageFromGallery = PickFromGallery, DeleteAvatar = Delete
     }
 }

@@ -42,8 +42,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
 
         /// <summary>
         /// Being async void, it cannot be awaited and returns to its caller at the first await.
-        /// navigationService must be supplied whenever the url leads to a screen. The badge message
-        /// is published only after all awaited navigation has finished.
+        /// Without a navigationService nothing is fetched and the target is only registered, before
+        /// the call returns (MainViewModel opens it on ProcessPushNavigationMessage). The badge
+        /// message is published only after all awaited navigation has finished.
         /// </summary>
         public static async void ParseAndRegisterUrl(string url, IMvxNavigationService navigationService = null)
         {
@@ -89,7 +90,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
                     PushNavigationAddressBase pushNavigationAddress = new NavigateToChallengeAddress(challengeId);
                     // The challenge screen opens only when challenge is the sole key. With any
                     // other key also present, only the later branches navigate.
-                    if (parsedUrl.Count == 1)
+                    if (parsedUrl.Count == 1 && navigationService != null)
                     {
                         await navigationService.Navigate<ViewModels.Think.ChallengeDetailsViewModel, ChallengeDetailNavigationParameter>(new ChallengeDetailNavigationParameter(new System.Guid(challengeId)));
                     }
@@ -101,7 +102,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
                         // The address is replaced before the fetch, so it names the idea even if
                         // the idea is not found and no screen opens.
                         pushNavigationAddress = new NavigateToIdeaAddress(challengeId, parsedUrl[ideaKey]);
-                        IdeaExtendedDetails idea = await Mvx.IoCProvider
+                        IdeaExtendedDetails idea = navigationService == null ? null : await Mvx.IoCProvider
                                                             .Resolve<IChallengeIdeaService>()
                                                             .GetItemAsync(new Guid(parsedUrl[ideaKey]), ChallengePhases.Ideation);
                         // Navigation needs a loaded idea with a title. The header comes from the
@@ -142,7 +143,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
                     if (parsedUrl.ContainsKey(suggestionKey))
                     {
                         pushNavigationAddress = new NavigateToSuggestionAddress(challengeId, parsedUrl[suggestionKey]);
-                        SuggestionDetails suggestion = await Mvx.IoCProvider
+                        SuggestionDetails suggestion = navigationService == null ? null : await Mvx.IoCProvider
                                                                 .Resolve<IChallengeSuggestionService>()
                                                                 .GetSuggestionAsync(new Guid(parsedUrl[suggestionKey]));
                         if ((suggestion != null) && suggestion.Title != null)
@@ -178,7 +179,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
 
                 // Handled apart from the challenge branch, so it also runs when a challenge key is
                 // present.
-                if (parsedUrl.ContainsKey(achievementKey))
+                if (parsedUrl.ContainsKey(achievementKey) && navigationService != null)
                 {
                     var userContext = Mvx.IoCProvider.Resolve<IUserContext>();
                     var user = await Mvx.IoCProvider.Resolve<IUserProfileService>().GetUserInfoAsync(userContext.UID);

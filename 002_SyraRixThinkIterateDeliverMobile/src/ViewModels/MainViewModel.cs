@@ -21,6 +21,11 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Interfaces;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess;
 using System.Linq;
 using System.Collections.Generic;
+using SyraRix.ThinkIterateDeliver.Mobile.Core.Misc.NavigationParameters;
+using SyraRix.ThinkIterateDeliver.Mobile.Core.Models;
+using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.v2.Think.Challenge;
+using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.News;
+using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments;
 
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels
@@ -231,7 +236,42 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels
                 {
                     var pushNavigationAddress = Mvx.IoCProvider.Resolve<PushNavigationAddressBase>();
                     var navigationAddressType = pushNavigationAddress?.NavigationAddressType;
+                    if (navigationAddressType == null || navigationAddressType == NavigationAddressType.DoNotNavigate)
+                    {
+                        return;
+                    }
+
+                    Mvx.IoCProvider.RegisterSingleton<PushNavigationAddressBase>(new EmptyAddress());
+                    try
+                    {
+                        GetIds(pushNavigationAddress, out var ideaId, out var suggestionId, out var challengeId);
+                        if (ideaId == null && suggestionId == null)
+                        {
+                            await _navigationService.Navigate<ChallengeDetailsViewModel, ChallengeDetailNavigationParameter>(new ChallengeDetailNavigationParameter(new Guid(challengeId)));
+                            return;
+                        }
+
+                        GenericChallengeItem item = ideaId != null
+                            ? await _ideaService.GetItemAsync(new Guid(ideaId), ChallengePhases.Ideation)
+                            : await _suggestionService.GetSuggestionAsync(new Guid(suggestionId));
+                        if (item?.Title == null)
+                        {
+                            return;
+                        }
+
+                        var challengeDetails = ActivityItemCellViewModel.CreateViewModel();
+                        challengeDetails.ChallengeHeader = await _challengeService.GetChallngeHeaderById(item.ChallengeId);
+                        await _navigationService.Navigate<ChallengeItemDetailViewModel, Tuple<GenericChallengeItem, IImageFileService, ChallengePhases, string, List<ChallengeItemCellViewModel>, ChallengeDetailsViewModel, ChallengeItemCellViewModel>>(
+                            new Tuple<GenericChallengeItem, IImageFileService, ChallengePhases, string, List<ChallengeItemCellViewModel>, ChallengeDetailsViewModel, ChallengeItemCellViewModel>(
+                                item, _coverImageFileService, ideaId != null ? ChallengePhases.Ideation : ChallengePhases.Suggestion, string.Empty,
+                                new List<ChallengeItemCellViewModel>(), challengeDetails, ChallengeItemCellViewModel.Create(challengeDetails, _navigationService, item)));
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.LogError(ex);
+                    }
                 });
+                _messenger.Publish(new ProcessPushNavigationMessage(this));
 
                 _appVersionService.CheckAppVersion();
 

@@ -10,7 +10,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.TargetBindings
 {
     public class CalendarViewDateRangeTargetBinding : MvxTargetBinding
     {
-		public static string Property = "CurrentDateRangeChanged";
+		public static string Property = nameof(FragmentCalendarView.СurrentDateRange);
 
         private bool _subscribed;
 

@@ -5,6 +5,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         Metric = 1,
         Question,
         // names 003 uses
-        Numeric = 3
+        Numeric = Metric
     }
 }

@@ -6,6 +6,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         Popular,
         Default = Recent,
         // names 003 uses
-        ByCreateDateTime = 2, ByVisitCount
+        ByCreateDateTime = Recent, ByVisitCount = Popular
     }
 }

@@ -9,6 +9,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         AsCanJoin,
         Default = None,
         // names 003 uses
-        All = 5, CanJoin, Created, ICommented, ICreated, Participate, Responsible
+        All = 5, ICommented = 8, ICreated, CanJoin = AsCanJoin, Created = AsCreator, Participate = AsShared, Responsible = AsResponsible
     }
 }

@@ -948,8 +948,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             {
                 return new SuggestionDetails
                 {
-                    ChallengeId = challengeId,
-                    ParentChallenge = _publishedIdea.ParentChallenge
+                    ChallengeId = challengeId
                 };
             }
 
@@ -958,8 +957,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                 ChallengeId = challengeId,
                 Status = IdeaStatuses.Draft,
                 IdeaPhase = CurrentTabPhase,
-                ChallengeIdeaTemplates = IdeaTemplates,
-                ParentChallenge = _publishedIdea.ParentChallenge
+                ChallengeIdeaTemplates = IdeaTemplates
             };
         }
 

@@ -142,7 +142,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls.Billing
 
         private void HideSoftwareKeyboard()
         {
-            if(ParentFragment.View != null)
+            if(ParentFragment?.View != null)
             {
                 InputMethodManager imm = (InputMethodManager)ParentActivity.GetSystemService(Context.InputMethodService);
                 imm.HideSoftInputFromWindow(ParentFragment.View.WindowToken, HideSoftInputFlags.None);

@@ -47,7 +47,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
             _webViewClient.OnLoadingFinished += HideProgress;
             _webView.SetWebViewClient(_webViewClient);
 
-            var btnAgree = new Button(Context) { Text = "Agree" };
+            var btnAgree = new Button(Context) { Id = Resource.Id.btnAgree, Text = "Agree" };
             ((ViewGroup)view).AddView(btnAgree, new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent));
 
             var set = this.CreateBindingSet<FragmentDataAgreementView, DataAgreementViewModel>();

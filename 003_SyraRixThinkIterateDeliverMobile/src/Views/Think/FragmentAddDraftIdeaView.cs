@@ -284,7 +284,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
 			btnChallengePopupBack = view.FindViewById<Button>(Resource.Id.btn_close_pupup);
 			btnChallengePopupBack.Click += BtnChallengePopupBack_Click;
 			ViewModel.OnOpenChallengeList += ViewModel_OnOpenChallengeList;
-			rvChallenges = view.FindViewById<MvxRecyclerView>(Resource.Id.rv_challenges);
+			rvChallenges = recyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.rv_challenges);
 			if (rvChallenges != null)
 			{
 				rvChallenges.HasFixedSize = true;
