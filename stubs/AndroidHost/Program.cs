@@ -30,6 +30,10 @@ namespace AndroidHost
 
         public static int Main(string[] args)
         {
+            // The app's own storage (Personal folder: its local database) lies in the device's storage, beside its settings.
+            var storage = Environment.GetEnvironmentVariable("TID_DATA_DIR") ?? System.IO.Path.Combine(AppContext.BaseDirectory, "device-data");
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(storage, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", storage);
             SynchronizationContext.SetSynchronizationContext(Loop);
             echo = Console.IsInputRedirected;
             new Thread(ReadInput) { IsBackground = true }.Start();

@@ -41,7 +41,7 @@ namespace ThinkIterateDeliver.Tests.Core
         {
             await AppHarness.SignIn("vera@acme.example", "Vera123!");
             var activity = AppHarness.Load<UserActivityViewModel>();
-            await AppHarness.Until(() => activity.UsersActivityInfo != null);
+            await AppHarness.Until(() => activity.UsersActivityInfo != null && activity.UserActivityByDate != null);
             return activity;
         }
 

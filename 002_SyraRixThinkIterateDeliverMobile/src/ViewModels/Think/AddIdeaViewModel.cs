@@ -1018,7 +1018,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                             Id = IdeaDetail.Id,
                         });
 
-                        var idea = await _challengeIdeaService.GetItemAsync(IdeaDetail.Id, ChallengePhases.Learn);
+                        var idea = await _challengeIdeaService.GetItemAsync(IdeaDetail.Id, ChallengePhases.Ideate);
 
                         idea.TemplateAnswers = IdeaTemplateMetrix;
                         await _challengeIdeaService.UpdateItemAsync(idea);
