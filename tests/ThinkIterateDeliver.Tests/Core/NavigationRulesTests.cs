@@ -16,8 +16,11 @@ using Xunit;
 namespace ThinkIterateDeliver.Tests.Core
 {
     // The e-mail/push link parsers and the sorted inserts that the lists and link jobs rest on.
-    public class NavigationRulesTests
+    public class NavigationRulesTests : IDisposable
     {
+        // A registered target would be opened by the next main screen that starts.
+        public void Dispose() => PushNotificationUrlParser.ParseAndRegisterUrl(null);
+
         const string Challenge = "2b9c2f64-5a3e-4d8e-9a41-1c1d7f0a0001";
 
         static async Task<PushNavigationAddressBase> ParseMailLink(string url)
