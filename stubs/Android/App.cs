@@ -23,7 +23,7 @@ namespace Android.App
         public static Action<Activity> FinishHandler { get; set; }
         public static Action<Activity> FinishAffinityHandler { get; set; }
         public static Action<Activity, string[], int> RequestPermissionsHandler { get; set; }
-        // The file the next media or file pick is answered with (the host's `pick PATH`); null: the user cancels the picker.
+        // The file the next media or file pick is answered with, or the next recording takes in (the host's `pick PATH`); null: the user cancels the picker.
         public static string PendingPick { get; set; }
         public static readonly List<(Context From, Intent Intent, int? RequestCode)> StartRequests = new List<(Context, Intent, int?)>();
         public static readonly List<Activity> FinishRequests = new List<Activity>();

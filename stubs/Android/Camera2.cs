@@ -1,4 +1,4 @@
-// Stand-in for the Android host's camera (Android.Hardware.Camera2): one back camera is listed, but it never opens; requests keep what is set on them.
+// Stand-in for the Android host's camera (Android.Hardware.Camera2): one back camera, opened at once; requests and sessions keep what is set on them (what it films is the host's given file, see MediaRecorder).
 using System;
 using System.Collections.Generic;
 using Android.OS;
@@ -36,8 +36,23 @@ namespace Android.Hardware.Camera2
         internal static readonly CameraManager Instance = new CameraManager();
         public string[] GetCameraIdList() => new[] { "0" };
         public CameraCharacteristics GetCameraCharacteristics(string cameraId) => new CameraCharacteristics();
-        // There is no camera hardware: the device never opens and the callback is not called.
-        public void OpenCamera(string cameraId, CameraDevice.StateCallback callback, Handler handler) { }
+        public void OpenCamera(string cameraId, CameraDevice.StateCallback callback, Handler handler) => callback.OnOpened(new HostCamera(cameraId));
+    }
+
+    sealed class HostCamera : CameraDevice
+    {
+        internal HostCamera(string id) { Id = id; }
+        public override string Id { get; }
+        public override void Close() { }
+        public override CaptureRequest.Builder CreateCaptureRequest(CameraTemplate templateType) => new CaptureRequest.Builder();
+        public override void CreateCaptureSession(IList<Surface> outputs, CameraCaptureSession.StateCallback callback, Handler handler) => callback.OnConfigured(new Session());
+
+        sealed class Session : CameraCaptureSession
+        {
+            public override int SetRepeatingRequest(CaptureRequest request, CaptureCallback listener, Handler handler) => 0;
+            public override void StopRepeating() { }
+            public override void Close() { }
+        }
     }
 
     public abstract class CameraDevice : Java.Lang.Object

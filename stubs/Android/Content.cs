@@ -249,7 +249,7 @@ namespace Android.Content
         }
 
         public override string ToString() =>
-            "Intent { " + string.Join(" ", new[] { Action == null ? null : "act=" + Action, Data == null ? null : "dat=" + Data, ComponentType == null ? null : "cmp=" + ComponentType.FullName, Extras == null ? null : "extras=" + Extras }.Where(s => s != null)) + " }";
+            "Intent { " + string.Join(" ", new[] { Action == null ? null : "act=" + Action, Data == null ? null : "dat=" + Data, Type == null ? null : "typ=" + Type, ComponentType == null ? null : "cmp=" + ComponentType.FullName, Extras == null ? null : "extras=" + Extras }.Where(s => s != null)) + " }";
     }
 
     public class ContentResolver : Java.Lang.Object

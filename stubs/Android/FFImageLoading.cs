@@ -142,7 +142,12 @@ namespace FFImageLoading
             return work;
         }
 
-        public static Task<IScheduledWork> IntoAsync(this TaskParameter parameters, ImageView imageView) => Task.FromResult(Into(parameters, imageView));
+        // Loads after the caller has gone on (on the host's main loop), as the library's loading does.
+        public static async Task<IScheduledWork> IntoAsync(this TaskParameter parameters, ImageView imageView)
+        {
+            await Task.Yield();
+            return Into(parameters, imageView);
+        }
 
         static LoadingResult Put(TaskParameter p, ImageView view, ImageInformation info)
         {

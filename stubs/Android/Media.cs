@@ -1,4 +1,4 @@
-// Stand-in for the Android host's media layer (Android.Media): players and recorders keep their settings and state; nothing is played or recorded.
+// Stand-in for the Android host's media layer (Android.Media): players and recorders keep their settings and state; nothing is played, and a recorder records the file the host was given.
 using System;
 using System.IO;
 using Android.Content;
@@ -63,7 +63,8 @@ namespace Android.Media
         public void Release() => Reset();
     }
 
-    // Keeps its settings; Start/Stop write an empty output file so the app finds what it asked for.
+    // Keeps its settings. What the microphone or camera takes in is the file the host was given (`pick PATH`, taken once):
+    // Start copies it to the output file the app set (with none given, the output file is empty).
     public class MediaRecorder : Java.Lang.Object
     {
         public AudioSource AudioSource { get; private set; }
@@ -98,7 +99,16 @@ namespace Android.Media
         public void SetOrientationHint(int degrees) => OrientationHint = degrees;
         public void SetMaxDuration(int maxDurationMs) { }
         public void Prepare() { if (OutputFile == null) throw new Java.Lang.IllegalStateException("No output file specified"); }
-        public void Start() { IsRecording = true; if (OutputFile != null && !File.Exists(OutputFile)) File.WriteAllBytes(OutputFile, new byte[0]); }
+        public void Start()
+        {
+            IsRecording = true;
+            if (OutputFile == null) return;
+            var heard = Android.App.ActivityHost.PendingPick;
+            Android.App.ActivityHost.PendingPick = null;
+            if (heard != null) File.Copy(heard, OutputFile, true);
+            else if (!File.Exists(OutputFile)) File.WriteAllBytes(OutputFile, new byte[0]);
+            Console.WriteLine($"[recorder] {(VideoSource == VideoSource.Default ? "audio" : "video")} from {heard ?? "nothing"} to {OutputFile}");
+        }
         public void Stop() { if (!IsRecording) throw new Java.Lang.IllegalStateException("stop called in an invalid state"); IsRecording = false; }
         public void Reset() => IsRecording = false;
         public void Release() => IsRecording = false;

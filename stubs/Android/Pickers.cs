@@ -20,6 +20,13 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid
         public static Task<FileResult> PickAsync(PickOptions options = null) => Pickers.Answer("pick file", options?.PickerTitle);
     }
 
+    // Xamarin.Essentials' netstandard FileResult cannot read its file (that is platform code): this one opens the picked file.
+    public class FileResult : Xamarin.Essentials.FileResult
+    {
+        public FileResult(string fullPath, string contentType) : base(fullPath, contentType) { }
+        public new Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(FullPath));
+    }
+
     static class Pickers
     {
         // Each pick takes the pending file once.

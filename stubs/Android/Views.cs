@@ -236,6 +236,7 @@ namespace Android.Views
         public virtual void SetOnKeyListener(IOnKeyListener l) => onKeyListener = l;
         public virtual IOnFocusChangeListener OnFocusChangeListener { get => onFocusChangeListener; set => onFocusChangeListener = value; }
         public bool HasOnClickListeners => onClickListener != null;
+        public bool HasOnTouchListeners => onTouchListener != null;
 
         // Calls the click listener (the Click event); true when there was one.
         public virtual bool PerformClick()
@@ -595,9 +596,9 @@ namespace Android.Views
         public TextureView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public TextureView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
         protected TextureView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        // There is no GPU surface: it never becomes available.
-        public bool IsAvailable => false;
-        public SurfaceTexture SurfaceTexture => null;
+        // The host's screen gives it a surface at once.
+        public bool IsAvailable => true;
+        public SurfaceTexture SurfaceTexture { get; } = new SurfaceTexture(0);
         public ISurfaceTextureListener SurfaceTextureListener { get; set; }
         public Matrix Transform { get; private set; }
         public void SetTransform(Matrix transform) => Transform = transform;

@@ -27,14 +27,16 @@ namespace AndroidHost
         public override void OperationStarted() => Interlocked.Increment(ref operations);
         public override void OperationCompleted() => Interlocked.Decrement(ref operations);
 
-        // Runs posted work until no handler is running and nothing has arrived for quietMs, or until maxMs.
-        public void RunUntilIdle(int quietMs = 300, int maxMs = 30000)
+        // Runs posted work until no handler is running and nothing has arrived for quietMs, or until maxMs. A handler that
+        // awaits what no work will bring soon (a screen's result, given when that screen closes) holds it only for waitMs of quiet.
+        public void RunUntilIdle(int quietMs = 300, int maxMs = 30000, int waitMs = 3000)
         {
             var started = Environment.TickCount64;
+            var quietSince = started;
             while (Environment.TickCount64 - started < maxMs)
             {
-                if (work.TryTake(out var action, quietMs)) Run(action);
-                else if (Volatile.Read(ref operations) <= 0) return;
+                if (work.TryTake(out var action, quietMs)) { Run(action); quietSince = Environment.TickCount64; }
+                else if (Volatile.Read(ref operations) <= 0 || Environment.TickCount64 - quietSince >= waitMs) return;
             }
         }
 

@@ -30,10 +30,6 @@ namespace AndroidHost
 
         public static int Main(string[] args)
         {
-            // The app's own storage (Personal folder: its local database) lies in the device's storage, beside its settings.
-            var storage = Environment.GetEnvironmentVariable("TID_DATA_DIR") ?? System.IO.Path.Combine(AppContext.BaseDirectory, "device-data");
-            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(storage, "Documents"));
-            Environment.SetEnvironmentVariable("HOME", storage);
             SynchronizationContext.SetSynchronizationContext(Loop);
             echo = Console.IsInputRedirected;
             new Thread(ReadInput) { IsBackground = true }.Start();
@@ -172,7 +168,11 @@ namespace AndroidHost
                     if (target == null) Console.WriteLine($"[host] no view {string.Join(' ', words.Skip(1))}");
                     else if (target is AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout pull) pull.PerformRefresh();
                     else if (FirstLink(target) is Android.Text.Style.ClickableSpan link) link.OnClick(target);
-                    else target.PerformClick();
+                    else if (!target.HasOnClickListeners && target.HasOnTouchListeners) // a touch listener takes the tap as a press and a release
+                        foreach (var action in new[] { MotionEventActions.Down, MotionEventActions.Up }) target.DispatchTouchEvent(MotionEvent.Obtain(0, 0, action, 0, 0, 0));
+                    else if (!target.PerformClick() && !(target is ViewGroup tapped // the touch lands on the topmost child that takes clicks
+                        && Walk(tapped, 0).Select(v => v.Item1).LastOrDefault(v => v != tapped && v.HasOnClickListeners)?.PerformClick() == true))
+                        for (var up = target.Parent as View; up != null && !up.PerformClick(); up = up.Parent as View) { } // else on the nearest parent that does
                     break;
                 case "type" when words.Length >= 2:
                     var typed = words.Length == 3 ? words[2] : string.Empty;
@@ -180,7 +180,9 @@ namespace AndroidHost
                     // "type GROUP N TEXT": into the Nth text field of a group (fields the code adds without an id)
                     if (typedInto is ViewGroup typedGroup && typed.Split(' ', 2) is [var typedAt, var typedRest] && int.TryParse(typedAt, out var typedIndex))
                         (typedInto, typed) = (Walk(typedGroup, 0).Select(v => v.Item1).OfType<EditText>().ElementAtOrDefault(typedIndex), typedRest);
-                    if (typedInto is TextView text) text.Text = typed;
+                    if (typedInto is EditText { EditableText: { } typedOn } && typed.Length > typedOn.Length() && typed.StartsWith(typedOn.ToString()))
+                        foreach (var key in typed.Substring(typedOn.Length())) typedOn.Append(key); // typed on at the end, key by key: the text's spans stay
+                    else if (typedInto is TextView text) text.Text = typed;
                     else Console.WriteLine($"[host] no text view {words[1]}");
                     break;
                 case "enter" when words.Length >= 2:
@@ -220,7 +222,7 @@ namespace AndroidHost
                     top?.PerformBackPressed();
                     break;
                 default:
-                    Console.WriteLine("[host] commands: show | tap ID [N] (item N of a list, else the Nth view ID) | hold ID [N] (long press) | scroll LIST | type ID TEXT (type GROUP N TEXT: its Nth text field) | enter ID | range ID FROM TO | swipe PAGER | submit WEBVIEW NAME=VALUE&... | pick PATH (the next photo/file pick) | link URL | back | quit");
+                    Console.WriteLine("[host] commands: show | tap ID [N] (item N of a list, else the Nth view ID) | hold ID [N] (long press) | scroll LIST | type ID TEXT (type GROUP N TEXT: its Nth text field) | enter ID | range ID FROM TO | swipe PAGER | submit WEBVIEW NAME=VALUE&... | pick PATH (the next photo/file pick or recording) | link URL | back | quit");
                     break;
             }
         }
@@ -341,6 +343,7 @@ namespace AndroidHost
                     _ => Enumerable.Empty<float>(),
                 })),
                 FFImageLoading.Cross.MvxCachedImageView i when i.ImagePath?.Contains("://") == true || i.ImagePath?.StartsWith('/') == true => $"  image: {i.ImagePath}",
+                FFImageLoading.Cross.MvxCachedImageView { LoadedBitmap: not null } i => $"  image: {i.LoadedBitmap.Width}x{i.LoadedBitmap.Height} picture from {(i.ImagePath?.StartsWith("data:") == true ? "its data" : i.ImagePath)}",
                 AndroidX.ViewPager.Widget.ViewPager p => $"  page={p.CurrentItem}",
                 Android.Webkit.WebView w => Quote(w.Url),
                 _ => string.Empty,

@@ -60,7 +60,7 @@ namespace Backend
     {
         public Guid Id, ChallengeId, CreatedBy; public string Kind = "Idea", Title, Description, CoverUrl, OriginalCoverUrl;
         public DateTime CreatedDate; public short Status = 1; public bool IsPinned, Deleted; public int RowVersion = 1;
-        public List<FileRef> Attachments = new(); public JArray TemplateAnswers = new();
+        public List<FileRef> Attachments = new(); public JArray TemplateAnswers = new(); public List<Guid> LinkedIdeaIds = new();
     }
 
     public class Comment { public Guid Id, EntityId, CreatedBy; public Guid? ParentId; public string Kind = "Idea", Message; public DateTime CreatedDate; public bool Deleted; }

@@ -278,7 +278,7 @@ namespace Backend
             json["ChallengeCreatedBy"] = ch?.CreatedBy ?? Guid.Empty;
             json["ChallengeIsClosed"] = ch?.IsClosed ?? false;
             json["HasFeedback"] = false;
-            json["LinkedIdeaIds"] = new JArray();
+            json["LinkedIdeaIds"] = new JArray(p.LinkedIdeaIds.Where(id => Store.PostById(id) != null));
             json["TemplateAnswers"] = new JArray(p.TemplateAnswers.OfType<JObject>().Select(a =>
             {
                 var answer = (JObject)a.DeepClone();

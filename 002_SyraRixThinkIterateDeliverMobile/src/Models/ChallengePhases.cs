@@ -15,6 +15,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
         Ideation = Ideate,
         Think = Ideate,
         // names 003 uses
-        ideate = Ideate, learn = Learn, vote = Vote, AddIdeas = 100, Challenge, Closed, Ideahub, InnovationIdeation, Iterate, Open, PreDeliver, SeedingIdeation, Spark, Stage4, UnderReview, UnderThink, openInnovation
+        ideate = Ideate, learn = Learn, vote = Vote, AddIdeas = 100, Challenge, Closed, Ideahub, InnovationIdeation = Ideate, Iterate = 105, Open, PreDeliver, SeedingIdeation = Learn, Spark = 109, Stage4, UnderReview, UnderThink, openInnovation
     }
 }

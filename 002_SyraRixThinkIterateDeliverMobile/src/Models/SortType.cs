@@ -6,6 +6,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
         Popular,
         LastActivity = Recent,
         // names 003 uses
-        Ascendant = 2, Descendant
+        Ascendant = Popular, Descendant = Recent
     }
 }

@@ -247,7 +247,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
             {
                 Java.Lang.Thread.Sleep(500);
                 isFirstTime = false;
-                timer.Abort();
                 ResetProgress();
                 StopRecordingProcess();
             }

@@ -75,6 +75,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
             catch (Exception exception)
             {
                 Logger.LogError(exception.ToString());
+                DeleteAttachment(attachment);
                 setProgress(0);
                 filePath = string.Empty;
             }

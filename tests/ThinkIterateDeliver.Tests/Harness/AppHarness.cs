@@ -43,8 +43,6 @@ namespace ThinkIterateDeliver.Tests.Harness
                 Environment.SetEnvironmentVariable("TID_DISCOVERY_URL", ServerUrl);
                 var data = Path.Combine(Path.GetTempPath(), "tid-tests-" + Guid.NewGuid().ToString("N"));
                 Environment.SetEnvironmentVariable("TID_DATA_DIR", data);
-                Directory.CreateDirectory(Path.Combine(data, "Documents"));
-                Environment.SetEnvironmentVariable("HOME", data);
                 UserDialogs.ReadAnswer = () => DialogAnswers.TryDequeue(out var answer) ? answer : string.Empty;
 
                 var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);

@@ -39,7 +39,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess.Handlers
                         break;
                 }
 
-                return await task;
+                return await (task ?? operation.ExecuteAsync()); // inserts and deletes go as they are
             }
             catch (MobileServiceInvalidOperationException ioe)
             {

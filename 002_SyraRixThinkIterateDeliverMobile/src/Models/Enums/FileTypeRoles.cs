@@ -5,6 +5,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         Cover,
         Attachment,
         // names 003 uses
-        Audio = 2, MainForm, Screenshot, Tiq
+        Audio = 2, MainForm, Screenshot = Attachment, Tiq = Cover
     }
 }

@@ -9,6 +9,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums
         MostRecent,
         MostPopular,
         // names 003 uses
-        Recent = 2
+        Recent = MostRecent
     }
 }

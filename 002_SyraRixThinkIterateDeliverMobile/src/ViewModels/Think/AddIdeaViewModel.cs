@@ -983,12 +983,12 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                     return;
                 }
 
-                _isSavePostTapped = true;
-
                 if (_currentUser == null || !IsPostEnabled)
                 {
                     return;
                 }
+
+                _isSavePostTapped = true;
 
                 _dialogService.ShowLoading(string.Empty);
                 if (IdeaDetail.IsFromDraftIdea)

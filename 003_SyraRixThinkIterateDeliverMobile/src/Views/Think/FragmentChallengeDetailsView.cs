@@ -516,7 +516,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
                 },
                 ViewModel.ChallengeItemDetails,
                 ViewModel,
-                challengeTabBar.ActivePhase == ChallengePhases.UnderThink ? (GenericChallengeItem)new IdeaExtendedDetails() { Status = IdeaStatuses.Drafted, ChallengeIdeaTemplates = ViewModel.IdeaTemplates } : new SuggestionDetails(),
+                challengeTabBar.ActivePhase == ChallengePhases.Ideate ? (GenericChallengeItem)new IdeaExtendedDetails() { Status = IdeaStatuses.Drafted, ChallengeIdeaTemplates = ViewModel.IdeaTemplates } : new SuggestionDetails(),
                 null, challengeTabBar.ActivePhase, null, "ChallengeDetilsViewModel");
 
             vCameraDialog.Visibility = ViewStates.Visible;
@@ -575,7 +575,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
                     ((GenericChallengeItem)ViewModel._publishedIdea).ParentChallenge,
                     ViewModel.ChallengeItemDetails, 
                     ViewModel,
-                    challengeTabBar.ActivePhase == ChallengePhases.UnderThink ? (GenericChallengeItem)new IdeaExtendedDetails(){Status = IdeaStatuses.Drafted, ChallengeIdeaTemplates = ViewModel.IdeaTemplates} : new SuggestionDetails(),
+                    challengeTabBar.ActivePhase == ChallengePhases.Ideate ? (GenericChallengeItem)new IdeaExtendedDetails(){Status = IdeaStatuses.Drafted, ChallengeIdeaTemplates = ViewModel.IdeaTemplates} : new SuggestionDetails(),
                     challengeTabBar.ActivePhase,
                     null,
                     "ChallengeDetilsViewModel");
