@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials' MediaPicker and FilePicker on the device (the package's netstandard build has no picker).
+// Stand-in for Xamarin.Essentials' MediaPicker and FilePicker on the device, and the FileResult they answer with (the package's netstandard build has no picker and cannot read a file).
 // The user picks the file the host was given beforehand (ActivityHost.PendingPick, the host's `pick PATH`); with none given, the user
 // cancels (null). The classes sit in the app's root namespace, so the app's calls bind to them before the package's own.
 using System;

@@ -371,6 +371,7 @@ namespace Android.Text
         {
             var sb = new StringBuilder();
             var s = text.ToString();
+            if (s.Length == 0) return string.Empty; // no paragraph in an empty text
             int start = 0;
             var paragraphs = option == ToHtmlOptions.ParagraphLinesIndividual ? s.Split('\n') : Regex.Split(s, "\n\n+");
             foreach (var para in paragraphs)

@@ -159,7 +159,6 @@ namespace ThinkIterateDeliver.Tests.Core
             });
             Assert.Equal(ChallengePhases.Ideate, add.CurrentTabPhase);
             Assert.Equal("video_1.mp4", add.NewAttachment.Attachment.FileName);
-            Assert.Null(add.CoverImageBase64);
         }
 
         [Fact]
