@@ -267,7 +267,7 @@ namespace Backend
             var json = new JObject
             {
                 ["Id"] = p.Id, ["Title"] = p.Title, ["Description"] = p.Description, ["CreatedDate"] = p.CreatedDate, ["IsPinned"] = p.IsPinned,
-                ["CommentsCount"] = Store.CommentsOf(p.Id).Count(), ["LikesCount"] = opinions["LikesCount"], ["DislikesCount"] = opinions["DislikesCount"],
+                ["CommentsCount"] = Store.CommentsOf(p.Id).Count(x => x.ParentId == null), ["LikesCount"] = opinions["LikesCount"], ["DislikesCount"] = opinions["DislikesCount"],
                 ["CreatorDetails"] = Store.Profile(Store.UserById(p.CreatedBy)), ["CoverUrl"] = p.CoverUrl, ["OriginalCoverUrl"] = p.OriginalCoverUrl,
                 ["Attachments"] = new JArray(p.Attachments.Select(a => new JObject { ["id"] = a.Id.ToString(), ["size"] = a.Size, ["fileName"] = a.FileName, ["url"] = a.Url })),
                 ["ChallengeId"] = p.ChallengeId, ["RowVersion"] = Store.Version(p.RowVersion), ["UserOpinion"] = opinions
