@@ -109,7 +109,9 @@ namespace ThinkIterateDeliver.Tests.Core
         {
             var details = await OpenChallenge(GreenerOffices);
             Assert.Equal(("Greener offices", ChallengePhases.Ideate), (details.ChallengeHeader.Name, details.CurrentTabPhase));
-            Assert.Contains(details.ChallengeItemDetails, c => c.ChallengeItem.Title == "Plants on every floor");
+            string newest; // other tests add ideas to this challenge, so its seeded ones may lie past the first page
+            lock (Backend.Store.Gate) newest = Backend.Store.Ideas(new Guid(GreenerOffices)).OrderByDescending(i => i.CreatedDate).First().Title;
+            Assert.Contains(details.ChallengeItemDetails, c => c.ChallengeItem.Title == newest);
             Assert.True(details.IsAddPostButtonHidden && details.CanJoinToChat && !details.CanJoinToChallenge);
 
             await Reloaded(details, () => details.ApplyFilter.Execute(SortType.Ascendant));

@@ -83,7 +83,9 @@ namespace ThinkIterateDeliver.Tests.Harness
             var deadline = DateTime.UtcNow.AddSeconds(seconds);
             while (DateTime.UtcNow < deadline)
             {
-                var value = probe();
+                T value = null;
+                try { value = probe(); }
+                catch (InvalidOperationException) { } // the app changed a list while it was read: look again
                 if (value != null) return value;
                 await Task.Delay(50);
             }
