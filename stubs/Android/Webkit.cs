@@ -1,4 +1,4 @@
-// Stand-in for the Android host's web view (Android.Webkit): nothing is fetched or rendered; a load remembers the URL and tells the clients it started and finished; PostUrl really posts.
+// Stand-in for the Android host's web view (Android.Webkit): nothing is rendered; a load remembers the URL and tells the clients it started and finished; an http(s) page is really fetched (LoadUrl) or posted to (PostUrl).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -102,7 +102,12 @@ namespace Android.Webkit
         public void SetWebChromeClient(WebChromeClient client) => WebChromeClient = client;
         public void SetInitialScale(int scaleInPercent) => InitialScale = scaleInPercent;
 
-        public virtual void LoadUrl(string url) { Data = null; Load(url); }
+        public virtual void LoadUrl(string url)
+        {
+            Data = null;
+            if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) Fetch(url, http => http.GetAsync(url));
+            else Load(url);
+        }
         public virtual void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders) => LoadUrl(url);
         public virtual void LoadData(string data, string mimeType, string encoding) { Load("data:" + mimeType); Data = data; }
         public virtual void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) { Load(baseUrl ?? "about:blank"); Data = data; }
@@ -117,13 +122,22 @@ namespace Android.Webkit
             WebViewClient?.OnPageFinished(this, url);
         }
 
-        // Posts a form body (application/x-www-form-urlencoded) to an http(s) URL; a redirect answer is followed as a navigation, else the URL loads with the answer as its Data.
+        // Posts a form body (application/x-www-form-urlencoded) to an http(s) URL.
         public virtual void PostUrl(string url, byte[] postData)
         {
-            using var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { AllowAutoRedirect = false });
             var content = new System.Net.Http.ByteArrayContent(postData ?? Array.Empty<byte>());
             content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
-            using var answer = http.PostAsync(url, content).GetAwaiter().GetResult();
+            Fetch(url, http => http.PostAsync(url, content));
+        }
+
+        // A redirect answer is followed as a navigation, else the URL loads with the answer as its Data; a page that can't be reached loads empty.
+        void Fetch(string url, Func<System.Net.Http.HttpClient, System.Threading.Tasks.Task<System.Net.Http.HttpResponseMessage>> send)
+        {
+            using var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { AllowAutoRedirect = false });
+            System.Net.Http.HttpResponseMessage sent;
+            try { sent = send(http).GetAwaiter().GetResult(); }
+            catch (System.Net.Http.HttpRequestException) { Load(url); return; }
+            using var answer = sent;
             var location = answer.Headers.Location;
             if ((int)answer.StatusCode / 100 == 3 && location != null) Navigate(location.IsAbsoluteUri ? location.OriginalString : new System.Uri(new System.Uri(url), location).AbsoluteUri);
             else { Load(url); Data = answer.Content.ReadAsStringAsync().GetAwaiter().GetResult(); }

@@ -166,6 +166,7 @@ namespace AndroidHost
                             : target is ViewGroup list && VisibleViews(top).Count(v => Name(v.View) == words[1]) == 1 ? list.GetChildAt(n)
                             : VisibleViews(top).Select(v => v.View).Where(v => Name(v) == words[1]).ElementAtOrDefault(n);
                     if (target == null) Console.WriteLine($"[host] no view {string.Join(' ', words.Skip(1))}");
+                    else if (!target.Enabled) Console.WriteLine($"[host] {words[1]} is disabled"); // a finger on a disabled view clicks nothing
                     else if (target is AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout pull) pull.PerformRefresh();
                     else if (FirstLink(target) is Android.Text.Style.ClickableSpan link) link.OnClick(target);
                     else if (!target.HasOnClickListeners && target.HasOnTouchListeners) // a touch listener takes the tap as a press and a release
@@ -204,7 +205,8 @@ namespace AndroidHost
                     break;
                 case "hold" when words.Length >= 2:
                     var held = words.Length == 3 && int.TryParse(words[2], out var k) ? VisibleViews(top).Select(v => v.View).Where(v => Name(v) == words[1]).ElementAtOrDefault(k) : Find(top, words[1]);
-                    if (held == null || !held.PerformLongClick()) Console.WriteLine($"[host] nothing to hold at {string.Join(' ', words.Skip(1))}");
+                    if (held?.Enabled == false) Console.WriteLine($"[host] {words[1]} is disabled");
+                    else if (held == null || !held.PerformLongClick()) Console.WriteLine($"[host] nothing to hold at {string.Join(' ', words.Skip(1))}");
                     break;
                 case "pick" when words.Length >= 2:
                     var picked = System.IO.Path.GetFullPath(string.Join(' ', words.Skip(1)));

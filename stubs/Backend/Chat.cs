@@ -177,7 +177,7 @@ namespace Backend
 
         // The hub serializes with System.Text.Json: hand it the JSON text as an element.
         public static JsonElement ForHub(JObject json) =>
-            JsonDocument.Parse(json.ToString(Newtonsoft.Json.Formatting.None).Replace(Web.Base, BaseUrl)).RootElement.Clone();
+            JsonDocument.Parse(Web.Resolve(json.ToString(Newtonsoft.Json.Formatting.None), BaseUrl)).RootElement.Clone();
 
         // The base URL the hub's callers use, taken from their requests.
         public static string BaseUrl = "";

@@ -1,4 +1,5 @@
-// Part of the plain stand-in of the platform's servers: starts Kestrel on 127.0.0.1:5080 (or --urls), loads the seed (--seed PATH) and maps each domain's routes.
+// Part of the plain stand-in of the platform's servers: starts Kestrel on 127.0.0.1:5080 (or --urls) and, for its files, https on
+// 127.0.0.1:5081 (or --https-port), loads the seed (--seed PATH) and maps each domain's routes.
 using System;
 using System.IO;
 using Microsoft.AspNetCore.Builder;
@@ -21,7 +22,10 @@ namespace Backend
             var builder = WebApplication.CreateBuilder(args);
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
             builder.Services.AddSignalR();
-            if (string.IsNullOrEmpty(builder.Configuration["urls"])) builder.WebHost.UseUrls("http://127.0.0.1:5080");
+            var urls = string.IsNullOrEmpty(builder.Configuration["urls"]) ? "http://127.0.0.1:5080" : builder.Configuration["urls"];
+            Web.FilesUrl = "https://127.0.0.1:" + (builder.Configuration["https-port"] ?? "5081");
+            builder.WebHost.UseUrls(urls + ";" + Web.FilesUrl);
+            builder.WebHost.ConfigureKestrel(kestrel => kestrel.ConfigureHttpsDefaults(https => https.ServerCertificate = Https.Certificate()));
             var app = builder.Build();
 
             app.Use(async (http, next) =>
@@ -49,7 +53,7 @@ namespace Backend
                 return System.Threading.Tasks.Task.CompletedTask;
             });
 
-            Console.Error.WriteLine($"[backend] seed {seed}; listening on {string.Join(", ", builder.Configuration["urls"] ?? "http://127.0.0.1:5080")}");
+            Console.Error.WriteLine($"[backend] seed {seed}; listening on {urls}, files on {Web.FilesUrl}");
             app.Run();
         }
     }

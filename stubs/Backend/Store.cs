@@ -207,6 +207,7 @@ namespace Backend
             + 2 * Data.Comments.Count(c => c.CreatedBy == u.Id && !c.Deleted) + Data.Votes.Where(v => v.UserId == u.Id).Select(v => v.IdeaId).Distinct().Count()
             + 3 * LikesReceived(u.Id);
 
-        public static short Level(int score) => (short)Math.Max(1, Data.Settings.ScoreLevels.Count(l => score >= l));
+        // Levels count from 0 (Beginner) to 3 (Pro), as the app's UserLevel does and as its achievements screen reads the thresholds.
+        public static short Level(int score) => (short)Math.Clamp(Data.Settings.ScoreLevels.Count(l => score >= l) - 1, 0, 3);
     }
 }

@@ -48,8 +48,12 @@ namespace Backend
             return null;
         }
 
-        // Stored URLs of this server's own files start with "{base}"; each answer puts the base URL the caller used in its place.
+        // Stored URLs of this server's own files start with "{base}"; each answer puts the base URL the caller used in its place,
+        // and for the files (under /files/) the https address they are served on.
         public const string Base = "{base}";
+        public static string FilesUrl = "";
+
+        public static string Resolve(string text, string baseUrl) => text.Replace(Base + "/files/", FilesUrl + "/files/").Replace(Base, baseUrl);
 
         public static IResult Json(object value, int status = 200) =>
             new JsonText(value is JToken token ? token.ToString(Formatting.None) : JsonConvert.SerializeObject(value, JsonSettings), status);
@@ -64,7 +68,7 @@ namespace Backend
             {
                 http.Response.StatusCode = _status;
                 http.Response.ContentType = "application/json; charset=utf-8";
-                return http.Response.WriteAsync(_text.Replace(Base, BaseUrl(http)));
+                return http.Response.WriteAsync(Resolve(_text, BaseUrl(http)));
             }
         }
 

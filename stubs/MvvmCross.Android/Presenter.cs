@@ -56,7 +56,7 @@ namespace MvvmCross.Platforms.Android.Presenters
     /// Finds the view for a view model among the activity and fragment classes of the view assemblies (an MvxActivity / MvxFragment whose
     /// view model type is the request's, see MvxViewModelTypeFinder). An activity is started through Context.StartActivity (so through
     /// Android.App.ActivityHost) with an intent naming its class; the view model goes with it (MvxAndroidViewModelHandOff). A fragment is shown
-    /// in its host activity, which is started first when no live one hosts that view model; the transaction then runs when the host is created.
+    /// in its host activity when that is the top one, else a host activity is started first; the transaction then runs when the host is created.
     /// Work runs through the main-thread dispatcher.
     /// </summary>
     public class MvxAndroidViewPresenter : IMvxViewPresenter
@@ -212,9 +212,8 @@ namespace MvvmCross.Platforms.Android.Presenters
         {
             var attribute = fragmentType.GetCustomAttributes<MvxFragmentPresentationAttribute>(true).FirstOrDefault() ?? new MvxFragmentPresentationAttribute();
             var hostViewModelType = attribute.ActivityHostViewModelType;
-            var host = hostViewModelType == null
-                ? TopMvxActivity
-                : LiveActivities.LastOrDefault(a => Hosts(a, hostViewModelType));
+            var top = TopMvxActivity;
+            var host = hostViewModelType == null || top != null && Hosts(top, hostViewModelType) ? top : null;
             if (host != null)
             {
                 host.RunWhenReady(() => ShowFragmentIn(host, fragmentType, viewModel, attribute));

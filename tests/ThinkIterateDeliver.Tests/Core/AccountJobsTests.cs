@@ -179,6 +179,23 @@ namespace ThinkIterateDeliver.Tests.Core
         }
 
         [Fact]
+        public async Task Single_sign_on_logout_ends_on_the_apps_address_without_leaving_the_page_by_hand()
+        {
+            await Organizations("dana@northwind.example");
+            var (login, page) = await OpenSignInPage("northwind", "dana@northwind.example");
+            Submit(page, "Dana123!");
+            Assert.True((await login).Success);
+
+            var started = ActivityHost.StartRequests.Count;
+            var logout = new ExternalLoginService(Mvx.IoCProvider.Resolve<IHybridFlowClient>()).Logout(new Activity());
+            var intent = await AppHarness.Until(() => ActivityHost.StartRequests.Skip(started).Select(r => r.Intent).FirstOrDefault(i => i.ComponentType == typeof(AuthWebViewActivity)));
+            var endSession = new AuthWebViewActivity { Intent = intent };
+            endSession.PerformCreate(null);
+            await logout.WaitAsync(TimeSpan.FromSeconds(20));
+            Assert.Contains(endSession, ActivityHost.FinishRequests);
+        }
+
+        [Fact]
         public async Task Leaving_the_sign_in_page_after_a_wrong_password_fails_the_login()
         {
             await Organizations("dana@northwind.example");

@@ -190,6 +190,8 @@ namespace ThinkIterateDeliver.Tests.Core
             Assert.Equal("Bob: " + text, cell.LastMessage);
             Assert.True(cell.IsAnyUnread);
             await AppHarness.Until(() => { lock (badge) return badge.LastOrDefault(); });
+            var settings = Mvx.IoCProvider.Resolve<ISettings>(); // kept for the Chat tab's badge at the next start
+            Assert.True(settings.ShouldShowUnreadMessageBadge);
 
             var chat = await OpenChat(chats, Greener);
             Assert.True(chat.PreperedMessages.Last().IsUnread);
@@ -207,6 +209,7 @@ namespace ThinkIterateDeliver.Tests.Core
                     m.ChallengeId == ch.Id && !m.IsAnnouncement && m.CreatedBy != alice
                     && m.CreatedDate > (Backend.Store.Data.ChatReads.FirstOrDefault(r => r.ChallengeId == ch.Id && r.UserId == alice)?.Upto ?? DateTime.MinValue)));
             lock (badge) Assert.Equal(anyUnread, badge.Last());
+            Assert.Equal(anyUnread, settings.ShouldShowUnreadMessageBadge);
 
             chats.RefreshChatsCommand.Execute(null);
             await AppHarness.Until(() => chats.Chats.FirstOrDefault(c => c.ChallengeTitle == Greener) is { IsAnyUnread: false });

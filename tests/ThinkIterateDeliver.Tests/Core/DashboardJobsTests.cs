@@ -1,15 +1,19 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using Android.Text;
 using MvvmCross;
 using MvvmCross.Binding.Bindings.Target;
 using MvvmCross.Binding.Bindings.Target.Construction;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums;
+using SyraRix.ThinkIterateDeliver.Mobile.Core.ValueConverters.Enums;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.TargetBindings;
+using SyraRix.ThinkIterateDeliver.Mobile.Droid.UIConverters;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Dashboard;
 using ThinkIterateDeliver.Tests.Harness;
 using Xunit;
@@ -67,6 +71,10 @@ namespace ThinkIterateDeliver.Tests.Core
             Assert.True(counts.ActiveChallengeCount > 0);
             Assert.Equal(counts.ActiveChallengeCount, counts.StagesInfo.Sum(s => s.ItemValue));
             Assert.Equal(counts.CountOfchallengeWithoutUserIdeas, dashboard.CountOfchallengeWithoutUserIdeas);
+            // the sentence beside that count, as the dashboard fragment binds it
+            var sentence = new PersonalAnalyticsCountToSpannableStringConverter().Convert(counts.CountOfchallengeWithoutUserIdeas, typeof(SpannableString),
+                DashboardAnalyticToAttributetTextType.YourChallenges, CultureInfo.InvariantCulture);
+            Assert.EndsWith("Ideate stage" + (counts.CountOfchallengeWithoutUserIdeas > 1 ? " are " : " is ") + "waiting for your ideas!", sentence.ToString());
             Assert.Equal(new[] { 1, 2, 3 }, dashboard.TopContributors.Select(c => c.PlaceInTopContributorTable));
             Assert.Same(dashboard.TopContributors[0], dashboard.GoldContributor);
         }

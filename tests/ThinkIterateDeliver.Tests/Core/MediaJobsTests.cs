@@ -3,8 +3,12 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using Android.App;
+using Android.Widget;
+using FFImageLoading.Cross;
 using MvvmCross;
 using MvvmCross.Navigation;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Plugin.Messenger;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Messages;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Misc.NavigationParameters;
@@ -18,6 +22,7 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.NativeServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid;
+using SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters;
 using SyraRix.ThinkIterateDeliver.Mobile.Droid.Helpers;
 using ThinkIterateDeliver.Tests.Harness;
 using Xunit;
@@ -83,7 +88,15 @@ namespace ThinkIterateDeliver.Tests.Core
             Assert.Empty(add.AttachmentItemViewModels);
 
             var idea = await Post(details, add, i => !string.IsNullOrEmpty(i.CoverUrl));
+            Assert.StartsWith("https://", idea.CoverUrl);
             Assert.Equal(photo, await Download(idea.CoverUrl));
+
+            // reloaded, the challenge's idea cell loads the cover from the server's address
+            var reloaded = await OpenChallenge();
+            var adapter = new MvxChallengesAdapter(new MvxAndroidBindingContext(ActivityHost.CurrentApplication, null)) { ItemsSource = reloaded.ChallengeItemDetails };
+            var cell = adapter.OnCreateViewHolder(new FrameLayout(ActivityHost.CurrentApplication), 0);
+            adapter.OnBindViewHolder(cell, reloaded.ChallengeItemDetails.ToList().FindIndex(c => c.ChallengeItem.Id == idea.Id));
+            Assert.Equal(idea.CoverUrl, cell.ItemView.FindViewById<MvxCachedImageView>(Resource.Id.imgCover).ImagePath);
         }
 
         [Fact]
@@ -188,7 +201,7 @@ namespace ThinkIterateDeliver.Tests.Core
         public async Task An_attachment_the_server_no_longer_has_is_not_kept_on_the_device()
         {
             await AppHarness.SignIn("alice@acme.example", "Alice123!");
-            var missing = new Attachment { Id = Guid.NewGuid().ToString(), FileName = "gone.pdf", Url = $"{AppHarness.ServerUrl}/files/{Guid.NewGuid()}/gone.pdf" };
+            var missing = new Attachment { Id = Guid.NewGuid().ToString(), FileName = "gone.pdf", Url = $"{Backend.Web.FilesUrl}/files/{Guid.NewGuid()}/gone.pdf" };
             var cell = AttachmentCellViewModel.Create(missing);
             await cell.DownloadAttachment();
             Assert.True(cell.ShouldDownloadAttachment);

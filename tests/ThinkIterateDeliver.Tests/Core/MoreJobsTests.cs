@@ -9,6 +9,7 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Implementation;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Interfaces;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Billing;
+using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.NativeServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Security;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels;
@@ -47,7 +48,7 @@ namespace ThinkIterateDeliver.Tests.Core
             var alice = ServerUser("alice@acme.example");
             Assert.Equal($"{alice.FirstName} {alice.LastName}", more.Fullname);
             Assert.Equal(alice.JobTitle, more.JobTitle);
-            Assert.Equal(alice.ProfileImageUrl.Replace(Backend.Web.Base, AppHarness.ServerUrl), more.Avatar);
+            Assert.Equal(Backend.Web.Resolve(alice.ProfileImageUrl, AppHarness.ServerUrl), more.Avatar);
 
             string mailFrom = null;
             more.OnOpenHelp = email => mailFrom = email;
@@ -66,6 +67,8 @@ namespace ThinkIterateDeliver.Tests.Core
                 Assert.Equal(Backend.Achievements.Earned(alice).Count(), achievements.AchievementsCount);
                 Assert.Equal($"All company: {Backend.Store.OrgUsers("acme").Count()} users", achievements.CompanyUsersCount);
             }
+            // the server's level (the profile card's) is the one the achievements screen reads off the score
+            Assert.Equal(achievements.LevelAchieved, ((UserLevel)achievements.CurrentUser.Level).ToString());
             var leaders = achievements.TopContributors.ToList();
             Assert.Equal(new[] { "1", "2", "3" }, leaders.Select(l => l.ContributorOrder));
             Assert.All(leaders, l => Assert.True(l.IsCupVisible));

@@ -56,12 +56,14 @@ namespace ThinkIterateDeliver.Tests.Harness
 
         static string StartServer()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            // two free ports: http, and https for the files
+            var listeners = new[] { new TcpListener(IPAddress.Loopback, 0), new TcpListener(IPAddress.Loopback, 0) };
+            foreach (var l in listeners) l.Start();
+            var ports = listeners.Select(l => ((IPEndPoint)l.LocalEndpoint).Port).ToArray();
+            foreach (var l in listeners) l.Stop();
+            var port = ports[0];
             var url = $"http://127.0.0.1:{port}";
-            new Thread(() => Backend.Program.Main(new[] { "--urls", url })) { IsBackground = true }.Start();
+            new Thread(() => Backend.Program.Main(new[] { "--urls", url, "--https-port", ports[1].ToString() })) { IsBackground = true }.Start();
             var deadline = DateTime.UtcNow.AddSeconds(30);
             while (DateTime.UtcNow < deadline)
             {

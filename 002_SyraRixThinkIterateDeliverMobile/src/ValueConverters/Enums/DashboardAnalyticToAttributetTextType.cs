@@ -8,7 +8,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ValueConverters.Enums
         OnHold,
         Urgent,
         IsPublic,
-        // names 003 uses
-        ideate = Ideate, learn = Learn, onHold = OnHold, urgent = Urgent, vote = Vote, AddSuggestion = 6, ChallengesAreIneed, CountChallengesAvailableToJoin, CountOfChallengesCreatedByUser, Discuss, InThisChallengesWithoutVote, NewIdeas, NewIdeasAvailable, YourChallenges, YourChallengesWithoutSuggestion, openInnovation
+        // names 003 uses, each the sentence of the count that it is bound to
+        ideate = Ideate, learn = Learn, onHold = OnHold, urgent = Urgent, vote = Vote, openInnovation = IsPublic + 1,
+        YourChallenges = Ideate, AddSuggestion = Ideate, YourChallengesWithoutSuggestion = Learn, Discuss = Learn, InThisChallengesWithoutVote = Vote,
+        NewIdeas = OnHold, NewIdeasAvailable = Urgent, CountOfChallengesCreatedByUser = Urgent, ChallengesAreIneed = openInnovation, CountChallengesAvailableToJoin = openInnovation
     }
 }

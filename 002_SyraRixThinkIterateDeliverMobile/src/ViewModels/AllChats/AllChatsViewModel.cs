@@ -1,7 +1,8 @@
 /*
  * The chat tab: the user's challenge chats with their last message and unread count, searchable and
  * paged. It loads each time it appears, follows new messages that the chat hub sends, tells the main
- * screen whether any chat is unread (AllChatsIsAnyUnreadInfoMessage), and opens a challenge chat.
+ * screen whether any chat is unread (AllChatsIsAnyUnreadInfoMessage, also kept in the settings for the
+ * Chat tab's badge at the next start), and opens a challenge chat.
  */
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
@@ -38,6 +39,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.AllChats
         private readonly IConnectivityService _connectivity;
         private readonly IDialogService _dialogService;
         private readonly IMvxMessenger _messenger;
+        private readonly ISettings _settings;
 
         private bool _hasMoreItems;
         private bool _isLoadingMore;
@@ -60,7 +62,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.AllChats
             IUserContext userContext,
             IConnectivityService connectivity,
             IDialogService dialogService,
-            IMvxMessenger messenger)
+            IMvxMessenger messenger,
+            ISettings settings)
             : base(navigationService)
         {
             _navigationService = navigationService;
@@ -71,6 +74,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.AllChats
             _connectivity = connectivity;
             _dialogService = dialogService;
             _messenger = messenger;
+            _settings = settings;
 
             Chats = new ExtendedObservableCollection<AllChatsItemCellViewModel>();
         }
@@ -240,6 +244,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.AllChats
         private async Task PublishUnreadStateAsync()
         {
             var unreadProjects = await _chatService.GetUnreadProjectListAsync();
+            _settings.ShouldShowUnreadMessageBadge = unreadProjects.Any();
             _messenger.Publish(new AllChatsIsAnyUnreadInfoMessage(this, unreadProjects.Any()));
         }
 

@@ -44,6 +44,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
         private readonly IConnectivityService _connectivity;
         private readonly IDialogService _dialogService;
         private readonly IMvxMessenger _messenger;
+        private readonly ISettings _settings;
 
         private ChatMessageDetails _announcement;
         private bool _hasMoreMessages;
@@ -91,7 +92,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             IUserContext userContext,
             IConnectivityService connectivity,
             IDialogService dialogService,
-            IMvxMessenger messenger)
+            IMvxMessenger messenger,
+            ISettings settings)
             : base(navigationService)
         {
             _navigationService = navigationService;
@@ -101,6 +103,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             _connectivity = connectivity;
             _dialogService = dialogService;
             _messenger = messenger;
+            _settings = settings;
 
             PreperedMessages = new ExtendedObservableCollection<ChatItemCellViewModel>();
         }
@@ -619,6 +622,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             }
 
             var unreadProjects = await _chatService.GetUnreadProjectListAsync();
+            _settings.ShouldShowUnreadMessageBadge = unreadProjects.Any();
             _messenger.Publish(new AllChatsIsAnyUnreadInfoMessage(this, unreadProjects.Any()));
         }
 
