@@ -44,6 +44,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Config.Environment
 
         public bool Equals(ServiceUrl other)
         {
+            if (ReferenceEquals(this, other)) return true;
             if (IsEmpty()) return false;
 
             return STSService.Equals(other.STSService) &&
