@@ -91,7 +91,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
                     {
                         await _client.SyncContext.InitializeAsync(store, _syncHandler, StoreTrackingOptions.NotifyServerPullOperations).ConfigureAwait(false);
                     })
-                    .ContinueWith((_) => _client.EventManager.Subscribe<StoreOperationCompletedEvent>(StoreOperationEventHandler));
+                    .ContinueWith((t) =>
+                    {
+                        t.GetAwaiter().GetResult();
+                        _client.EventManager.Subscribe<StoreOperationCompletedEvent>(StoreOperationEventHandler);
+                    });
             }
             return Task.CompletedTask;
         }
