@@ -1,6 +1,7 @@
 /*
  * Removes the businessObjective column from Challenge by rebuilding the table. The steps are:
- * rename the old table, create the new layout, copy the rows across, then drop the old table.
+ * create the new layout under a temporary name, copy the rows across, drop the old table, then
+ * rename the new table to the old name.
  */
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess.LocalStore;
 using System;
@@ -30,13 +31,14 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess.DbMigration
 
         private List<string> GetSQls()
         {
-            // The rename must come first, because the new table takes the old name.
-            var sql1 = "ALTER TABLE Challenge RENAME TO temp_table; ";
-            var sql2 = " CREATE TABLE IF NOT EXISTS[Challenge] ([id] TEXT PRIMARY KEY, [name] TEXT, [description] TEXT, [departmentId] TEXT, [fieldId] TEXT, [processType] TEXT, [challengePhase] TEXT, [imgUrl] TEXT, [createdBy] TEXT, [ideasCount] INTEGER, [commentsCount] INTEGER, [contributorsCount] INTEGER,  [isClosed] BOOLEAN, [onHoldStatus] TEXT, [isUrgent] BOOLEAN, [totalUserCount] INTEGER, [votingType] TEXT, [assignedUserCount] INTEGER, [createdAt] DATETIME, [updatedAt] DATETIME, [version] BLOB, [deleted] BOOLEAN); ";
+            // The new table is built under a temporary name and takes the old name only after the
+            // rows are copied and the old table is dropped.
+            var sql1 = " CREATE TABLE IF NOT EXISTS[Challenge_new] ([id] TEXT PRIMARY KEY, [name] TEXT, [description] TEXT, [departmentId] TEXT, [fieldId] TEXT, [processType] TEXT, [challengePhase] TEXT, [imgUrl] TEXT, [createdBy] TEXT, [ideasCount] INTEGER, [commentsCount] INTEGER, [contributorsCount] INTEGER,  [isClosed] BOOLEAN, [onHoldStatus] TEXT, [isUrgent] BOOLEAN, [totalUserCount] INTEGER, [votingType] TEXT, [assignedUserCount] INTEGER, [createdAt] DATETIME, [updatedAt] DATETIME, [version] BLOB, [deleted] BOOLEAN); ";
             // The INSERT has no column list. The SELECTed columns map by position onto the columns
             // of the CREATE above, so both lists must stay in the same order.
-            var sql3 = " INSERT INTO Challenge SELECT  id, name, description, departmentId, fieldId, processType, challengePhase, imgUrl, createdBy, ideasCount, commentsCount, contributorsCount, isClosed, onHoldStatus, isUrgent, totalUserCount, votingType, assignedUserCount, createdAt, updatedAt, version, deleted FROM temp_table; ";
-            var sql4 = "DROP TABLE [temp_table]; ";
+            var sql2 = " INSERT INTO Challenge_new SELECT  id, name, description, departmentId, fieldId, processType, challengePhase, imgUrl, createdBy, ideasCount, commentsCount, contributorsCount, isClosed, onHoldStatus, isUrgent, totalUserCount, votingType, assignedUserCount, createdAt, updatedAt, version, deleted FROM Challenge; ";
+            var sql3 = "DROP TABLE [Challenge]; ";
+            var sql4 = "ALTER TABLE Challenge_new RENAME TO Challenge; ";
             return new List<string>() { sql1, sql2, sql3, sql4 };
         }
     }
