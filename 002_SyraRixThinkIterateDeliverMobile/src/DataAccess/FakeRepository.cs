@@ -50,13 +50,15 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
         public virtual Task<List<T>> GetWithPaging(Expression<Func<T, bool>> predicate, int skip = 0,
             int take = 10)
         {
-            return GetWithPaging(predicate, true, skip, take);
+            return GetWithPaging(predicate, o => o.CreatedAt, true, skip, take);
         }
 
         public virtual Task<List<T>> GetWithPaging<TKey>(bool pullFromServer, Expression<Func<T, bool>> predicate, string queryId,
             Expression<Func<T, TKey>> orderBy, Expression<Func<T, TKey>> thenBy, bool descOrderBy, int skip = 0, int take = 10)
         {
-            return GetWithPaging(predicate, descOrderBy, skip, take);
+            return thenBy == null
+                ? GetWithPaging(predicate, orderBy, descOrderBy, skip, take)
+                : GetWithPaging(predicate, orderBy, thenBy, descOrderBy, skip, take);
         }
 
         public virtual Task<List<T>> GetWithPaging<TKey>(bool pullFromServer, Expression<Func<T, TKey>> orderBy, bool descOrderBy, int skip = 0,
@@ -68,13 +70,15 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
         public virtual Task<List<T>> GetWithPaging<TKey>(Expression<Func<T, bool>> predicate, Expression<Func<T, TKey>> orderBy,
             bool descOrder = true, int skip = 0, int take = 10)
         {
-            return Task.FromResult(Source.Where(predicate.Compile()).OrderBy(orderBy.Compile()).Skip(skip).Take(take).ToList());
+            var ordered = descOrder ? Source.Where(predicate.Compile()).OrderByDescending(orderBy.Compile()) : Source.Where(predicate.Compile()).OrderBy(orderBy.Compile());
+            return Task.FromResult(ordered.Skip(skip).Take(take).ToList());
         }
 
         public Task<List<T>> GetWithPaging<TKey>(Expression<Func<T, bool>> predicate, Expression<Func<T, TKey>> orderBy,
             Expression<Func<T, TKey>> thenBy, bool descOrder = true, int skip = 0, int take = 10)
         {
-            return Task.FromResult(Source.Where(predicate.Compile()).OrderBy(orderBy.Compile()).ThenBy(thenBy.Compile()).Skip(skip).Take(take).ToList());
+            var ordered = descOrder ? Source.Where(predicate.Compile()).OrderByDescending(orderBy.Compile()).ThenByDescending(thenBy.Compile()) : Source.Where(predicate.Compile()).OrderBy(orderBy.Compile()).ThenBy(thenBy.Compile());
+            return Task.FromResult(ordered.Skip(skip).Take(take).ToList());
         }
 
         public virtual Task<List<T>> GetWithPaging<TKey>(Expression<Func<T, TKey>> orderBy, bool descOrder = true, int skip = 0,
