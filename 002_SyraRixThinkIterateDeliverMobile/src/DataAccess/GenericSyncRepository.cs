@@ -110,22 +110,25 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
                     Logger.Log($"---- Repo::PullFromServer ---- {Environment.NewLine}" + $" queryId: {queryId} {Environment.NewLine}"
                                                     + $"---- Repo::PullFromServer ----");
                     
-                    var token = cts != null ? cts.Token : CreateCancellationToken();
+                    using (var timeoutCts = cts == null ? new CancellationTokenSource(DefaultTimeout) : null)
+                    {
+                        var token = (cts ?? timeoutCts).Token;
 
-                    await RetryHelper.RetryOnExceptionAsync<HttpRequestException>(3, TimeSpan.FromSeconds(1),
-                        async () =>
-                        {
-                            if (OfflineTable != null)
+                        await RetryHelper.RetryOnExceptionAsync<HttpRequestException>(3, TimeSpan.FromSeconds(1),
+                            async () =>
                             {
-                                await OfflineTable.PullAsync(
-                                        useFullRefresh ? null : queryId,
-                                        query,
-                                        pullOptions: new PullOptions {MaxPageSize = 500},
-                                        cancellationToken:
-                                        token)
-                                    .ConfigureAwait(false);
-                            }
-                        });
+                                if (OfflineTable != null)
+                                {
+                                    await OfflineTable.PullAsync(
+                                            useFullRefresh ? null : queryId,
+                                            query,
+                                            pullOptions: new PullOptions {MaxPageSize = 500},
+                                            cancellationToken:
+                                            token)
+                                        .ConfigureAwait(false);
+                                }
+                            });
+                    }
 
                     if (!syncServerMigrationsOnly)
                     {
@@ -185,22 +188,25 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
                 Logger.Log($"---- Repo::PullFromServer ---- {Environment.NewLine}" + $" queryId: {queryId} {Environment.NewLine}"
                                                               + $"---- Repo::PullFromServer ----");
                 
-                var token = cts != null ? cts.Token : CreateCancellationToken();
-                
-                await RetryHelper.RetryOnExceptionAsync<HttpRequestException>(3, TimeSpan.FromSeconds(1),
-                    async () =>
-                    {
-                        if (OfflineTable != null)
+                using (var timeoutCts = cts == null ? new CancellationTokenSource(DefaultTimeout) : null)
+                {
+                    var token = (cts ?? timeoutCts).Token;
+
+                    await RetryHelper.RetryOnExceptionAsync<HttpRequestException>(3, TimeSpan.FromSeconds(1),
+                        async () =>
                         {
-                            await OfflineTable.PullAsync(
-                                    useFullRefresh ? null : queryId,
-                                    query,
-                                    pullOptions: new PullOptions {MaxPageSize = 500},
-                                    cancellationToken:
-                                    token)
-                                .ConfigureAwait(false);
-                        }
-                    });
+                            if (OfflineTable != null)
+                            {
+                                await OfflineTable.PullAsync(
+                                        useFullRefresh ? null : queryId,
+                                        query,
+                                        pullOptions: new PullOptions {MaxPageSize = 500},
+                                        cancellationToken:
+                                        token)
+                                    .ConfigureAwait(false);
+                            }
+                        });
+                }
                 
                 if (!string.IsNullOrEmpty(queryId) && !syncServerMigrationsOnly)
                 {
@@ -383,9 +389,12 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
         {
             var queryName = $"_purge_table_{OfflineTable.TableName}";
             
-            var token = cts != null ? cts.Token : CreateCancellationToken();
-            await WaitPendingOperations();
-            await OfflineTable.PurgeAsync(queryName, query, token);
+            using (var timeoutCts = cts == null ? new CancellationTokenSource(DefaultTimeout) : null)
+            {
+                var token = (cts ?? timeoutCts).Token;
+                await WaitPendingOperations();
+                await OfflineTable.PurgeAsync(queryName, query, token);
+            }
         }
 
         public async Task<KeyValuePair<string, DateTimeOffset>> GetMaxUpdatedAt()
