@@ -44,9 +44,17 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess.Handlers
             {
                 // The flag is cleared only when the user taps Update. Until then, later flagged
                 // responses show no further alert.
-                if (!_memento.IsDialogVisible)
+                bool showDialog;
+                lock (_memento)
                 {
-                    _memento.IsDialogVisible = true;
+                    showDialog = !_memento.IsDialogVisible;
+                    if (showDialog)
+                    {
+                        _memento.IsDialogVisible = true;
+                    }
+                }
+                if (showDialog)
+                {
                     _dialogService.ShowAlertWithAction("Update your app", "Your app version is not supported anymore. Please update your app.", "Update", () =>
                     {
                         _memento.IsDialogVisible = false;
