@@ -65,7 +65,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices
         {
             try
             {
-                await PullLastViewedMessageRecordFromServer(challengeId);
+                if (pullFromServer)
+                {
+                    await PullLastViewedMessageRecordFromServer(challengeId);
+                }
             }
             catch (Exception e)
             {
