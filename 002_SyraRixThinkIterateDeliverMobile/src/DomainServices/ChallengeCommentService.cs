@@ -162,6 +162,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices
                 catch (Exception e)
                 {
                     Logger.LogError(e.Message);
+                    throw;
                 }
             }
 
@@ -191,6 +192,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices
                 catch (Exception e)
                 {
                     Logger.LogError(e.Message);
+                    throw;
                 }
             }
 
