@@ -24,7 +24,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Extensions
             {
                 case SortType.LastActivity:
                     query = query.OrderByDescending(x => x.OriginalUpdatedAt)
-                        .OrderByDescending(x => x.CreatedAt);
+                        .ThenByDescending(x => x.CreatedAt);
                     break;
                 case SortType.Popular:
                     query = query.OrderByDescending(x => x.LikesCount)
