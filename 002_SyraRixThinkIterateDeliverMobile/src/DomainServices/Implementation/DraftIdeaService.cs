@@ -35,7 +35,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Implementation
                 try
                 {
                     var result = await _appService.GetCorrespondingServiceClient().InvokeApiAsync<DraftIdeasFilterModel, VirtualizationResult<DraftIdeaListItemModel>>("DraftIdeas/list", requestMode, HttpMethod.Post, null);
-                    if (result.Items != null)
+                    if (result?.Items != null)
                     {
                         challengeIdeasList = result;
                         return challengeIdeasList;
