@@ -38,7 +38,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices
         {
             _tenantConfigurationReceiver = tenantConfigurationReceiver;
 
-            Task.Run(() => Init().ConfigureAwait(false)).GetAwaiter().GetResult();
+            Task.Run(() => Init()).GetAwaiter().GetResult();
         }
 
         public async Task Init()
@@ -102,6 +102,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices
             }
 
             var phaseName = phaseNamingConfig.Name.ToLowerInvariant();
+            result = phaseName;
             if (keyAttributes == KeyAttributes.UperCased)
             {
                 result = phaseName.ToUpperInvariant();
