@@ -131,16 +131,20 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices
 
 	    public async Task UpdateUserProfileImage(string uid, string fileName, string filePath, string fileData)
 	    {
-            var form = new MultipartFormDataContent();
-            var fs = System.IO.File.OpenRead(filePath);
-
+            using (var form = new MultipartFormDataContent())
+            using (var fs = System.IO.File.OpenRead(filePath))
+            using (var httpClient = new System.Net.Http.HttpClient())
+            {
             form.Add(new StreamContent(fs), "file", fileName);
-            var httpClient = new System.Net.Http.HttpClient();
             var accessToken = this._userContext.AccessToken;
             httpClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + accessToken);
             httpClient.DefaultRequestHeaders.Add("Secret-Authorization", Convert.ToBase64String(Encoding.UTF8.GetBytes("MOBILE_SECRET_PLACEHOLDER")));
             httpClient.DefaultRequestHeaders.Add("ZUMO-API-VERSION", "2.0.0");
-            await httpClient.PostAsync($"{_configurationManager.ServerContext.Current.MobileService}/api/UserFile/addcover", form);
+            using (var response = await httpClient.PostAsync($"{_configurationManager.ServerContext.Current.MobileService}/api/UserFile/addcover", form))
+            {
+                response.EnsureSuccessStatusCode();
+            }
+            }
 		}
 
 	    public async Task DeleteUserProfileImage(string uid)
