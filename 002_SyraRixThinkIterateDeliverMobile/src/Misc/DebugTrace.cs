@@ -14,7 +14,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Misc
         {
             try
             {
-                Logger.Log(string.Format(logLevel.ToString() + ":" + messageFunc(), formatParameters));
+                Logger.Log(string.Format(logLevel.ToString() + ":" + messageFunc(), formatParameters)
+                    + (exception != null ? ":" + exception : string.Empty));
                 return true;
             }
             catch (FormatException)
