@@ -24,6 +24,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models
                 var today = DateTime.Now.Date;
 
                 var diff = (DateRangeEndDate - DateRangeStartDate)?.TotalDays;
+                if (!diff.HasValue)
+                {
+                    return result;
+                }
                 var diffInDays = (int)diff;
 
                 switch (diffInDays)
