@@ -2,7 +2,7 @@ using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.Enums;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.Models.v2.Think.Votes;
 using System;
 using System.Collections.Generic;
-using System.Text.Json.Serialization;
+using Newtonsoft.Json;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Models.v2.Think.Idea
 {
