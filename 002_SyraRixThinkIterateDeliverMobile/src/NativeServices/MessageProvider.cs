@@ -122,7 +122,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.NativeServices
 					else if (curIndex == 0 && countOfAlreadyShowedMessages > 0)
 					{
 						prevMessage = dailyMessage.DailyMessagesViewModels[curIndex + 1];
-						isLastPreviousMessageHead = dailyMessage.DailyMessagesViewModels[curIndex + 2].IsHead;
+						isLastPreviousMessageHead = dailyMessage.DailyMessagesViewModels.Count > curIndex + 2
+							? dailyMessage.DailyMessagesViewModels[curIndex + 2].IsHead
+							: true;
 					}
 					var isLastMessage = messageModels.LastOrDefault() == null ? true : messageModels.LastOrDefault().Equals(messageModel);
 
