@@ -57,6 +57,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.PubSub
 			MvxSubscriptionToken _responseErrorToken;
 			MvxSubscriptionToken _responseOkToken;
 			MvxSubscriptionToken _responseHubToken;
+			MvxSubscriptionToken _responseConnectingToken;
 
 			public Events(IMvxMessenger messenger)
 			{
@@ -80,7 +81,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.PubSub
 
 			public System.Action<ResponseErrorMessage> OnResponseConnecting
 			{
-				set { _responseHubToken = _messenger.Subscribe<ResponseErrorMessage>(value); }
+				set { _responseConnectingToken = _messenger.Subscribe<ResponseErrorMessage>(value); }
 			}
 		}
 	}
