@@ -84,10 +84,13 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Security
 					return new TokenResponse(discoveryResponse.Exception);
 				}
 
+				_tokenClient?.Dispose();
 				_tokenClient = new TokenClient(discoveryResponse.TokenEndpoint, "<client-id>", "<client-secret>");
 
-			    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(30));
-				return await _tokenClient.RequestRefreshTokenAsync(refreshToken, cancellationToken: cts.Token);
+			    using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(30)))
+			    {
+					return await _tokenClient.RequestRefreshTokenAsync(refreshToken, cancellationToken: cts.Token);
+			    }
 
 			}
 			catch (Exception ex)
@@ -105,6 +108,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.Security
 				return new TokenResponse(discoveryResponse.Exception);
 			}
 
+			_tokenClient?.Dispose();
 			_tokenClient = new TokenClient(discoveryResponse.TokenEndpoint, "<client-id>", "<client-secret>");
 
 			var additionalParams = new

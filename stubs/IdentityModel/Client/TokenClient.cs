@@ -21,7 +21,7 @@ namespace IdentityModel.Client
         public int ExpiresIn => int.TryParse(TryGet("expires_in"), out var seconds) ? seconds : 0;
     }
 
-    public class TokenClient
+    public class TokenClient : IDisposable
     {
         public TokenClient(string address, string clientId, string clientSecret = null)
         {
@@ -33,6 +33,9 @@ namespace IdentityModel.Client
         public string Address { get; }
         public string ClientId { get; }
         public string ClientSecret { get; }
+
+        // Holds no connection of its own: requests go through the shared Http helper.
+        public void Dispose() { }
 
         public async Task<TokenResponse> RequestAsync(IDictionary<string, string> form, CancellationToken cancellationToken = default)
         {
