@@ -11,7 +11,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ValueConverters
         protected override string Convert(int value, Type targetType, object parameter, CultureInfo culture)
         {
             var text = parameter as string;
-            if (value > 1)
+            if (value != 1)
             {
                 text += "s";
             }
