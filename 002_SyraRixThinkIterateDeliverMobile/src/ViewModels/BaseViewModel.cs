@@ -171,6 +171,17 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels
             _navigationService.AfterClose += NavigationService_AfterClose;
         }
 
+        public override void ViewDestroy(bool viewFinishing = true)
+        {
+            if (viewFinishing)
+            {
+                _navigationService.BeforeNavigate -= NavigationService_BeforeNavigate;
+                _navigationService.AfterClose -= NavigationService_AfterClose;
+            }
+
+            base.ViewDestroy(viewFinishing);
+        }
+
         private void NavigationService_AfterClose(object sender, IMvxNavigateEventArgs e)
         {
             OnClose?.Invoke();
