@@ -112,6 +112,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
             if(string.IsNullOrWhiteSpace(key))
             {
                 UserActivities.Clear();
+                IsZeroStateHidden = false;
+                IsLoadingData = false;
                 return;
             }
 
@@ -153,7 +155,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
                         SearchQuery = searchKey
                     };
                     var challenges = await challengeService.GetChallengeDataListAsync(searchModel);
-                    foreach (var challenge in challenges)
+                    foreach (var challenge in challenges.Skip(start).Take(count))
                     {
                         tempActivities.Add(
                             new UserActivityItemCellViewModel
@@ -195,6 +197,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
                         SearchQuery = searchKey
                     };
                     userSearchFilter.Pagination.Take = 50;
+                    userSearchFilter.Pagination.Skip = start;
                     var dashboardUsers = (await userProfileDS.GetAllUserProfilesAsync(userSearchFilter)).Items;
                     foreach (var user in dashboardUsers)
                     {
