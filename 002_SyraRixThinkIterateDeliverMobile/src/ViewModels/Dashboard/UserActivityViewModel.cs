@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using MvvmCross.Commands;
@@ -29,6 +30,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
 
         private DateRange _lastCustomPeriodDeateRange;
         private bool _busy;
+        private readonly SemaphoreSlim _loadLock = new SemaphoreSlim(1, 1);
 
         public event Action<bool> OnActivityChanged;
 
@@ -488,8 +490,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
 
             if(_device.OS == OS.Android)
             {
-                UserActivityByDate.Clear();
-                UsersActivityInfo.WrappedStatisticList.Clear();
+                UserActivityByDate?.Clear();
+                UsersActivityInfo?.WrappedStatisticList?.Clear();
             }
 
             var activity = await _navigationService.Navigate<UserActivitySelectorViewModel, UserActivityType, UserActivityItemCellViewModel>(type);
@@ -529,10 +531,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
             if (await _connectivityService.IsAppServiceReachable())
             {
                 // In order to preserve null is filter we need to null this out
+                var previousRange = _lastCustomPeriodDeateRange;
                 _lastCustomPeriodDeateRange = null;
                 var dateRange = await _navigationService.Navigate<CalendarViewModel, bool, DateRange>(false);
-                _lastCustomPeriodDeateRange = dateRange;
-                if (_lastCustomPeriodDeateRange != null)
+                _lastCustomPeriodDeateRange = dateRange ?? previousRange;
+                if (dateRange != null)
                 {
                     if (await _connectivityService.IsAppServiceReachable())
                     {
@@ -557,6 +560,24 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
             FilterByRangeTitle = GetTitleForCustomPeriod(dateRange);
             await GetUserActivityInfo(false);
         }
+
+        // Loads user activity one request at a time from property setters
+        private async void LoadUserActivityInfo()
+        {
+            await _loadLock.WaitAsync();
+            try
+            {
+                await GetUserActivityInfo(false);
+            }
+            catch (Exception)
+            {
+                OnActivityChanged?.Invoke(false);
+            }
+            finally
+            {
+                _loadLock.Release();
+            }
+        }
         #endregion
 
         #region Bindable Properties
@@ -567,7 +588,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
             {
                 _activeDateRange = value;
                 FilterByRangeTitle = DateRangeToTitle(value);
-                GetUserActivityInfo(false);
+                LoadUserActivityInfo();
             }
         }
 
@@ -593,7 +614,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
                 RaisePropertyChanged(() => IsUserActivityContainerHidden);
                 RaisePropertyChanged(() => IsDatePickerHidden);
                 RaisePropertyChanged(() => SelectedUserId);
-                GetUserActivityInfo(false);
+                LoadUserActivityInfo();
             }
         }
 
@@ -863,7 +884,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
                     ExperimentTimeLine = string.Empty;
                 }
 
-                date = (UsersActivityInfo.DateRangeStartDate?.ToUniversalTime() != DateTime.MinValue) ? UsersActivityInfo.DateRangeStartDate : LearnStart;
+                date = (UsersActivityInfo.DateRangeStartDate.HasValue && UsersActivityInfo.DateRangeStartDate.Value.ToUniversalTime().Date != DateTime.MinValue.Date) ? UsersActivityInfo.DateRangeStartDate : LearnStart;
             }
 
             if (UsersActivityInfo != null)
