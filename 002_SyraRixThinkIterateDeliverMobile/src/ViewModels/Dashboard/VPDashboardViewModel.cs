@@ -301,11 +301,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
             new MvxCommand(async () =>
             {
                 await LoadData(_userContext, _connectivityService);
-                OnPullToRefreshCompleted?.Invoke();
 
                 if (IsInitialSyncFailed && _isFirstAppearing)
                 {
                     await LoadData(_userContext, _connectivityService);
+                    OnPullToRefreshCompleted?.Invoke();
                 } else
                 {
                     IsInitialSyncFailed = false;
@@ -601,6 +601,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
             }
             else
             {
+                projectStatistics.IsCustomPeriod = true;
                 GlobalAnalyticsInformation = new List<CombinedStatistic>
                 {
                     projectStatistics
@@ -716,12 +717,13 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Dashboard
 
                 OnChangeAnalyticFilter?.Invoke(value);
 
-                RaisePropertyChanged(() => CountOfchallengeWithoutUserIdeas);
-                RaisePropertyChanged(() => CountOfchallengeWithoutUserSuggestion);
-                RaisePropertyChanged(() => CountOfchallengeWithoutUserVote);
-                RaisePropertyChanged(() => OnHoldChallengesCount);
-                RaisePropertyChanged(() => CountOfUrgentChallenges);
-                RaisePropertyChanged(() => CountChallengesAvailableToJoin);
+                IsHidden = AnalyticsInformation.ActiveChallengeCount <= 0;
+                CountOfchallengeWithoutUserIdeas = AnalyticsInformation.CountOfchallengeWithoutUserIdeas;
+                CountOfchallengeWithoutUserSuggestion = AnalyticsInformation.CountOfchallengeWithoutUserSuggestion;
+                CountOfchallengeWithoutUserVote = AnalyticsInformation.CountOfchallengeWithoutUserVote;
+                OnHoldChallengesCount = AnalyticsInformation.OnHoldChallengesCount;
+                CountOfUrgentChallenges = AnalyticsInformation.UrgentChallengesCount;
+                CountChallengesAvailableToJoin = AnalyticsInformation.CountOpenToJoinChallenge;
             }
         }
     }
