@@ -175,7 +175,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels
             _settings = settings;
             _pageViewsRecorder = pageViewsRecorder;
             _achievementService = achievementService;
-            IsFirstLoading = false;
+            IsFirstLoading = _secureStorage.IsFirstLoading;
             _isFirstAppearing = true;
         }
 
@@ -199,7 +199,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels
             else if (!IsConnectedToInternet)
             {
                 await LoadSummaryInfo();//for offline mode
-                _isFirstAppearing = false;
                 CheckInitialSync();
             }
             else
