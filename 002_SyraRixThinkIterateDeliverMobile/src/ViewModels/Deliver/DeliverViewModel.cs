@@ -144,6 +144,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Deliver
                 _needsToRefresh = false;
             }
             IsConnectedToInternet = _connectivity.IsConnectedToInternet;
+            _connectivity.ConnectionChangedEventHandler -= ConnectionChanged;
+            _connectivity.ConnectionChangedEventHandler += ConnectionChanged;
             _refreshDataService.OnSystemWakeUp += SystemWakesUpHandler;
             _filterAndSortContext.SetChallengeSearchKeyDefaultValue();
         }
@@ -215,6 +217,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Deliver
             catch (Exception e)
             {
                 Logger.LogError(e);
+                DeliverProjects.SupressNotification = false;
+                IsLoadingData = false;
                 IsAllDataFilled = false;
             }
         }
@@ -227,8 +231,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Deliver
             {
                 isNavigationBusy = true;
                 await _navigationService.Navigate<DeliverProjectDetailsViewModel, DeliverProjectItemCellViewModel>(project);
+                isNavigationBusy = false;
             }
-            isNavigationBusy = false;
         });
         public ICommand LoadMoreCommand => new MvxCommand(async () =>
         {
