@@ -52,6 +52,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
         private readonly Regex attributesRegex = new Regex("{[^{}]*(NS){1}[^{}]*}");
         private readonly Regex tagRegex = new Regex(@"<[^<>]{0,}>|\s");
         private int counter = 0;
+        private int _fetchedItemsCount;
 
         public event Action<bool, bool> OnGetImageFromGallery;
         public event Action OnRemoveImage;
@@ -301,7 +302,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
                 SetProperty(ref _attachFilePath, value);
             }
         }
-        public bool IsEdit { get => DraftIdea.Id != Guid.Empty; set { IsEdit = value; } }
+        public bool IsEdit { get => DraftIdea.Id != Guid.Empty; set { RaisePropertyChanged(nameof(IsEdit)); } }
 
         public bool IsPostMenuOptionsVisible => IsEdit ? ParrentChallenge != null ? false : true : true;
 
@@ -361,7 +362,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
                 {
                     {POST_LIKE_LIFE_IDEA, async () =>
                     {
-                        await LoadChallenges(ChallengesForPublish.Count);
+                        await LoadChallenges(_fetchedItemsCount);
                         OnOpenChallengeList?.Invoke();
                     }
                 } };
@@ -431,6 +432,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
                 {
                     Logger.LogError(e, nameof(LoadChallenges));
                     EverythingIsOk = false;
+                    IsLoadingData = false;
                 }
             }
             else
@@ -441,7 +443,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
         public ICommand LoadChallengesAndShowCommand =>
             new MvxCommand(async () =>
             {
-                await LoadChallenges(ChallengesForPublish.Count);
+                await LoadChallenges(_fetchedItemsCount);
                 OnOpenChallengeList?.Invoke();
             });
 
@@ -475,6 +477,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
                 Teams = new string[] { },
                 DateRange = new DateRangeModified { Index = 0 }
             });
+            if (start == 0)
+                _fetchedItemsCount = 0;
+            _fetchedItemsCount += result.Items.Count();
             HasMoreItemsToLoad = result.HasNext;
             ChallengesForPublish.SupressNotification = true;
             foreach (var item in result.Items)
@@ -517,6 +522,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
                 Teams = new string[] { },
                 DateRange = new DateRangeModified { Index = 0 }
             });
+            if (start == 0)
+                _fetchedItemsCount = 0;
+            _fetchedItemsCount += result.Items.Count();
 
             foreach (var item in result.Items)
             {
@@ -535,11 +543,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
             {
                 if (IsSearchEnable)
                 {
-                    await SearchChallengesForPublish(_challengeSearchKey, ChallengesForPublish.Count, DefaultPageSize);
+                    await SearchChallengesForPublish(_challengeSearchKey, _fetchedItemsCount, DefaultPageSize);
                 }
                 else
                 {
-                    await LoadChallenges(ChallengesForPublish.Count, DefaultPageSize);
+                    await LoadChallenges(_fetchedItemsCount, DefaultPageSize);
                 }
             }
             Callback?.Invoke();
@@ -551,11 +559,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
             {
                 if (IsSearchEnable)
                 {
-                    await SearchChallengesForPublish(_challengeSearchKey, ChallengesForPublish.Count, DefaultPageSize);
+                    await SearchChallengesForPublish(_challengeSearchKey, _fetchedItemsCount, DefaultPageSize);
                 }
                 else
                 {
-                    await LoadChallenges(ChallengesForPublish.Count, DefaultPageSize);
+                    await LoadChallenges(_fetchedItemsCount, DefaultPageSize);
                 }
             }
         });
@@ -578,7 +586,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
                 var newIdea = await PostIdea(ParrentChallenge.Id);
                 if (DraftIdeas != null)
                 {
-                    var itemToRemove = DraftIdeas.FirstOrDefault(i => i.Idea.Id == newIdea.Id);
+                    var itemToRemove = DraftIdeas.FirstOrDefault(i => i.Idea.Id == DraftIdea.Id);
                     var indexToRemove = DraftIdeas.IndexOf(itemToRemove);
                     if (indexToRemove != -1)
                     {
@@ -683,7 +691,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
                 }
                 _dialogService.SuccesfullMessage(" Idea was successfully saved as draft. ");
                 await _navigationService.Close(this, CancellationToken.None);
-                if (DraftIdea.MediaFileParams?.FileRole == FileTypeRoles.Cover)
+                if (DraftIdea.MediaFileParams?.FileRole == FileTypeRoles.Cover && nDraftIdea != null)
                 {
                     var details = await AddCover(DraftIdea.MediaFileParams, nDraftIdea.Id);
                     nDraftIdea.CoverUrl = details.OriginalUrl;
@@ -918,7 +926,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
                 ? DraftIdea.MediaFileParams.Uri.ToString() :
                 (string.IsNullOrWhiteSpace(DraftIdea.CoverUrl) ? DraftIdea.OriginalCoverUrl : DraftIdea.CoverUrl);
 
-            UserId = DraftIdea?.ParentChallenge == null ? _currentUser.UserId : DraftIdea?.CreatorDetails?.Id.ToString();
+            UserId = DraftIdea?.ParentChallenge == null ? _currentUser?.UserId : DraftIdea?.CreatorDetails?.Id.ToString();
             OnSetUserInfo?.Invoke(UserId);
             LoadAttachmets();
             if (NewAttachment != null)
@@ -930,7 +938,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
                         if (!AttachmentItemViewModels.Contains(item))
                         {
                             AttachmentItemViewModels.Add(item);
-                            BaseAttachments.Add(NewAttachment.Attachment);
+                            BaseAttachments.Add(item.Attachment);
                         }
                     }
                 }
