@@ -176,6 +176,16 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
             await _pageViewsRecorder.RecordPageView(null, null, PageType.MyDraftIdeas);
         }
 
+        public override void ViewDestroy(bool viewFinishing = true)
+        {
+            if (viewFinishing)
+            {
+                _initialSyncState.OnSyncCompleted -= RefreshIdeas;
+                _initialSyncState.OnSyncFailed -= ShowSyncFailed;
+            }
+            base.ViewDestroy(viewFinishing);
+        }
+
         public static DraftIdeasViewModel Create()
         {
             var navigationService = Mvx.IoCProvider.Resolve<IMvxNavigationService>();
@@ -195,7 +205,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
                 draftIdeaService,
                 challengeIdeaCoverService,
                 challengeIdeaService,
-                new InitialSyncState(),
+                Mvx.IoCProvider.Resolve<InitialSyncState>(),
                 connectivity,
                 secureStorage,
                 coverImageFileService,
