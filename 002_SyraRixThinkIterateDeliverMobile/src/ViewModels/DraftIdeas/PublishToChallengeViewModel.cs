@@ -46,6 +46,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
 
         private DraftIdeaCellViewModel _draftIdea;
         private bool HandlerAlreadyRunning = false;
+        private int _fetchedItemsCount;
         public event Action OnDataLoaded;
 
         public List<IdeaTemplateBasicModel> IdeaTemplates { get; set; }
@@ -110,6 +111,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
             {
                 Logger.LogError(exc, nameof(LoadData));
                 EverythingIsOk = false;
+                IsLoadingData = false;
             }
             _challengeDetailsViewModel = ActivityItemCellViewModel.CreateViewModel();
         }
@@ -164,11 +166,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
             {
                 if (IsSearchEnable)
                 {
-                    await SearchChallengesForPublish(_searchKey, ChallengesForPublish.Count, DefaultPageSize);
+                    await SearchChallengesForPublish(_searchKey, _fetchedItemsCount, DefaultPageSize);
                 }
                 else
                 {
-                    await LoadData(ChallengesForPublish.Count, DefaultPageSize);
+                    await LoadData(_fetchedItemsCount, DefaultPageSize);
                 }
             }
             Callback?.Invoke();
@@ -180,11 +182,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
             {
                 if (IsSearchEnable)
                 {
-                    await SearchChallengesForPublish(_searchKey, ChallengesForPublish.Count, DefaultPageSize);
+                    await SearchChallengesForPublish(_searchKey, _fetchedItemsCount, DefaultPageSize);
                 }
                 else
                 {
-                    await LoadData(ChallengesForPublish.Count, DefaultPageSize);
+                    await LoadData(_fetchedItemsCount, DefaultPageSize);
                 }
             }
         });
@@ -203,6 +205,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
 
             HandlerAlreadyRunning = true;
 
+            try
+            {
             var idea = _draftIdea.Idea;
             idea.ChallengeId = ChallengeForPublish.Id;
             idea.ParentChallenge = ChallengeForPublish;
@@ -264,6 +268,12 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
                     HandlerAlreadyRunning = false;
                 }
             }
+            }
+            catch (Exception exc)
+            {
+                Logger.LogError(exc, nameof(PublishCommand));
+                HandlerAlreadyRunning = false;
+            }
         });
 
         private async Task SearchChallengesForPublish(string key, int start = 0, int count = DefaultPageSize)
@@ -273,6 +283,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
             if (string.IsNullOrEmpty(key))
             {
                 ChallengesForPublish.Clear();
+                _fetchedItemsCount = 0;
+                IsLoadingData = false;
                 return;
             }
             try
@@ -327,6 +339,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
             challenges = await _challengeDm.LoadChallengeIdentifiers(specification);
            
 
+            if (start == 0)
+                _fetchedItemsCount = 0;
+            _fetchedItemsCount += challenges.Items.Count();
             HasMoreItemsToLoad = challenges.HasNext;
             ChallengesForPublish.SupressNotification = true;
             foreach (var challenge in challenges.Items)
@@ -370,6 +385,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.DraftIdeas
             };
 
             var result = await _challengeDm.LoadChallengeIdentifiers(specification);
+            if (start == 0)
+                _fetchedItemsCount = 0;
+            _fetchedItemsCount += result.Items.Count();
             foreach (var challenge in result.Items)
             {
                 if (challenge.Phase != ChallengePhases.Learn)
