@@ -366,6 +366,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels
             if (orgCount > 1)
             {
                 await _navigationService.Navigate<OrganizationsViewModel, OrganizationsNavigationModel>(new OrganizationsNavigationModel(email, organizations));
+                IsBusy = false;
             }
         }
 
