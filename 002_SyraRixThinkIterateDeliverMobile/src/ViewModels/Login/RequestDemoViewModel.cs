@@ -241,17 +241,33 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Login
                 }
 
                 demoRequest.PublishedToHubSpot = true;
-                demoRequest.IpAddress = GetLocalIPAddress();
+                try
+                {
+                    demoRequest.IpAddress = GetLocalIPAddress();
 
-                await _httpClient.PostToAuthorizeApiAsync<DemoRequest, bool>(
-                    _configurationManager.ServerContext.Current.MobileService + "/api/RequestDemo/requestdemo",
-                    string.Empty,
-                    demoRequest);
-                
-                await _navigationService.Close(this);
-                await _alertService.ShowAlertAsync("Thank you for your request!", "Our support team will contact you at " + Email);
+                    var accepted = await _httpClient.PostToAuthorizeApiAsync<DemoRequest, bool>(
+                        _configurationManager.ServerContext.Current.MobileService + "/api/RequestDemo/requestdemo",
+                        string.Empty,
+                        demoRequest);
 
-                IsBusy = false;
+                    if (!(accepted.IsSuccess && accepted.Result))
+                    {
+                        await _alertService.ShowNoConnectionAsync();
+                        return;
+                    }
+
+                    await _navigationService.Close(this);
+                    await _alertService.ShowAlertAsync("Thank you for your request!", "Our support team will contact you at " + Email);
+                }
+                catch (Exception ex)
+                {
+                    Logger.LogError(ex);
+                    await _alertService.ShowNoConnectionAsync();
+                }
+                finally
+                {
+                    IsBusy = false;
+                }
             });
 
         public string GetLocalIPAddress()
