@@ -316,10 +316,22 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels
                         if (await _connectivity.IsAppServiceReachable() == true)
                         {
                             _dialogService.ShowLoading();
-                            _attachmentFileService.PurgeFileCache();
-                            await _fileCacheService.CreanUpAllCache();
-                            await _appService.PurgeOfflineCacheAsync();
-                            _dialogService.HideLoading();
+                            try
+                            {
+                                _attachmentFileService.PurgeFileCache();
+                                await _fileCacheService.CreanUpAllCache();
+                                await _appService.PurgeOfflineCacheAsync();
+                            }
+                            catch
+                            {
+                                _isBusy = false;
+                                _isClearCacheExecuting = false;
+                                throw;
+                            }
+                            finally
+                            {
+                                _dialogService.HideLoading();
+                            }
 
                             await DoLogout(true);
                         }
