@@ -55,6 +55,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.News
         private Guid projectId;
         private ChallengePhases itemPhase;
         private bool _isNeedForNextStage = false;
+        private int chatEntryCounter = 0;
         private NewsCategory _newsCategory;
         private NewsAdditionalData _additionalData;
         private NewsChallengeDateUpdated _newsChallengeDateUpdatedInfo;
@@ -138,7 +139,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.News
         public ActivityItemCellViewModel(NewsDetails newsDetails, string currentUserId, IMvxNavigationService navigationService, IDialogService dialogService, INamingService namingService)
         {
             _newsDetails = newsDetails;
-            if (newsDetails.AdditionalData.Contains("Stages"))
+            if (newsDetails.NotificationType == NotificationType.ChallengeDateUpdated)
             {
                 NewsChallengeDateUpdatedInfo = JsonConvert.DeserializeObject<NewsChallengeDateUpdated>(newsDetails.AdditionalData);
                 AdditionalData = null;
@@ -520,7 +521,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.News
                     message = string.Format("{0} moved project {1} to {2}{3} stage{4}",
                         author,
                         AdditionalData.EntityName,
-                        (ChallengePhases)AdditionalData.SubStage?.Phase,
+                        (ChallengePhases?)AdditionalData.SubStage?.Phase,
                         roundText,
                         explanation);
                     break;
@@ -725,7 +726,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.News
                 default:
                     message = IsCurrentUser
                         ? string.Format("unhandled notification {0}", notificationType)
-                        : string.Format("     unhandled notification {0}", notificationType);
+                        : string.Format("unhandled notification {0}", notificationType);
                     isUnhandled = true;
                     break;
             }
@@ -917,7 +918,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.News
                         break;
                 }
                 idea.IsLinkedIdea = isLinkedIdea;
-                _ideaTemplates = await _challengeService.GetIdeaTemplates(projectId);
+                _ideaTemplates = await _challengeService.GetIdeaTemplates(idea.ChallengeId);
                 idea.TemplateMetricsCount = _ideaTemplates
                     .Where(i => i.DataType == IdeaTemplateDataTypes.Metric)
                     .Count();
@@ -999,7 +1000,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.News
             _challengeDetailsViewModel = CreateViewModel();
             challengeHeader = await _challengeService.GetChallngeHeaderById(projectId);
             _challengeDetailsViewModel.ChallengeHeader = challengeHeader;
-            var chatEntryCounter = 0;
             switch (NewsDetails.EntityType)
             {
                 case NewsEntityTypes.Challenge:
