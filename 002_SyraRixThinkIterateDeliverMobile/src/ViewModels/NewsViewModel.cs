@@ -239,13 +239,13 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels
                     DailyActivities.SupressNotification = true;
                     await GroupMessagesPerDay(_news, DailyActivities);
                     DailyActivities.SupressNotification = false;
-
-                    IsZeroStateHidden = DailyActivities.Count != 0;
-                    IsLoadingData = false;
-                    IsAllDataFilled = true;
-
-                    OnDataLoaded?.Invoke();
                 }
+
+                IsZeroStateHidden = DailyActivities.Count != 0;
+                IsLoadingData = false;
+                IsAllDataFilled = true;
+
+                OnDataLoaded?.Invoke();
             }
             catch (Exception ex)
             {
@@ -262,7 +262,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels
                     IsAllDataFilled = false;
                 }
 
-                throw ex;
+                IsLoadingData = false;
             }
         }
 
@@ -287,6 +287,17 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels
                         await newsItemCellViewModel.Initialize();
                         vmActivity.Add(newsItemCellViewModel);
                     }
+                }
+
+                var lastGroup = preparedMessages.LastOrDefault();
+                if (lastGroup != null && lastGroup.News.Any() && lastGroup.News.First().CreatedDate.Date == newsPerDay.Key)
+                {
+                    lastGroup.News = lastGroup.News.Concat(news).ToList();
+                    foreach (var vm in vmActivity)
+                    {
+                        lastGroup.ActivitiesViewModel.Add(vm);
+                    }
+                    continue;
                 }
 
                 generalGroup = new DailyActivity { News = news, ActivitiesViewModel = vmActivity };
