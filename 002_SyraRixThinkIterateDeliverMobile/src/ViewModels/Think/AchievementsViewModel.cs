@@ -544,9 +544,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                 ImageIntermediate = "intermediate_active.svg";
                 ImageBeginner = "beginner_active.svg";
                 ImageAdvanced = "advanced_active.svg";
-                BeginnerProgress = 100;
-                IntermediateProgress = 100;
-                AdvancedProgress = 100;
+                BeginnerProgress = 1;
+                IntermediateProgress = 1;
+                AdvancedProgress = 1;
                 ScoreColor = HexToColor(AdvancedEndColor);
                 return "Pro";
             }
