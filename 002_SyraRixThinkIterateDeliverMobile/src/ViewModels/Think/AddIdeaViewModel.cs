@@ -196,7 +196,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             get => _fileParams;
             set
             {
-                CoverFileParams = value;
+                if (value?.FileRole == FileTypeRoles.Cover)
+                {
+                    CoverFileParams = value;
+                }
                 SetProperty(ref _fileParams, value);
             }
         }
@@ -258,10 +261,12 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                                 if (confirm)
                                 {
                                     FillDraftInfoInUI();
+                                    _prevSelectedDraftIdea = _selectedDraftIdea;
                                 }
                                 else
                                 {
                                     _selectedDraftIdea = _prevSelectedDraftIdea;
+                                    RaisePropertyChanged(() => SelectedDraftIdea);
                                 }
                             }
                             else
@@ -404,6 +409,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                 await LoadChallenges();
                 var invokeAmount = ChallengesForPublish.Count * 60;
                 OnInvalidateChallengesListHeight?.Invoke(invokeAmount);
+                IsLoadingData = false;
                 return;
             }
 
@@ -577,6 +583,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             {
                 Logger.LogError(e, nameof(LoadChallenges));
                 EverythingIsOk = false;
+                IsLoadingData = false;
             }
         }
 
@@ -589,7 +596,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
                 if (DraftIdeas != null)
                 {
-                    var idea = DraftIdeas.FirstOrDefault(i => i.Id == newIdea.Id);
+                    var idea = DraftIdeas.FirstOrDefault(i => i.Id == SelectedDraftIdea?.Id);
                     var index = DraftIdeas.IndexOf(idea);
                     if (index != -1)
                     {
@@ -599,7 +606,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
                 if (DraftIdeasForEdit != null)
                 {
-                    var draftIdea = DraftIdeasForEdit.FirstOrDefault(i => i.Idea.Id == newIdea.Id);
+                    var draftIdea = DraftIdeasForEdit.FirstOrDefault(i => i.Idea.Id == SelectedDraftIdea?.Id);
                     var index = DraftIdeasForEdit.IndexOf(draftIdea);
                     if (index != -1)
                     {
@@ -876,7 +883,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             }
             set
             {
-                IsEdit = value;
+                RaisePropertyChanged(() => IsEdit);
             }
         }
 
@@ -1002,7 +1009,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
                         await AddIdea();
 
-                        if (FileParams?.FileRole == FileTypeRoles.Cover)
+                        if (CoverFileParams?.FileRole == FileTypeRoles.Cover)
                         {
                             await AddCover(CoverFileParams, IdeaDetail.Id);
                         }
@@ -1043,18 +1050,28 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                     return;
                 }
 
-                if (IsEdit)
+                try
                 {
-                    await UpdateIdea();
-                }
-                else
-                {
-                    if (IdeaDetail != null)
+                    if (IsEdit)
                     {
-                        IdeaDetail.Status = IdeaStatuses.New;
+                        await UpdateIdea();
                     }
+                    else
+                    {
+                        if (IdeaDetail != null)
+                        {
+                            IdeaDetail.Status = IdeaStatuses.New;
+                        }
 
-                    await AddIdea();
+                        await AddIdea();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Logger.LogError(ex);
+                    _dialogService.HideLoading();
+                    _isSavePostTapped = false;
+                    return;
                 }
 
                 _dialogService.HideLoading();
@@ -1078,15 +1095,15 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
                 if (_device.OS == OS.iOS)
                 {
-                    if (FileParams?.FileRole == FileTypeRoles.Cover)
+                    if (CoverFileParams?.FileRole == FileTypeRoles.Cover)
                     {
-                        await AddCover(FileParams, IdeaDetail.Id);
+                        await AddCover(CoverFileParams, IdeaDetail.Id);
                     }
                 }
 
                 if (_device.OS == OS.Android)
                 {
-                    if (FileParams?.FileRole == FileTypeRoles.Cover)
+                    if (CoverFileParams?.FileRole == FileTypeRoles.Cover)
                     {
                         await AddCover(CoverFileParams, IdeaDetail.Id);
                     }
@@ -1203,6 +1220,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                 CoverImagePath = string.Empty;
                 CoverImageBase64 = null;
                 AttachmentItemViewModels.Clear();
+                BaseAttachments.Clear();
                 SelectedDraftIdea = null;
                 ChallengeForPublish = null;
 
@@ -1354,7 +1372,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                 CoverImagePath = (IdeaDetail?.MediaFileParams?.FileRole == FileTypeRoles.Cover) ? IdeaDetail.MediaFileParams.Uri?.ToString() : string.IsNullOrWhiteSpace(IdeaDetail.CoverUrl) ? IdeaDetail.OriginalCoverUrl : IdeaDetail.CoverUrl;
 
                 UserId = IdeaDetail?.ParentChallenge != null ? IdeaDetail.CreatorDetails.Id.ToString() :
-                    _currentUser.UserId;
+                    _currentUser?.UserId;
 
                 OnSetUserInfo?.Invoke(UserId);
 
@@ -1369,7 +1387,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                             if (!AttachmentItemViewModels.Contains(item))
                             {
                                 AttachmentItemViewModels.Add(item);
-                                BaseAttachments.Add(NewAttachment.Attachment);
+                                BaseAttachments.Add(item.Attachment);
                             }
                         }
                     }
@@ -1559,6 +1577,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             var response = await _draftIdeaService.GetDraftIdeas(UserId, 100);
 
             DraftIdeas = new ExtendedObservableCollection<DraftIdeaListItemModel>(response?.Items);
+            RaisePropertyChanged(() => DraftIdeas);
 
             IsDraftsTableHidden = DraftIdeas?.Count == 0;
         }
