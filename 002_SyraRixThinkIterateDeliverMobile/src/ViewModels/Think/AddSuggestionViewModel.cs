@@ -384,7 +384,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
             set
             {
-                IsEdit = value;
+                RaisePropertyChanged(nameof(IsEdit));
             }
         }
 
@@ -467,13 +467,23 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
             _dialogService.ShowLoading(string.Empty);
 
-            if (IsEdit)
+            try
             {
-                await UpdateChallengeItem();
+                if (IsEdit)
+                {
+                    await UpdateChallengeItem();
+                }
+                else
+                {
+                    await AddChallengeItem();
+                }
             }
-            else
+            catch (Exception ex)
             {
-                await AddChallengeItem();
+                Logger.LogError(ex);
+                _dialogService.HideLoading();
+                _isSavePostTapped = false;
+                return;
             }
             _dialogService.HideLoading();
 
@@ -497,11 +507,12 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
             await _navigationService.Close(this);
 
-            if (FileParams != null)
+            var coverParams = CoverFileParams ?? FileParams;
+            if (coverParams != null)
             {
-                if (FileParams?.FileRole == FileTypeRoles.Cover)
+                if (coverParams?.FileRole == FileTypeRoles.Cover)
                 {
-                    await AddCover(FileParams, Suggestion.Id);
+                    await AddCover(coverParams, Suggestion.Id);
                 }
             }
             SetupCacheAttachments();
@@ -684,7 +695,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                                                                                         Suggestion.MediaFileParams.Data : Suggestion?.CoverContent;
             CoverImagePath = Suggestion?.MediaFileParams?.FileRole == FileTypeRoles.Cover ? Suggestion?.MediaFileParams?.Uri.ToString() :
                 (string.IsNullOrWhiteSpace(Suggestion.CoverUrl) ? Suggestion.OriginalCoverUrl : Suggestion.CoverUrl);
-            UserId = Suggestion?.ParentChallenge != null ? Suggestion.CreatorDetails.Id.ToString() : _currentUser.UserId;
+            UserId = Suggestion?.ParentChallenge != null ? Suggestion.CreatorDetails.Id.ToString() : _currentUser?.UserId;
 
             OnSetUserInfo?.Invoke(UserId);
             LoadAttachmets();
@@ -697,7 +708,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                         if (!AttachmentItemViewModels.Contains(att))
                         {
                             AttachmentItemViewModels.Add(att);
-                            BaseAttachments.Add(NewAttachment.Attachment);
+                            BaseAttachments.Add(att.Attachment);
                         }
                     }
                 }
