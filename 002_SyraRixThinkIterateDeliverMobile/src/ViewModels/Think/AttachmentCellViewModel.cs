@@ -271,8 +271,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                             await commonAttachmentService.DeleteAttachments(new List<Guid> { new Guid(Attachment.Id) }, Attachment.Phase);
                         }
                         DeleteAttachmentFile();
-                        var messenger = MvvmCross.Mvx.IoCProvider.Resolve<IMvxMessenger>();
-                        messenger.Publish(new RemoveUnsavedAttachment(this));
                     }
 
                 });
@@ -289,7 +287,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
         public async Task RedownloadAttachment()
         {
-            DeleteAttachmentFile();
+            _attachmentFileService.DeleteAttachment(Attachment);
+            LocalFilePath = string.Empty;
             await DownloadAttachment();
         }
 
