@@ -150,6 +150,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                 }
 
             _namingService = namingService;
+            _votingService = MvvmCross.Mvx.IoCProvider.Resolve<IVotingService>();
 
             LinkedIdeas = new List<ChallengeItemCellViewModel>();
             _connectivityService.ConnectionTypeChangedEventHandler += async (sender, e) =>
@@ -166,7 +167,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                     _challengeDetailViewModel.RefreshChallengeAsync(() => IsLoaded = true);
                 }
 
-                HasVotedButNoConnection = IsVoted && _connectivityService.IsConnectedToInternet;
+                HasVotedButNoConnection = IsVoted && !_connectivityService.IsConnectedToInternet;
             };
 
             if (_challengeDetailViewModel?.ChallengeVoteInfo != null)
@@ -389,7 +390,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             get
             {
                 var item = _idea as IdeaExtendedDetails;
-                if (item != null && item.VotingData.UserVoted)
+                if (item?.VotingData != null && item.VotingData.UserVoted)
                 {
                     return "View/change vote";
                 }
@@ -487,7 +488,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                 case IdeaStatuses.Vote:
                     return _namingService.VotePhaseName;
                 default:
-                    return (_idea as IdeaExtendedDetails).Status.ToString();
+                    return status.ToString();
             }
         }
 
@@ -987,8 +988,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             }
             if (isConnected)
             {
-                MvvmCross.Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ClearVotingMessage>(ClearVotingResults);
-                var result = await _navigationService.Navigate<VotingViewModel, IdeaExtendedDetails, int>(ChallengeItem as IdeaExtendedDetails);
+                int result;
+                using (MvvmCross.Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ClearVotingMessage>(ClearVotingResults))
+                {
+                    result = await _navigationService.Navigate<VotingViewModel, IdeaExtendedDetails, int>(ChallengeItem as IdeaExtendedDetails);
+                }
                 if (result != 0)
                 {
                     if (result == 1)
@@ -1019,7 +1023,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
         {
             UpdateVotesAmount();
             IsLoaded = false;
-            HasVotedButNoConnection = IsVoted && _connectivityService.IsConnectedToInternet;
+            HasVotedButNoConnection = IsVoted && !_connectivityService.IsConnectedToInternet;
             _challengeDetailViewModel.RefreshChallengeAsync(() => IsLoaded = true);
         }
 
