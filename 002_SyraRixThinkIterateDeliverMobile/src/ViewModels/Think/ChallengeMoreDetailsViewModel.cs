@@ -251,7 +251,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             IsTimeLineSubStagesContainerVisible = ChallengeHeader.Stages.Any(ctl => ctl.StartDate != null || ctl.EndDate != null);
             IsTimeLineArrowVisible = IsTimeLineSubStagesContainerVisible;
             IsTimeLineSubStagesContainerVisible = false;
-            IsTimeLineContainerVisible = Challenge.StartDate != default(DateTimeOffset) || Challenge.EndDate != default(DateTime) || Challenge.Stages.Any(ctl => ctl.StartDate != null || ctl.EndDate != null);
+            IsTimeLineContainerVisible = (Challenge.StartDate != null && Challenge.StartDate != default(DateTimeOffset)) || (Challenge.EndDate != null && Challenge.EndDate != default(DateTime)) || Challenge.Stages.Any(ctl => ctl.StartDate != null || ctl.EndDate != null);
 
             if (IsTimeLineContainerVisible)
             {
@@ -639,7 +639,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
             try
             {
-                var asignedtoUsers = Challenge.Contributors;
+                var asignedtoUsers = Challenge.Contributors.Skip(start).ToList();
 
                 if (start == 0)
                     Teams.Clear();
@@ -685,7 +685,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
             try
             {
-                var assignedUsers = Challenge.AssignedUsers;
+                var assignedUsers = Challenge.AssignedUsers.Skip(start).ToList();
 
                 if (start == 0)
                     ResponsiblePeoples.Clear();
@@ -717,7 +717,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                 Attachments.Clear();
             }
 
-            foreach (var attachment in attachments)
+            foreach (var attachment in attachments.Skip(start).Take(count))
             {
                 Attachments.Add(AttachmentCellViewModel.Create(attachment));
             }
@@ -731,6 +731,12 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
         {
             if (_connectivityService.IsConnectedAndWiFi && _refreshDataService.ShouldRefreshDataFromServer(_dataRefreshKey))
             {
+                var about = await _challengeService.GetChallengeAboutInfo(ChallengeId);
+                if (about?.Attachments == null)
+                {
+                    return;
+                }
+                Challenge = about;
                 await LoadSuccessCriterias();
                 await LoadResponsiblePeoples(0, DefaultTeamsPageSize);
                 await LoadTeams(0, DefaultTeamsPageSize);
