@@ -197,13 +197,13 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
                     FillVoteResults();
                 }
 
-                if(Attachments.Any())
+                if(ChallengeItem != null)
                 {
                     Attachments.Clear();
                     FillAttachment();
                 }
 
-                if(IdeaTemplateMetrics.Any())
+                if(ChallengeItem != null)
                 {
                     FillTemplateMetrix();
                 }
@@ -377,7 +377,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
                     ideaExtendedDetails.CreatorDetails.Id.ToString() == _userContext.UID &&
                     _challengeDetailsViewModel.ChallengeHeader?.IsClosed != true && !ideaExtendedDetails.IsLinkedIdea;
 
-                IdeaTemplateMetrics = new ExtendedObservableCollection<IdeaTemplateAnswerModel>(metrics);
+                IdeaTemplateMetrics = new ExtendedObservableCollection<IdeaTemplateAnswerModel>(metrics ?? new List<IdeaTemplateAnswerModel>());
                 IsMetricsContainerVisible = hasTemplateMetrics;
                 IsMetricsCollectionVisible = IdeaTemplateMetrics.Any(x => x.Question.DataType == IdeaTemplateDataTypes.Metric);
                 IsMetricsMissedInfoVisible = IdeaTemplateMetrics.Count == metricsCounter ? false : true;
@@ -389,7 +389,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
         }
         void AppendAnswersToDescriptions(IdeaExtendedDetails idea)
         {
-            var answers = idea.TemplateAnswers.Where(x => x.Question.DataType == IdeaTemplateDataTypes.Question && x.QuestionValue != null).ToList();
+            var answers = idea.TemplateAnswers?.Where(x => x.Question.DataType == IdeaTemplateDataTypes.Question && x.QuestionValue != null).ToList();
             var formatedDescription = new System.Text.StringBuilder();
             if(_device.OS is OS.Android)
             {
@@ -400,11 +400,14 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
                 formatedDescription.Append(Description + "<br>");
             }
 
-            foreach(var a in answers)
+            if(answers != null)
             {
-                var htmlString = "<p><strong>" + WebUtility.HtmlEncode(a.Question.Name) + "</strong><br>" + WebUtility.HtmlEncode(a.QuestionValue) + "<br></p>";
+                foreach(var a in answers)
+                {
+                    var htmlString = "<p><strong>" + WebUtility.HtmlEncode(a.Question.Name) + "</strong><br>" + WebUtility.HtmlEncode(a.QuestionValue) + "<br></p>";
 
-                formatedDescription.AppendLine(htmlString);
+                    formatedDescription.AppendLine(htmlString);
+                }
             }
             FormatedDescription = formatedDescription.ToString();
         }
@@ -782,7 +785,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
                     return false;
 
                 var challengeItem = ChallengeItem as IdeaExtendedDetails;
-                if(challengeItem == null && challengeItem.VotingData == null || (challengeItem.AccessLevel == ChallengeAccessLevel.ReadOnly || _challengeDetailsViewModel.ChallengeHeader.Stage == ChallengePhases.Experiment || challengeItem.IdeaPhase == ChallengePhases.Experiment || _challengeDetailsViewModel.ChallengeHeader.IsClosed == true))
+                if(challengeItem == null || challengeItem.VotingData == null || (challengeItem.AccessLevel == ChallengeAccessLevel.ReadOnly || _challengeDetailsViewModel.ChallengeHeader.Stage == ChallengePhases.Experiment || challengeItem.IdeaPhase == ChallengePhases.Experiment || _challengeDetailsViewModel.ChallengeHeader.IsClosed == true))
                 {
                     return false;
                 }
@@ -843,10 +846,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
                     }
 
                     var model = ChallengeItem as IdeaExtendedDetails;
-                    var isVotingCompleted = model != null && (model.VoteInfo.VotingCompleted ||
+                    var isVotingCompleted = model != null && (model.VoteInfo?.VotingCompleted == true ||
                         _challengeDetailsViewModel.ChallengeHeader.Stage == ChallengePhases.Experiment);
 
-                    if (model.VoteInfo.VotingType  == VotingTypes.SingleVoting
+                    if (model.VoteInfo?.VotingType  == VotingTypes.SingleVoting
                         && !model.VoteInfo.VotingCompleted)
                     {
                         return false;
@@ -1192,10 +1195,20 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
                         "0" : idea.VotingData?.VotingStatistics?.AverageVotesValue.ToString("0.0");
 
                     Avarage = averageVote;
-                    VoteResultsWithTotal = string.Format("{0} out of {1} Voted", idea.VotingData.VotingStatistics?.IdeaVotesCount, idea.VotersCount?.AllUsersCount);
+                    VoteResultsWithTotal = string.Format("{0} out of {1} Voted", idea.VotingData?.VotingStatistics?.IdeaVotesCount, idea.VotersCount?.AllUsersCount);
                 }
 
             }
+        }
+
+        public override void ViewDestroy(bool viewFinishing = true)
+        {
+            if(viewFinishing && _coverImageFileService != null)
+            {
+                _coverImageFileService.ProgressChangedEventHandler -= SetProgress;
+            }
+
+            base.ViewDestroy(viewFinishing);
         }
 
         void SetProgress(object sender, ProgressChangedEventArgs e)
