@@ -77,7 +77,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
         }
 
         public bool HasNoReplies =>
-            Comment.ChildCommentsCount != null && Comment.ChildCommentsCount <= 0;
+            (Comment.ChildCommentsCount ?? 0) <= 0;
 
         public string Replies
             => HasNoReplies
