@@ -773,8 +773,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
                 {
                     await _navigationService.Close(this, Message);
                 }
-
-                await _navigationService.Close(this);
             }
         });
 
@@ -928,7 +926,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
             {
                 var text = pRegex.Replace(SubcommentForEdit, "");
                 text = whiteSpaceRegex.Replace(text, "");
-                IsUpdateEnabled = text.Trim() != _originalMessage && text.Trim() != String.Empty;
+                var original = whiteSpaceRegex.Replace(pRegex.Replace(_originalMessage ?? string.Empty, ""), "").Trim();
+                IsUpdateEnabled = text.Trim() != original && text.Trim() != String.Empty;
             }
             else
             {
