@@ -169,9 +169,15 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think {
             commentCell.OnReturnWithMessage += OpenEdit;
             commentCell.OnEditComment += EditComment;
             commentCell.OnDeleteComment += DeleteComment;
-            OnBackFromSubcomments += async () => {
+            Action refreshSubcomments = null;
+            refreshSubcomments = async () => {
+                if (!Comments.Contains(commentCell)) {
+                    OnBackFromSubcomments -= refreshSubcomments;
+                    return;
+                }
                 await commentCell.RefreshSubcommentsCount();
             };
+            OnBackFromSubcomments += refreshSubcomments;
 
             return commentCell;
         }
@@ -183,11 +189,15 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think {
 
             IsLoading = true;
             IsLoadingData = true;
-            CurrentUser = await _userProfileService.GetUserInfoAsync(_userContext.UID);
-            await LoadData();
-            await RefreshComments();
-            IsLoadingData = false;
-            IsLoading = false;
+            try {
+                CurrentUser = await _userProfileService.GetUserInfoAsync(_userContext.UID);
+                await LoadData();
+                await RefreshComments();
+            }
+            finally {
+                IsLoadingData = false;
+                IsLoading = false;
+            }
         }
 
         public override async void ViewAppearing() {
@@ -195,9 +205,16 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think {
             if (!_isFirstAppearing) {
                 IsLoading = true;
                 IsLoadingData = true;
-                await RefreshComments();
-                IsLoading = false;
-                IsLoadingData = false;
+                try {
+                    await RefreshComments();
+                }
+                catch (Exception ex) {
+                    Logger.LogError(ex);
+                }
+                finally {
+                    IsLoading = false;
+                    IsLoadingData = false;
+                }
                 OnBackFromSubcomments?.Invoke();
             }
             else {
@@ -270,9 +287,15 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think {
                     commentCell.OnReturnWithMessage += OpenEdit;
                     commentCell.OnEditComment += EditComment;
                     commentCell.OnDeleteComment += DeleteComment;
-                    OnBackFromSubcomments += async () => {
+                    Action refreshSubcomments = null;
+                    refreshSubcomments = async () => {
+                        if (!Comments.Contains(commentCell)) {
+                            OnBackFromSubcomments -= refreshSubcomments;
+                            return;
+                        }
                         await commentCell.RefreshSubcommentsCount();
                     };
+                    OnBackFromSubcomments += refreshSubcomments;
 
                     Comments.Insert(0, commentCell);
                 }
@@ -714,7 +737,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think {
             if (CommentForEdit != null) {
                 string updatedComment = pRegex.Replace(CommentForEdit, "");
                 updatedComment = whiteSpaceRegex.Replace(updatedComment, "");
-                IsUpdateEnabled = updatedComment.Trim() !=  _originalMessage && updatedComment.Trim() != string.Empty;
+                string originalComment = _originalMessage != null ? whiteSpaceRegex.Replace(pRegex.Replace(_originalMessage, ""), "").Trim() : null;
+                IsUpdateEnabled = updatedComment.Trim() != originalComment && updatedComment.Trim() != string.Empty;
             }
             else {
                 IsUpdateEnabled = false;
