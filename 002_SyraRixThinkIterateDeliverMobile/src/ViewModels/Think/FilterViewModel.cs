@@ -608,10 +608,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                 _analyticProvider.Log("Filter applied", new Dictionary<string, string>
                     {
                         { "Sort by", _orderBySearchStateFilter.ToString() },
-                        { "Filter by", _projectStageFilter.ToString() },
-                        { "State filter by", _projectStatusFilter.ToString()},
-                        { "Related To Me", _relatedToMeFilter.ToString()},
-                        { "Filter by category", _currentCategoresFilter?.ToString()},
+                        { "Filter by", string.Join(", ", _projectStageFilter) },
+                        { "State filter by", string.Join(", ", _projectStatusFilter)},
+                        { "Related To Me", string.Join(", ", _relatedToMeFilter)},
+                        { "Filter by category", _currentCategoresFilter == null ? null : string.Join(", ", _currentCategoresFilter.Select(c => c.Id))},
                     });
             });
         }
