@@ -142,6 +142,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think {
                     IsRecording = !IsRecording;
                     if (IsRecording) {
                         RecordTitle = "Stop voice recording";
+                        tDate = DateTime.MinValue;
+                        TimerVisualizer = "00 : 00";
                         timer.Enabled = true;
                         timer.Start();
                     }
