@@ -277,7 +277,15 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                     if (await _alertService.ConfirmAsync(message, "Join Challenge", "Join", "Cancel")) {
                         _alertService.ShowLoading();
 
-                        await MvvmCross.Mvx.IoCProvider.Resolve<IChallengeService>().JoinChallenge(Challenge.Id);
+                        try {
+                            await MvvmCross.Mvx.IoCProvider.Resolve<IChallengeService>().JoinChallenge(Challenge.Id);
+                        }
+                        catch (Exception ex) {
+                            Logger.LogError(ex);
+                            _alertService.HideLoading();
+                            _alertService.ShowAlert("Join Challenge", "You could not join the challenge. Please try again.");
+                            return;
+                        }
                         _alertService.HideLoading();
                         _alertService.SuccesfullMessage(" Successfully joined!");
 
