@@ -412,6 +412,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             {
                 Logger.LogError(ex);
                 EverythingIsOk = false;
+                IsLoadingData = false;
             }
         }
 
@@ -434,9 +435,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
         public void SetSearchKeyWithoutChangePropertyNotification(string searchKey)
         {
-            _needExecuteSearchCommand = true;
-            SearchKey = searchKey;
             _needExecuteSearchCommand = false;
+            SearchKey = searchKey;
+            _needExecuteSearchCommand = true;
         }
 
         #region ICommands
@@ -1030,9 +1031,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
                         _lastActiveCell = challengeItem;
                         _filterAndSortContext.FilterIdeaSuggestionsRecentOrPopular = ProjectRecentPopularFilter.MostRecent;
+                        isNavigationBusy = false;
                     }
-
-                    isNavigationBusy = false;
                 }
                 catch (Exception e)
                 {
