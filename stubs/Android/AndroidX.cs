@@ -923,6 +923,7 @@ namespace AndroidX.RecyclerView.Widget
                 holders.Add(h);
                 adapter.OnBindViewHolder(h, i, new List<Java.Lang.Object>());
                 if (h.ItemView.Parent == null) AddView(h.ItemView);
+                adapter.OnViewAttachedToWindow(h);
             }
         }
 

@@ -22,6 +22,7 @@ namespace MvvmCross.DroidX.RecyclerView
         ICommand Click { get; set; }
         ICommand LongClick { get; set; }
         void OnViewRecycled();
+        void OnAttachedToWindow();
     }
 
     /// <summary>A RecyclerView whose ItemsSource, ItemTemplateId and item commands live in its MvxRecyclerAdapter (a default one until the app
@@ -158,6 +159,8 @@ namespace MvvmCross.DroidX.RecyclerView
             base.OnViewRecycled(holder);
             (holder as IMvxRecyclerViewHolder)?.OnViewRecycled();
         }
+
+        public override void OnViewAttachedToWindow(Java.Lang.Object holder) => (holder as IMvxRecyclerViewHolder)?.OnAttachedToWindow();
     }
 
     /// <summary>A holder whose binding context's DataContext is its item; a click (long click) on the item view runs Click (LongClick) with the item.</summary>
@@ -202,5 +205,8 @@ namespace MvvmCross.DroidX.RecyclerView
 
         /// <summary>The holder's views no longer show its item: its bindings let go of it.</summary>
         public virtual void OnViewRecycled() => DataContext = null;
+
+        /// <summary>The holder's item view is shown in the list again (after it was made or recycled).</summary>
+        public virtual void OnAttachedToWindow() { }
     }
 }

@@ -88,6 +88,16 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters
             CurrentCellViewModel.OpenAchievementTwoDetailsPopup.Execute(null);
         }
 
+        public override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+
+            rlAchievementOne.Click -= AchievementOnePopup_Click;
+            rlAchievementTwo.Click -= AchievementTwoPopup_Click;
+            rlAchievementOne.Click += AchievementOnePopup_Click;
+            rlAchievementTwo.Click += AchievementTwoPopup_Click;
+        }
+
         public override void OnViewRecycled()
         {
             base.OnViewRecycled();
