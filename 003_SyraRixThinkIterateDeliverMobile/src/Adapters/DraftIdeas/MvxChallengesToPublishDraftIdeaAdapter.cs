@@ -29,7 +29,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.DraftIdeas
 
             var view = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.Item_Layout_Challenges_To_Publish_Draft_Idea, parent, false);
 
-            return new MvxChallengeForDraftHolder(view, bindingContext);
+            var viewHolder = new MvxChallengeForDraftHolder(view, bindingContext);
+            viewHolder.ItemView.Click += (s, e) => { SelectIndex(viewHolder.AdapterPosition); };
+            return viewHolder;
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
@@ -37,7 +39,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.DraftIdeas
             base.OnBindViewHolder(holder, position);
 
             holder.ItemView.Selected = _selectedPosition == position;
-            holder.ItemView.Click += (s, e) => { SelectIndex(holder.AdapterPosition); };
         }
 
         private void SelectIndex(int index)
