@@ -68,6 +68,13 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.LiveChat
         }
 
         private bool _isAnnouncement;
+        private ExtendedPopupTextView _tvOwner;
+        private int _ownerWidthEdited, _ownerWidthPlain;
+        public bool IsModified
+        {
+            get => _tvOwner?.MaxWidth == _ownerWidthEdited;
+            set => _tvOwner?.SetMaxWidth(value ? _ownerWidthEdited : _ownerWidthPlain);
+        }
         private string _userId;
 
         public ChatIncomeMessageHolder(Context nativeContext, View itemView, MvvmCross.Platforms.Android.Binding.BindingContext.IMvxAndroidBindingContext context, FragmentUserProfileWidget vUserInfo) : base(itemView, context)
@@ -104,6 +111,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.LiveChat
                 set.Bind(ivLoudSpeakerIcon).For("Hidden").To(vm => vm.IsAnnouncement).WithConversion<InverseValueBooleanConverter>();
                 set.Bind(ivLoudSpeakerIcon).For(p => p.ImagePath).To(vm => vm.LoudSpeakerImage);
                 set.Bind(tvEdited).For("Hidden").To(vm => vm.MessageDetailsItem.IsModified).WithConversion<InverseValueBooleanConverter>();
+                set.Bind(this).For(p => p.IsModified).To(vm => vm.MessageDetailsItem.IsModified);
 
                 set.Bind(tvTime).For(v => v.Visibility)
                     .To(vm => vm.IsHead)
@@ -128,6 +136,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.LiveChat
                 tvOwner.SetMaxWidth((int)px);
             else
                 tvOwner.SetMaxWidth((int)px1);
+            _tvOwner = tvOwner;
+            _ownerWidthEdited = (int)px;
+            _ownerWidthPlain = (int)px1;
         }
 
         private void LlEdit_Click(object sender, System.EventArgs e)
@@ -160,7 +171,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.LiveChat
                         {
                             llMessageTemplate.SetBackgroundColor(Color.White);
                         }
-                        tvMessage.Click += TvMessage_Click;
                     }
                     break;
                 case Resource.Id.tvEdit:
@@ -194,7 +204,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.LiveChat
                 llEdit.Visibility = ViewStates.Visible;
                 llEdit.BringToFront();
                 llEdit.RequestFocus();
-                tvMessage.Click -= TvMessage_Click;
             }
             else
             {
@@ -209,7 +218,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.LiveChat
                         llMessageTemplate.SetBackgroundColor(Color.White);
                     }
                     llEdit.Visibility = ViewStates.Gone;
-                    tvMessage.Click += TvMessage_Click;
                 }
             }
         }
@@ -230,7 +238,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.LiveChat
                         {
                             llMessageTemplate.SetBackgroundColor(Color.White);
                         }
-                        tvMessage.Click += TvMessage_Click;
                     }
                     break;
                 case Resource.Id.tvEdit:
