@@ -28,6 +28,16 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters
         private bool _isJoined;
         private string _urgentText;
         private string _votedText;
+        private ThinkItemCellViewModel _joinedSource;
+
+        private void SubscribeJoined()
+        {
+            if (_joinedSource != null)
+                _joinedSource.OnJoined -= UpdateButton;
+            _joinedSource = DataContext as ThinkItemCellViewModel;
+            if (_joinedSource != null)
+                _joinedSource.OnJoined += UpdateButton;
+        }
 
         public bool IsClosed
         {
@@ -177,7 +187,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters
                 set.Bind(this).For(v => v.IsClosed).To(vm => ((object)vm.Challenge.IsClosed));
                 set.Apply();
 
-                (DataContext as ThinkItemCellViewModel).OnJoined += UpdateButton;
+                SubscribeJoined();
+                BindingContext.DataContextChanged += (s, e) => SubscribeJoined();
 
                 if (ThemesDecorator.Instance().GetCurentTheme() == Themes.LightTheme)
                 {
