@@ -197,6 +197,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.News
                     foreach (var ideaInfo in AdditionalData.ChildIdeasInfo)
                     {
                         var startPos = message.IndexOf(ideaInfo.Title);
+                        if (startPos < 0)
+                            continue;
                         var onClickSpan = new MyClickableSpan(viewModel, ideaInfo.Id.ToString());
                         ss.SetSpan(onClickSpan, startPos, startPos + ideaInfo.Title.Length, SpanTypes.InclusiveInclusive);
                         ss.SetSpan(new ForegroundColorSpan(Color.ParseColor("#2893D8")), startPos,
@@ -204,7 +206,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.News
                     }
 
             // Make Font Person/"you" bold
-            if (otherPerson != "" && otherPerson != "you")
+            if (!string.IsNullOrEmpty(otherPerson) && otherPerson != "you" && message.Contains(otherPerson))
             {
                 var startPos = message.IndexOf(otherPerson);
                 ss.SetSpan(new StyleSpan(TypefaceStyle.Bold), startPos, startPos + otherPerson.Length,
@@ -250,8 +252,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.News
                 if (AdditionalData?.EntityName == AdditionalData?.NewChallengeName &&
                     entityNameStartPosition != 0 && entityNameStartPosition != 5 &&
                     startPos == entityNameStartPosition)
-                    startPos = message.IndexOf(AdditionalData.NewChallengeName,
-                        startPos + AdditionalData.NewChallengeName.Length);
+                    startPos = Math.Max(startPos, message.IndexOf(AdditionalData.NewChallengeName,
+                        startPos + AdditionalData.NewChallengeName.Length));
 
                 ss.SetSpan(onClickSpan, startPos, startPos + AdditionalData.NewChallengeName.Length,
                     SpanTypes.InclusiveInclusive);
@@ -268,8 +270,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.News
                 if (AdditionalData?.EntityName == AdditionalData?.OldChallengeName &&
                     entityNameStartPosition != 0 && entityNameStartPosition != 5 &&
                     startPos == entityNameStartPosition)
-                    startPos = message.IndexOf(AdditionalData.OldChallengeName,
-                        startPos + AdditionalData.OldChallengeName.Length);
+                    startPos = Math.Max(startPos, message.IndexOf(AdditionalData.OldChallengeName,
+                        startPos + AdditionalData.OldChallengeName.Length));
 
                 ss.SetSpan(onClickSpan, startPos,
                     startPos + AdditionalData.OldChallengeName.Length, SpanTypes.InclusiveInclusive);
@@ -304,7 +306,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.News
             if (AdditionalData?.EntityName != null && message.Contains(AdditionalData.EntityName))
             {
                 var startPos = message.IndexOf(" " + AdditionalData.EntityName + " ");
-                ++startPos;
+                startPos = startPos < 0 ? message.IndexOf(AdditionalData.EntityName) : startPos + 1;
                 switch (entityNameStartPosition)
                 {
                     case 0:
@@ -339,14 +341,14 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.News
             if (AdditionalData?.ChallengeName != null && message.Contains(AdditionalData.ChallengeName))
             {
                 var startPos = message.IndexOf(" " + AdditionalData.ChallengeName + " ");
-                ++startPos;
+                startPos = startPos < 0 ? message.IndexOf(AdditionalData.ChallengeName) : startPos + 1;
                 var onClickSpan = new MyClickableSpan(viewModel, AdditionalData.ChallengeId);
 
                 if (AdditionalData?.EntityName == AdditionalData?.ChallengeName &&
                     entityNameStartPosition != 0 && entityNameStartPosition != 5 &&
                     startPos == entityNameStartPosition)
-                    startPos = message.IndexOf(AdditionalData.ChallengeName,
-                        startPos + AdditionalData.ChallengeName.Length);
+                    startPos = Math.Max(startPos, message.IndexOf(AdditionalData.ChallengeName,
+                        startPos + AdditionalData.ChallengeName.Length));
 
                 ss.SetSpan(onClickSpan, startPos, startPos + AdditionalData.ChallengeName.Length,
                     SpanTypes.InclusiveInclusive);
@@ -362,8 +364,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.News
                 if (AdditionalData?.EntityName == AdditionalData?.ProjectName &&
                     entityNameStartPosition != 0 && entityNameStartPosition != 5 &&
                     startPos == entityNameStartPosition)
-                    startPos = message.IndexOf(AdditionalData.ProjectName,
-                        startPos + AdditionalData.ProjectName.Length);
+                    startPos = Math.Max(startPos, message.IndexOf(AdditionalData.ProjectName,
+                        startPos + AdditionalData.ProjectName.Length));
 
                 ss.SetSpan(new ForegroundColorSpan(Color.ParseColor("#767676")), startPos,
                     startPos + AdditionalData.ProjectName.Length, SpanTypes.InclusiveInclusive);
@@ -375,7 +377,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.News
                 message.Contains(NewsChallengeDateUpdatedInfo.EntityName))
             {
                 var startPos = message.IndexOf(" " + NewsChallengeDateUpdatedInfo.EntityName + " ");
-                ++startPos;
+                startPos = startPos < 0 ? message.IndexOf(NewsChallengeDateUpdatedInfo.EntityName) : startPos + 1;
 
                 var onClickSpan = new MyClickableSpan(viewModel, NewsChallengeDateUpdatedInfo.EntityId);
 
@@ -393,8 +395,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.News
                 var onClickSpan = new MyClickableSpan(viewModel, "");
 
                 if (AdditionalData?.Announcement == "announcement")
-                    startPos = message.IndexOf(AdditionalData.Announcement,
-                        startPos + AdditionalData.Announcement.Length);
+                    startPos = Math.Max(startPos, message.IndexOf(AdditionalData.Announcement,
+                        startPos + AdditionalData.Announcement.Length));
 
                 ss.SetSpan(onClickSpan, startPos, startPos + AdditionalData.Announcement.Length,
                     SpanTypes.InclusiveInclusive);
@@ -402,7 +404,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.News
                     startPos + AdditionalData.Announcement.Length, SpanTypes.InclusiveInclusive);
             }
 
-            tvActivityMessage.TextFormatted = ss;
+            if (_isAvatarHidden)
+                tvActivityMessage.TextFormatted = ss;
+            else
+                tvActivityMessage.TextFormatted = new SpannableStringBuilder("    ").Append(ss);
             tvActivityMessage.Clickable = true;
             tvActivityMessage.MovementMethod = LinkMovementMethod.Instance;
         }
