@@ -59,6 +59,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.SubStages
                 tvName.Typeface = Typeface.DefaultBold;
             }
 
+            view.Click -= View_Click;
             view.Click += View_Click;
 
             return view;
@@ -73,17 +74,21 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Adapters.SubStages
         {
             var view = base.GetDropDownView(position, convertView, parent);
             view.SetForegroundGravity(GravityFlags.Center);
-            view.Click += (s, args) =>
-            {
-                if (counter > 0)
-                {
-                    return;
-                }
-                counter++;
-                _messenger.Publish(new VoteSubStageSelectedPositionMessage(position));
-            };
+            view.Tag = position;
+            view.Click -= DropDownView_Click;
+            view.Click += DropDownView_Click;
 
             return view;
+        }
+
+        private void DropDownView_Click(object sender, EventArgs e)
+        {
+            if (counter > 0)
+            {
+                return;
+            }
+            counter++;
+            _messenger.Publish(new VoteSubStageSelectedPositionMessage((int)((View)sender).Tag));
         }
     }
 }
