@@ -13,7 +13,21 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
 {
     public class AppImageView : MvxCachedImageView
     {
-        public bool IsCacheEnabled { get; set; }
+        private bool _isCacheEnabled;
+
+        public bool IsCacheEnabled
+        {
+            get { return _isCacheEnabled; }
+            set
+            {
+                _isCacheEnabled = value;
+                if (value)
+                {
+                    CacheType = CacheType.Disk;
+                    CacheDuration = TimeSpan.FromDays(1);
+                }
+            }
+        }
 
         public AppImageView(Context context)
             : base(context)
