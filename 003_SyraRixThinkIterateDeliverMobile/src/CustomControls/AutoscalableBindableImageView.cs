@@ -44,6 +44,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
 
         private Bitmap ResizeBitmap(Bitmap originalBitmapImage)
         {
+            if (Width <= 0)
+                return originalBitmapImage;
+
             float factor = (float)Width / (float)originalBitmapImage.Width;
 
             int currentWidth = Width;
