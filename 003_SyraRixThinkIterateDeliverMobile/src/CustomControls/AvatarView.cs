@@ -256,7 +256,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                 {
                     ivAvatar.Visibility = ViewStates.Gone;
                     tvInitials.Visibility = ViewStates.Visible;
-                    tvInitials.Text = $"{UserProfile?.FirstName.Substring(0, 1)}{UserProfile?.LastName.Substring(0, 1)}";
+                    tvInitials.Text = $"{FirstLetter(UserProfile?.FirstName)}{FirstLetter(UserProfile?.LastName)}";
                 }
             }
             else if (propertyName.Equals("UserProfile"))
@@ -264,7 +264,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                 if (UserProfile != null)
                 {
                     ivAvatar.UserId = _userProfile.UserId;
-                    tvInitials.Text = $"{UserProfile?.FirstName.Substring(0, 1)}{UserProfile?.LastName.Substring(0, 1)}";
+                    tvInitials.Text = $"{FirstLetter(UserProfile?.FirstName)}{FirstLetter(UserProfile?.LastName)}";
                 }
 
             }
@@ -272,7 +272,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
             {
                 if (!string.IsNullOrWhiteSpace(FullName))
                 {
-                    var words = FullName.Split(" ");
+                    var words = FullName.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     tvInitials.Text = $"{words[0].Substring(0, 1)}{words[words.Length - 1].Substring(0, 1)}";
                 }
                 ShowAvatarZeroState();
@@ -281,7 +281,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
             {
                 if (!string.IsNullOrWhiteSpace(FullName))
                 {
-                    var words = FullName.Split(" ");
+                    var words = FullName.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     tvInitials.Text = $"{words[0].Substring(0, 1)}{words[words.Length - 1].Substring(0, 1)}";
                 }
                 ShowAvatarZeroState();
@@ -408,11 +408,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                 tvInitials.Visibility = ViewStates.Visible;
                 if (UserProfile != null)
                 {
-                    tvInitials.Text = $"{UserProfile?.FirstName.Substring(0, 1)}{UserProfile?.LastName.Substring(0, 1)}";
+                    tvInitials.Text = $"{FirstLetter(UserProfile?.FirstName)}{FirstLetter(UserProfile?.LastName)}";
                 }
                 else if (!string.IsNullOrWhiteSpace(FullName))
                 {
-                    var words = FullName.Split(" ");
+                    var words = FullName.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     tvInitials.Text = $"{words[0].Substring(0, 1)}{words[words.Length - 1].Substring(0, 1)}";
                 }
             }
@@ -437,6 +437,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
         public void SetImageResource(int resId)
         {
             ivAvatar.SetImageResource(resId);
+        }
+
+        private static string FirstLetter(string text)
+        {
+            return string.IsNullOrEmpty(text) ? string.Empty : text.Substring(0, 1);
         }
 
         private void ShowAvatarZeroState()
