@@ -51,6 +51,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls.Billing
 
         public ContactToAdminPopup(Context context) : base(context)
         {
+            InflateLayout();
         }
 
         
