@@ -103,7 +103,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
             if (availableSubStagesPhases != null)
             {
                 var activePhaseIndex = availableSubStagesPhases.IndexOf(ActivePhase);
-                var currentPhaseIndex = availableSubStagesPhases.IndexOf(activePhase);
+                var currentPhaseIndex = availableSubStagesPhases.IndexOf(CurrentPhase);
 
                 if (availableSubStagesPhases.Count > 1)
                 {
