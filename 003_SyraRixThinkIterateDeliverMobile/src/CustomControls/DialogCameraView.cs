@@ -114,7 +114,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
         public ExtendedObservableCollection<AttachmentCellViewModel> AttachmentItemViewModels { get; set; }
         ChallengePhases _phase;
 
-        CameraViewModel ViewModel => ViewModel;
+        CameraViewModel ViewModel => ParentFragment?.ViewModel as CameraViewModel;
 
         void InflateLayout()
         {
@@ -166,6 +166,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                 (_phase == ChallengePhases.Iterate) ? "Add New Post" : "Add New Idea";
 
             IdeaOrPost = ideaOrPost;
+            if (backgroundThread != null)
+                StopBackgroundThread();
             StartBackgroundThread();
             if (textureView.IsAvailable)
             {
@@ -227,7 +229,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                         Java.Lang.Thread.Sleep(200);
                         if (progressStatus == 100)
                         {
-                            StopRecordingProcess();
+                            Post(StopRecordingProcess);
                         }
                     }
                 }));
@@ -239,6 +241,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                 }
                 catch (IllegalStateException exception)
                 {
+                    _isRecordingVideo = false;
+                    ResetProgress();
+                    btnBack.Enabled = true;
                     exception.PrintStackTrace();
                 }
             }
@@ -254,7 +259,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
 
         private void StopRecordingProcess()
         {
-            if (recorder != null)
+            if (recorder != null && _isRecordingVideo)
             {
                 try
                 {
@@ -262,6 +267,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                     if (ParentFragment.Activity != null)
                     {
                         byte[] dataByteArray = null;
+                        recorder.Stop();
                         dataByteArray = System.IO.File.ReadAllBytes(outputFile.AbsolutePath);
                         MultipartFormDataContent content = new MultipartFormDataContent();
                         var fileReadStream = System.IO.File.OpenRead(filePath);
@@ -279,7 +285,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                         attachmentFile.IsVideoRecording = true;
                         string[] partsFileName = outputFile.Name.Split('.');
                         attachmentFile.FileExtension = partsFileName[1];
-                        recorder.Stop();
                         CloseCamera();
                         IAttachmentFileService attachmentFileService = Mvx.IoCProvider.Resolve<IAttachmentFileService>();
                         attachmentFileService.AddAttachmentVideoAndNavigate(_challenge, _listIdeasOrPosts, _challengeDetailsViewModel, IdeaOrPost, attachmentFile, _phase, this.AttachmentItemViewModels, _unSavedAttachments, _nameViewModel);
@@ -324,7 +329,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                 previewSize = new Size(width, height);
                 recorder = new MediaRecorder();
                 manager.OpenCamera(cameraId, stateListener, null);
-                cameraOpenCloseLock.Release();
             }
             catch (CameraAccessException)
             {
@@ -337,6 +341,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
             catch (Java.Lang.InterruptedException)
             {
                 throw new Java.Lang.RuntimeException("Interrupted while trying to lock camera opening.");
+            }
+            finally
+            {
+                cameraOpenCloseLock.Release();
             }
         }
 
@@ -388,6 +396,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                 SetUpCaptureRequestBuilder(previewBuilder);
                 HandlerThread thread = new HandlerThread("CameraPreview");
                 thread.Start();
+                thread.QuitSafely();
                 previewSession.SetRepeatingRequest(previewBuilder.Build(), null, backgroundHandler);
             }
             catch (CameraAccessException e)
@@ -456,7 +465,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
             {
                 bufferRect.Offset(centerX - bufferRect.CenterX(), centerY - bufferRect.CenterY());
                 matrix.SetRectToRect(viewRect, bufferRect, Matrix.ScaleToFit.Fill);
-                float scale = System.Math.Max((float)viewHeight / previewSize.Height, (float)viewHeight / previewSize.Width);
+                float scale = System.Math.Max((float)viewHeight / previewSize.Height, (float)viewWidth / previewSize.Width);
                 matrix.PostScale(scale, scale, centerX, centerY);
                 matrix.PostRotate(90 * (rotation - 2), centerX, centerY);
             }

@@ -9,9 +9,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think.Camera
     {
         public DialogCameraView Owner { get; set; }
 
-        public override async void OnOpened(CameraDevice cameraDevice)
+        public override void OnOpened(CameraDevice cameraDevice)
         {
-            await Owner.cameraOpenCloseLock.WaitAsync();
             Owner.cameraDevice = cameraDevice;
             Owner.StartPreview();
 
@@ -23,15 +22,12 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think.Camera
 
         public override void OnDisconnected(CameraDevice cameraDevice)
         {
-            Owner.cameraOpenCloseLock.Release();
             cameraDevice.Close();
             Owner.cameraDevice = null;
         }
 
         public override void OnError(CameraDevice cameraDevice, CameraError error)
         {
-            Owner.cameraOpenCloseLock.Release();
-
             cameraDevice.Close();
             Owner.cameraDevice = null;
             if (Owner == null)
