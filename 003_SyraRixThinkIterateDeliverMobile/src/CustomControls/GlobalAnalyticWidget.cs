@@ -68,7 +68,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
             _savedModuleType = ModuleType.Ideate;
         }
 
-        string _savedCustomPeriodRange = null;
+        static string _savedCustomPeriodRange = null;
 
         private PopupMenu popupMenu;
         private bool _isMenuOpened;
