@@ -156,6 +156,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
             else
                 inputStream = Context.Resources.OpenRawResource(Resource.Raw.voice_record_white);
             var gifInputStreamBytes = AttachmentsHelper.ReadFully(inputStream);
+            inputStream.Dispose();
             vVisualizer.SetBytes(gifInputStreamBytes);
 
             visualHolder.Click += VisualHolder_Click;
@@ -216,17 +217,20 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                 bool response = await _dialogService.ConfirmAsync("Are you sure you want to quit?", "Voice recording", "Quit", "Resume");
                 if (response)
                 {
-                    StopTimer();
                     isForceStop = true;
 
                     bool response2 = await _dialogService.ConfirmAsync("Do you want to quit without saving?", "Voice recording", "Quit", "Save");
                     if (response2)
                     {
+                        _mediaProvider.StopRecorder();
+                        filePath = string.Empty;
+                        StopTimer();
                         isRecording = false;
                         CloseMicPopup();
                     }
                     else
                     {
+                        StopTimer();
                         isRecording = false;
                     }
                 }
@@ -289,6 +293,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
             if (isRecording)
             {
                 btnRecord.Text = "Stop voice recording";
+                IsVisualizerRecordingState = true;
 
                 timer.Enabled = true;
                 timer.Start();
