@@ -81,7 +81,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
         void InflateLayout()
         {
             var inflater = LayoutInflater.FromContext(Context);
-            inflater.Inflate(Resource.Layout.control_personal_analytic_widget, this);
+            if (ChildCount == 0)
+                inflater.Inflate(Resource.Layout.control_personal_analytic_widget, this);
             this._llAnalyticContainer = this.FindViewById<RelativeLayout>(Resource.Id.llAnalyticContainer);
             this._tvLearnCount = this.FindViewById<TextView>(Resource.Id.tvLearnCount);
             this._tvIdeateCount = this.FindViewById<TextView>(Resource.Id.tvIdeateCount);
