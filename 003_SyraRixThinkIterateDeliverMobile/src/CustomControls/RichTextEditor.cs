@@ -433,14 +433,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
                 {
                     EditableText.SetSpan(new URLSpan(l.URL), SelectionEnd, spanStyleEnd, flags);
                 }
-                EditableText.SetSpan(new URLSpan(url), SelectionStart, SelectionEnd, flags);
             }
 
-            //if we didn't find a style span to remove, just add one
-            if (!removed)
-            {
-                EditableText.SetSpan(new URLSpan(url), SelectionStart, SelectionEnd, flags);
-            }
+            //add the new link over the selection
+            EditableText.SetSpan(new URLSpan(url), SelectionStart, SelectionEnd, flags);
             SaveChanges(SelectionStart, SelectionEnd);
         }
 
@@ -489,8 +485,19 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
             }
             if (outsideOnRight)
             {
-                EditableText.SetSpan(span, SelectionEnd, spanEnd, flags);
+                EditableText.SetSpan(outsideOnLeft ? CopySpan(span) : span, SelectionEnd, spanEnd, flags);
             }
+        }
+
+        private static Object CopySpan(Object span)
+        {
+            if (span is StyleSpan s)
+                return new StyleSpan(s.Style);
+            if (span is URLSpan l)
+                return new URLSpan(l.URL);
+            if (span is UnderlineSpan)
+                return new UnderlineSpan();
+            return span;
         }
 
         private void SaveChanges(int selectionStart, int selectionEnd)
