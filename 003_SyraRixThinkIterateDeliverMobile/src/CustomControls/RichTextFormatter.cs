@@ -20,6 +20,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
             get => _textView;
             set
             {
+                if (_textView != null)
+                    StyleChangeRequested -= _textView.OnStyleChangeRequested;
                 _textView = value;
                 Orientation = Orientation.Horizontal;
                 RemoveAllViews();
