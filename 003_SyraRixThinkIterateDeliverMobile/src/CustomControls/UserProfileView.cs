@@ -357,6 +357,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
             // Expert ".
             if (userInfo.RoleNames != null && userInfo.RoleNames.Count > 0)
             {
+                _tvRollName.Visibility = ViewStates.Visible;
                 _tvRollName.Text = null;
                 foreach (string u in userInfo.RoleNames)
                 {
