@@ -100,14 +100,17 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Helpers
                 var item = context.ContentResolver.OpenFileDescriptor(uri, "r");
 
                 StatSize = item.StatSize;
+                item.Close();
 
-                BitmapFactory.DecodeStream(context.ContentResolver.OpenInputStream(uri), null, options);
+                using var boundsInput = context.ContentResolver.OpenInputStream(uri);
+                BitmapFactory.DecodeStream(boundsInput, null, options);
 
                 options.InSampleSize = CalculateInSampleSize(options);
 
                 options.InJustDecodeBounds = false;
                 
-                bitmap = BitmapFactory.DecodeStream(context.ContentResolver.OpenInputStream(uri), null, options);
+                using var decodeInput = context.ContentResolver.OpenInputStream(uri);
+                bitmap = BitmapFactory.DecodeStream(decodeInput, null, options);
 
                 bitmap = RotateImageIfRequired(context, bitmap, uri);
             }
@@ -121,7 +124,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Helpers
 
         private static Bitmap RotateImageIfRequired(Activity context, Bitmap img, Uri selectedImage)
         {
-            var input = context.ContentResolver.OpenInputStream(selectedImage);
+            using var input = context.ContentResolver.OpenInputStream(selectedImage);
             ExifInterface ei;
 
             if ((int)Build.VERSION.SdkInt > 23)
@@ -382,8 +385,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Helpers
             var item = activity.ContentResolver.OpenFileDescriptor(uri, "r");
 
             StatSize = item.StatSize;
+            item.Close();
 
-            var inputStream = activity.ContentResolver.OpenInputStream(uri);
+            using var inputStream = activity.ContentResolver.OpenInputStream(uri);
 
             byte[] buffer = new byte[16 * 1024];
 
@@ -549,6 +553,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Helpers
                     else
                     {
                         _dialogService.ShowAlert(string.Empty, ATTACHMENT_SIZE_LIMITATION_ERROR_MESSAGE);
+                        content.Dispose();
                     }
                 }
             }
