@@ -80,7 +80,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Helpers
 
         public void StartPlayRecord(string pathSave)
         {
-            // Each call creates a new player and overwrites the field with it.
+            // Each call releases any previous player, then creates a new one in the field.
+            _mediaPlayer?.Release();
             _mediaPlayer = new MediaPlayer();
             try
             {
@@ -91,6 +92,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Helpers
             catch (Exception ex)
             {
                 Console.WriteLine("Media player error --- " + ex.Message);
+                _mediaPlayer.Release();
+                _mediaPlayer = null;
 
             }
         }
@@ -104,6 +107,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Helpers
             {
                 _mediaPlayer.Stop();
                 _mediaPlayer.Release();
+                _mediaPlayer = null;
             }
         }
     }
