@@ -100,7 +100,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Misc
                 }
                 else if (ext.Contains(".zip") || ext.Contains(".rar"))
                 {
-                    intent.SetDataAndType(uri, "application/x-wav");
+                    intent.SetDataAndType(uri, ext.Contains(".zip") ? "application/zip" : "application/x-rar-compressed");
                 }
                 else if (ext.Contains(".rtf"))
                 {
@@ -119,8 +119,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Misc
                 }
                 else if (ext.Contains(".jpg") || ext.Contains(".jpeg") || ext.Contains(".png"))
                 {
-                    // JPG file
-                    intent.SetDataAndType(uri, "image/jpeg");
+                    // JPG or PNG file
+                    intent.SetDataAndType(uri, ext.Contains(".png") ? "image/png" : "image/jpeg");
                 }
                 else if (ext.Contains(".txt"))
                 {
