@@ -22,7 +22,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Misc
 
         public override string ToString()
         {
-            return $@"<span class=""mention"" data-id=""{TagId}"" data-value=""{TagName}"" data-denotation-char=""#""><span contenteditable=""false""><span class=""ql-mention-denotation-char"">#</span>{TagName}</span></span>";
+            var encodedName = System.Net.WebUtility.HtmlEncode(TagName);
+            return $@"<span class=""mention"" data-id=""{TagId}"" data-value=""{encodedName}"" data-denotation-char=""#""><span contenteditable=""false""><span class=""ql-mention-denotation-char"">#</span>{encodedName}</span></span>";
         }
     }
 }

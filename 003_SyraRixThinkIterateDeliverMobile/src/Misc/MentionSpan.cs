@@ -5,6 +5,7 @@
  */
 using Android.Graphics;
 using Java.Lang;
+using System.Net;
 
 namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Misc
 {
@@ -26,7 +27,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Misc
 
         public override string ToString()
         {
-            return $@"<span class=""mention"" data-id=""{UserId}"" data-value=""{UserName}"" data-denotation-char=""@""><span contenteditable=""false""><span class=""ql-mention-denotation-char"">@</span>{UserName}</span></span>";
+            var encodedName = WebUtility.HtmlEncode(UserName);
+            return $@"<span class=""mention"" data-id=""{UserId}"" data-value=""{encodedName}"" data-denotation-char=""@""><span contenteditable=""false""><span class=""ql-mention-denotation-char"">@</span>{encodedName}</span></span>";
         }
     }
 }
