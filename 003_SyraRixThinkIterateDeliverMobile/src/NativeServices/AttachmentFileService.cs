@@ -140,11 +140,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
                 dialogService.HideLoading();
 
                 IMvxNavigationService _navigationService = Mvx.IoCProvider.Resolve<IMvxNavigationService>();
-                nAttachment = CreateNewAttacment(ideaOrPost.Id, _phase, fileData);
+                nAttachment = CreateNewAttacment(ideaOrPost?.Id ?? Guid.Empty, _phase, fileData);
 
                 if (_unSavedAttachments == null)
                 {
-                    if (!nameViewModel.Equals("AddIdeaViewModel") || !nameViewModel.Equals("AddSuggestionViewModel") ||
+                    if (!nameViewModel.Equals("AddIdeaViewModel") && !nameViewModel.Equals("AddSuggestionViewModel") &&
                         !nameViewModel.Equals("AddDraftIdeaViewModel"))
                     {
                         _unSavedAttachments = _unSavedAttachments ?? new List<AttachmentCellViewModel>();
@@ -233,8 +233,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
                 multipartContent.Add(new StreamContent(fileStream), "file", fileData.Name);
                 fileData.MultipartContent = multipartContent;
                 var removedStringDots = fileData.Name.Split('.');
-                fileData.FileExtension = removedStringDots[1];
+                fileData.FileExtension = removedStringDots.Length > 1 ? removedStringDots[removedStringDots.Length - 1] : string.Empty;
             }
+
+            if (fileData.Data == null)
+                dialogService.HideLoading();
 
             if (fileData != null && fileData.Data != null)
             {
@@ -244,7 +247,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
 
                 if (_unSavedAttachments == null)
                 {
-                    if (!nameViewModel.Equals("AddIdeaViewModel") || !nameViewModel.Equals("AddSuggestionViewModel"))
+                    if (!nameViewModel.Equals("AddIdeaViewModel") && !nameViewModel.Equals("AddSuggestionViewModel"))
                     {
                         _unSavedAttachments = new List<AttachmentCellViewModel>();
                         _unSavedAttachments.Add(nAttachment);
