@@ -19,7 +19,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
         {
             try
             {
-                await ImageService.Instance.InvalidateCacheEntryAsync(fileUrl, CacheType.Memory, true);
+                await ImageService.Instance.InvalidateCacheEntryAsync(fileUrl, CacheType.All, true);
             }
             catch (Exception ex)
             {
