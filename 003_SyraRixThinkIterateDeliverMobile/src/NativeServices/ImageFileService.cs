@@ -222,7 +222,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
             var path = isOriginal ? System.IO.Path.Combine(directoryPath, challengeItemId) : directoryPath;
             string filePath = System.IO.Path.Combine(path, fileName);
 
-            if (System.IO.Directory.Exists(path))
+            if (isOriginal && System.IO.Directory.Exists(path))
             {
                 System.IO.Directory.Delete(path, true);
             }
@@ -252,7 +252,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
             {
                 Logger.LogError(ex.ToString());
                 ProgressChangedEventHandler?.Invoke(null, new ProgressChangedEventArgs(0));
-                System.IO.Directory.Delete(path, true);
+                if (isOriginal)
+                {
+                    System.IO.Directory.Delete(path, true);
+                }
                 filePath = string.Empty;
                 return filePath;
             }
@@ -276,6 +279,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
                 var splitFileName = fileExtention.Split("filename%3D", StringSplitOptions.None);
 
                 baseFolder = directoryAttachmentPath;
+                currentPath = splitFileName[splitFileName.Length - 1];
                 path = System.IO.Path.Combine(directoryAttachmentPath, splitFileName[splitFileName.Length - 1]);
             }
 
@@ -330,6 +334,14 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
             var fullBase = System.IO.Path.GetFullPath(baseFolder).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
             var fullPath = System.IO.Path.GetFullPath(path);
             return fullPath.StartsWith(fullBase, StringComparison.Ordinal);
+        }
+
+        private string GetCachedAttachmentPath(string fileUrl)
+        {
+            var splitFileName = System.IO.Path.GetFileName(fileUrl).Split("filename%3D", StringSplitOptions.None);
+            var fileName = splitFileName[splitFileName.Length - 1];
+            var filePath = System.IO.Path.Combine(directoryAttachmentPath, fileName, fileName);
+            return IsInsideFolder(directoryAttachmentPath, filePath) ? filePath : string.Empty;
         }
 
         public bool IsFileExists(string challengeItemId, string updatedAt)
@@ -405,9 +417,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
         async Task IImageFileService.OpenAttachmentFile(string id, string originalUrl)
         {
             var conService = MvvmCross.Mvx.IoCProvider.Resolve<IConnectivityService>();
-            if (!string.IsNullOrEmpty(originalUrl) && IsFileExistsByUserId(id))
+            if (!string.IsNullOrEmpty(originalUrl) && File.Exists(GetCachedAttachmentPath(originalUrl)))
             {
-                FileOpener.OpenImage(originalUrl);
+                FileOpener.OpenImage(GetCachedAttachmentPath(originalUrl));
             }
             else if (!string.IsNullOrEmpty(originalUrl) && conService.IsConnectedToInternet)
             {
@@ -451,18 +463,21 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
             var typeApi = phase == ChallengePhases.Ideahub ? "IdeaFile" : "SuggestionFile";
             string relativeUrl = $"{_configurationManager.ServerContext.Current.MobileService}/api/{typeApi}/addcover/{ideaId}";
 
-            var client = new HttpClient();
-            var token = _userContext.AccessToken;
-            client.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
-            client.DefaultRequestHeaders.Add("Secret-Authorization", Convert.ToBase64String(Encoding.UTF8.GetBytes("MOBILE_SECRET_PLACEHOLDER")));
-            client.DefaultRequestHeaders.Add("ZUMO-API-VERSION", "2.0.0");
-
-            var response = await client.PostAsync(relativeUrl, cover.MultipartContent);
-
-            if (response.IsSuccessStatusCode)
+            using (var client = new HttpClient())
             {
-                var result = await response.Content.ReadAsStringAsync();
-                return JsonConvert.DeserializeObject<CoverDetails>(result);
+                var token = _userContext.AccessToken;
+                client.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
+                client.DefaultRequestHeaders.Add("Secret-Authorization", Convert.ToBase64String(Encoding.UTF8.GetBytes("MOBILE_SECRET_PLACEHOLDER")));
+                client.DefaultRequestHeaders.Add("ZUMO-API-VERSION", "2.0.0");
+
+                using (var response = await client.PostAsync(relativeUrl, cover.MultipartContent))
+                {
+                    if (response.IsSuccessStatusCode)
+                    {
+                        var result = await response.Content.ReadAsStringAsync();
+                        return JsonConvert.DeserializeObject<CoverDetails>(result);
+                    }
+                }
             }
             return null;
         }
@@ -477,18 +492,21 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
             var typeApi = phase == ChallengePhases.Ideahub ? "IdeaFile" : "SuggestionFile";
             string relativeUrl = $"{_configurationManager.ServerContext.Current.MobileService}/api/{typeApi}/addattachment/{ideaId}";
 
-            var client = new HttpClient();
-            var token = _userContext.AccessToken;
-            client.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
-            client.DefaultRequestHeaders.Add("Secret-Authorization", Convert.ToBase64String(Encoding.UTF8.GetBytes("MOBILE_SECRET_PLACEHOLDER")));
-            client.DefaultRequestHeaders.Add("ZUMO-API-VERSION", "2.0.0");
-
-            var response = await client.PostAsync(relativeUrl, attachment.MultipartContent);
-
-            if (response.IsSuccessStatusCode)
+            using (var client = new HttpClient())
             {
-                var result = await response.Content.ReadAsStringAsync();
-                return JsonConvert.DeserializeObject<AttachmentDetails>(result);
+                var token = _userContext.AccessToken;
+                client.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
+                client.DefaultRequestHeaders.Add("Secret-Authorization", Convert.ToBase64String(Encoding.UTF8.GetBytes("MOBILE_SECRET_PLACEHOLDER")));
+                client.DefaultRequestHeaders.Add("ZUMO-API-VERSION", "2.0.0");
+
+                using (var response = await client.PostAsync(relativeUrl, attachment.MultipartContent))
+                {
+                    if (response.IsSuccessStatusCode)
+                    {
+                        var result = await response.Content.ReadAsStringAsync();
+                        return JsonConvert.DeserializeObject<AttachmentDetails>(result);
+                    }
+                }
             }
             return null;
         }
