@@ -52,7 +52,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.NativeServices
             }
             catch (ActivityNotFoundException)
             {
-                _appContext.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse("http://play.google.com/store/apps/details?id=" + appPackageName)));
+                _appContext.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse("http://play.google.com/store/apps/details?id=" + appPackageName)).AddFlags(ActivityFlags.NewTask));
             }
         }
     }
