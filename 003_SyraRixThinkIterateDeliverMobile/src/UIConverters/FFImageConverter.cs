@@ -34,7 +34,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.UIConverters
             var img_params = parameter as ImageConvertionParameters;
             var img_ff = img_params.Img_ref;
             img_ff.BitmapOptimizations = true;
-            if ( value != null || !String.IsNullOrWhiteSpace(value) )
+            if ( value != null && !String.IsNullOrWhiteSpace(value) )
             {
                 if ( value.Contains("https:") ) // its not base64
                 {
