@@ -15,7 +15,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.UIConverters
         {
             SpannableString ss = new SpannableString($"{spanBold} {value}");
 
-            ss.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, spanBold.Length - 1, SpanTypes.ExclusiveExclusive);
+            ss.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, spanBold.Length, SpanTypes.ExclusiveExclusive);
             return ss;
         }
     }
