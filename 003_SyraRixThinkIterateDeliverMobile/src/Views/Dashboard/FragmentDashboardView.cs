@@ -211,6 +211,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Dashboard
         {
             base.OnDestroyView();
             ViewModel.OnPullToRefreshCompleted -= ViewModel_OnPullToRefreshCompleted;
+            (Activity as MainActivity).InitialSyncState.SyncProgressChanged -= SetProgress;
 
             addIdeaWithTextFab.Visibility = ViewStates.Visible;
             addIdeaFromGalleryFab.Visibility = ViewStates.Visible;
@@ -232,6 +233,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Dashboard
         private void SetupFloatingMenu()
         {
             _dialogService = Mvx.IoCProvider.Resolve<IDialogService>();
+            isFabOpen = false;
 
             addIdeaFab.Visibility = ViewStates.Gone;
 
@@ -344,6 +346,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Dashboard
 
         private void FabAddIdeaLikeTapToSpeech_Touch(object sender, View.TouchEventArgs e)
         {
+            if (e.Event.Action != MotionEventActions.Up)
+                return;
             var isNeededSoundRequest = FileProcessManager.RequestPermissionsIfNeededForSound(this.Activity);
             if (isNeededSoundRequest == true)
             {
