@@ -62,6 +62,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Dashboard
             btnYourAnalityc.Click -= BtnYourAnalityc_Click;
             ViewModel.OnPullToRefreshCompleted -= ViewModel_OnPullToRefreshCompleted;
             ViewModel.OnChangeAnalyticFilter -= SetShareFilter;
+            (Activity as MainActivity).InitialSyncState.SyncProgressChanged -= SetProgress;
             fabAddIdeaWithText.Visibility = ViewStates.Visible;
             fabAddIdeaFromGallery.Visibility = ViewStates.Visible;
             fabAddIdeaFromAtherFiles.Visibility = ViewStates.Visible;
@@ -79,6 +80,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Dashboard
         private void SetupFloatingMenu()
         {
             _dialogService = Mvx.IoCProvider.Resolve<IDialogService>();
+            isFabOpen = false;
             fabAddIdea.Visibility = ViewStates.Gone;
             fabAddIdea.Click += FabAddIdea_Click;
             fabAddIdeaWithText.Click += FabAddIdeaWithText_Click;
@@ -301,6 +303,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Dashboard
 
         private void FabAddIdeaLikeTapToSpeech_Touch(object sender, View.TouchEventArgs e)
         {
+            if (e.Event.Action != MotionEventActions.Up)
+                return;
             bool isSoundPermissionsGranted = FileProcessManager.RequestPermissionsIfNeededForSound(Activity);
             if (isSoundPermissionsGranted)
             {
