@@ -117,6 +117,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Deliver
 
         public override void OnDestroyView()
         {
+            if (progressIndicator != null)
+            {
+                (Activity as MainActivity).InitialSyncState.SyncProgressChanged -= SetProgress;
+            }
+
             base.OnDestroyView();
         }
     }
