@@ -384,6 +384,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.DraftIdeas
         {
             Activity.RunOnUiThread(() =>
             {
+                ibClose.Click -= BtnClosePopup_TouchUpInside;
                 ibClose.Click += BtnClosePopup_TouchUpInside;
                 tvDraftName.Text = idea.Title;
                 tvDraftDescription.SetHTML(idea.Description);
@@ -444,6 +445,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.DraftIdeas
             ViewModel.RefreshDraftIdeaUI -= ViewModel_RefreshDraftIdeaUI;
 
             _messenger.Unsubscribe<ShowDraftIdeaInfoMessage>(_tokenOpenDraftInfo);
+            if (progressIndicator != null)
+                (Activity as MainActivity).InitialSyncState.SyncProgressChanged -= SetProgress;
+            isFabOpen = false;
             if (ViewModel.IsSearchEnable)
             {
                 HideSoftwareKeyboard();
@@ -675,6 +679,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.DraftIdeas
 
         void FabAddIdeaLikeTapToSpeech_Touch(object sender, View.TouchEventArgs e)
         {
+            if (e.Event.Action != MotionEventActions.Up)
+                return;
             var permissionSound = FileProcessManager.RequestPermissionsIfNeededForSound(Activity);
 
             if (permissionSound)
