@@ -179,6 +179,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.DraftIdeas
             HideSoftwareKeyboard();
             rlStage.SetBackgroundResource(ChallengePhasesToBackgroundColorConverter.ConvertTo(challenge.Phase, null, null, null));
             tvStage.Text = challenge.Stage.ToString().ToUpper();
+            ibClose.Click -= HidePopupInfo;
             ibClose.Click += HidePopupInfo;
             tvChallengeName.Text = challenge.Name;
             tvChallengeDescription.SetOnKeyListener(null);
