@@ -45,7 +45,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            OnPostCompleted += CompletePost;
+            OnPostCompleted = CompletePost;
 
             var view = this.BindingInflate(Resource.Layout.fragment_viewcomments, null);
 
@@ -155,7 +155,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views
             base.OnViewCreated(view, savedInstanceState);
 
             ViewModel.OnShouldOpenKeyboard += ShowKeyboardForAdding;
-            ViewModel.OnEditComment += async () => await ShowKeyboardForEditing();
+            ViewModel.OnEditComment += ViewModel_OnEditComment;
             ViewModel.OnEditCompleted += UpdateComment;
             ViewModel.OnItemFound += ViewModel_OnItemFound;
         }
@@ -163,7 +163,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views
         public override void OnDestroyView()
         {
             ViewModel.OnShouldOpenKeyboard -= ShowKeyboardForAdding;
+            ViewModel.OnEditComment -= ViewModel_OnEditComment;
             ViewModel.OnEditCompleted -= UpdateComment;
+            ViewModel.OnItemFound -= ViewModel_OnItemFound;
+            ViewModel.OnCommentSet -= ViewModel_OnCommentSet;
+            ViewModel.OnEditCommentSet -= ViewModel_OnEditCommentSet;
 
             HideSoftwareKeyboard();
 
@@ -186,6 +190,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views
         }
 
         void ShowKeyboardForAdding() => ShowSoftwareKeyboard(etMessage);
+        async void ViewModel_OnEditComment() => await ShowKeyboardForEditing();
         async Task ShowKeyboardForEditing()
         {
             await Task.Delay(100);
