@@ -165,7 +165,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Login
 
             if (e.KeyCode == Keycode.Enter)
             {
-                ViewModel.NextCommand.Execute();
+                if (e.Event.Action == KeyEventActions.Down)
+                    ViewModel.NextCommand.Execute();
                 e.Handled = true;
             }
         }
