@@ -131,7 +131,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Login
             e.Handled = false;
             if (e.KeyCode == Keycode.Enter)
             {
-                ViewModel.LoginCommand.Execute();
+                if (e.Event.Action == KeyEventActions.Down)
+                    ViewModel.LoginCommand.Execute();
                 e.Handled = true;
             }
         }
