@@ -75,7 +75,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Login
 
             _inputFields = new List<EditText>()
             {
-                edtfirstName, edtLastName, edtCompany, edtEmail, edtTellUsMore 
+                edtfirstName, edtLastName, edtCompany, edtEmail, edtTellUsMore, edtPhoneNumber
             };
 
             var bindingSet = this.CreateBindingSet<FragmentRequestDemoView, RequestDemoViewModel>();
@@ -123,7 +123,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Login
                 .WithConversion<InversedBoolToAppearanceStyleConverter>();
             
             bindingSet.Bind(textViewIncorrectEmail)
-                .For("Hidden")
+                .For("Visible")
                 .To(vm => vm.IsEmailValid)
                 .WithConversion<InverseValueBooleanConverter>();
 
