@@ -56,6 +56,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Login
 
         private Android.Net.Uri _urlEmail;
         private string _urlPush;
+        private bool _linkHandled;
 
         protected override void OnCreate(Bundle bundle)
 		{
@@ -73,7 +74,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Login
 
 			PrepareSupportedUrls();
 
-			if (_urlEmail == null && string.IsNullOrEmpty(_urlPush))
+			if (!_linkHandled)
 			{
 				if (string.IsNullOrEmpty(_settings.LastLogginedUser))
 				{
@@ -125,6 +126,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Login
         private void PrepareSupportedUrls()
         {
 			_urlEmail = Intent?.Data;
+			_linkHandled = false;
 			_urlPush = string.Empty;
 
             bool hasUrlParams = Intent.HasExtra("url");
@@ -142,6 +144,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Login
 			if (!string.IsNullOrEmpty(_settings.LastLogginedUser) && !string.IsNullOrEmpty(tokens.UID) && tokens.GdprApproved == true)
 			{
 				IUserContext userContext = Mvx.IoCProvider.Resolve<IUserContext>();
+				_linkHandled = true;
 				userContext.SetContext(tokens);
 
 				var intent = new Intent(this, typeof(Main.MainActivity));
