@@ -148,9 +148,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main {
             if (!IsOpened)
             {
                 HideSoftwareKeyboard();
-                AnimateTransition(0, ParentContaier?.Height ?? 0);
-
                 IsOpened = true;
+                AnimateTransition(0, ParentContaier?.Height ?? 0);
 
                 if (FabAddIdeaOrPost != null)
                 {
@@ -175,14 +174,17 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main {
             if (IsOpened)
             {
                 _view.Visibility = ViewStates.Gone;
-                AnimateTransition(-1, 0);
                 IsOpened = false;
+                AnimateTransition(-1, 0);
             }
         }
 
         private void Anim_Update(object sender, ValueAnimator.AnimatorUpdateEventArgs e)
         {
-            _view.Visibility = ViewStates.Visible;
+            if (IsOpened)
+            {
+                _view.Visibility = ViewStates.Visible;
+            }
         }
 
         private void HideSoftwareKeyboard()
