@@ -232,6 +232,7 @@ namespace Android.Content
         public Intent PutExtra(string name, bool value) { EnsureExtras().PutBoolean(name, value); return this; }
         public Intent PutExtra(string name, Android.OS.IParcelable value) { EnsureExtras().Put(name, value); return this; }
         public Intent PutExtras(Android.OS.Bundle extras) { if (extras != null) EnsureExtras().PutAll(extras); return this; }
+        public void RemoveExtra(string name) => Extras?.Remove(name);
         public bool HasExtra(string name) => Extras != null && Extras.ContainsKey(name);
         public string GetStringExtra(string name) => Extras?.GetString(name);
         public string[] GetStringArrayExtra(string name) => Extras?.GetStringArray(name);

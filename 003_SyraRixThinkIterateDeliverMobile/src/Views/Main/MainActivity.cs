@@ -195,6 +195,15 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
             e.SetObserved();
         }
 
+        protected override void OnDestroy()
+        {
+            AppDomain.CurrentDomain.UnhandledException -= CurrentDomain_UnhandledException;
+            AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironment_UnhandledExceptionRaiser;
+            System.Threading.Tasks.TaskScheduler.UnobservedTaskException -= TaskScheduler_UnobservedTaskException;
+
+            base.OnDestroy();
+        }
+
         protected override void OnCreate(Bundle savedInstanceState)
         {
             settings = Mvx.IoCProvider.Resolve<SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.ISettings>();
@@ -372,6 +381,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
 
             if (!string.IsNullOrEmpty(settings.LastLogginedUser))
             {
+                this.Intent.SetData(null);
+                this.Intent.RemoveExtra("url");
+
                 if (!string.IsNullOrEmpty(urlPush))
                 {
                     PushNotificationUrlParser.ParseAndRegisterUrl(urlPush, _navigationService);
@@ -723,13 +735,18 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main
                 {
                     LaunchHomeScreen();
                 }
+                return;
             }
 
             var fragmentVotingView = this.FindFragmentById<FragmentVotingView>(Resource.Id.content_frame);
 
-            if(fragmentVotingView != null && !fragmentVotingView.ViewModel.SubmittingVotes)
+            if(fragmentVotingView != null)
             {
-                base.OnBackPressed();
+                if (!fragmentVotingView.ViewModel.SubmittingVotes)
+                {
+                    base.OnBackPressed();
+                }
+                return;
             }
 
             var fragmentView = this.FindFragmentById<FragmentCommentsView>(Resource.Id.content_frame);
