@@ -484,6 +484,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.More
         {
             rlAchievementPopupContainer.Visibility = ViewStates.Gone;
             rlAchievementPopupContainer.Click -= RlAchievementPopupContainer_Click;
+            tvPopupOk.Click -= HidePopupAchievementInfo;
         }
 
         private void SetAchievementViewed()
@@ -529,6 +530,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.More
             tvShowAchievemnts.Click -= HidePopupNewAchievementInfo;
             ibCloseNewAchievementDetail.Click -= HidePopupNewAchievementInfo;
             btnClose.Click -= CloseAchievements;
+            ViewModel.OnScoreColorSet -= ViewModel_OnScoreColorSet;
+            ViewModel.OnScoreLoaded -= ViewModel_OnScoreLoaded;
+            ViewModel.OnMissingAchievementsLoaded -= OnMissingAchievementsLoaded;
             _messenger.Unsubscribe<ShowAchievementInfoMessage>(_tokenOpenAchievementInfo);
         }
 
