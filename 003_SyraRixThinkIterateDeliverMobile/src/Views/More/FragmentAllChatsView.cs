@@ -246,6 +246,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.More
         {
             base.OnDestroyView();
             ViewModel.OnSendCompleted -= OnSendCompleted;
+            if (progressIndicator != null)
+            {
+                (Activity as MainActivity).InitialSyncState.SyncProgressChanged -= SetProgress;
+            }
         }
     }
 }
