@@ -354,6 +354,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.More
             ViewModel.OnViewPrivacyPolicy -= ShowPrivacyPolicy;
             ViewModel.OnViewTermsAndConditions -= ShowTermsAndConditions;
             ViewModel.OnLogOut -= ViewModel_OnLogOut;
+            if (progressIndicator != null)
+                (Activity as MainActivity).InitialSyncState.SyncProgressChanged -= SetProgress;
             
             _messenger.Unsubscribe<OpenSafariMessage>(_mvxSubscriptionToken);
         }
