@@ -677,6 +677,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think.Chat
         //Expand the edit menu event
         void IvMoreIcon_Click(object sender, EventArgs e)
         {
+            edit_menu_announcement.FocusChange -= Edit_menu_FocusChange;
             edit_menu_announcement.FocusChange += Edit_menu_FocusChange;
 
             edit_menu_announcement.Visibility = ViewStates.Visible;
@@ -750,6 +751,13 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think.Chat
         {
             base.ViewModel.OnSendCompleted -= OnSendCompleted;
             base.ViewModel.OnDataLoaded -= ViewModel_OnDataLoaded;
+            base.ViewModel.OnTimeForScrollListener -= ViewModel_OnTimeForScrollListener;
+            base.ViewModel.OnSendMessageCommandExecuted -= ViewModel_OnSendMessageCommandExecuted;
+            base.ViewModel.OnAnnouncementVisible -= ViewModel_OnAnnouncementVisible;
+            base.ViewModel.OnLoadMore -= ViewModel_OnLoadMore;
+
+            _tokenOpenAchievementInfo?.Dispose();
+            _tokenOpenAchievementInfo = null;
 
             etMessage.FocusChange -= FocusChange;
 
