@@ -331,6 +331,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think.Comments
         public override void OnDestroyView()
         {
             _messenger.Unsubscribe<OpenFileMessage>(_tokenOpenAttachment);
+            if (ViewModel != null)
+                ViewModel.OnAttachmentsUpdated -= ViewModel_OnAttachmentsUpdated;
             base.OnDestroyView();
         }
     }
