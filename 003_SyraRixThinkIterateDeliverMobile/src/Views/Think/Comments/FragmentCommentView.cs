@@ -60,7 +60,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think.Comments
     {
       base.OnCreateView(inflater, container, savedInstanceState);
       View view = this.BindingInflate(Resource.Layout.fragment_commentview, null);
-      this.OnPostCompleted += CompletePost;
+      this.OnPostCompleted = CompletePost;
 
       Button btnCancel = view.FindViewById<Button>(Resource.Id.btnCancel);
       TextView tvReplyesCount = view.FindViewById<TextView>(Resource.Id.tvReplyesCount);
@@ -187,14 +187,17 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think.Comments
     {
       base.OnViewCreated(view, savedInstanceState);
       this.ViewModel.OnShouldOpenKeyboard += ShowKeyboardForAdding;
-      this.ViewModel.OnEditComment += async () => await ShowKeyboardForEditing();
+      this.ViewModel.OnEditComment += ViewModel_OnEditComment;
       this.ViewModel.OnEditCompleted += UpdateReply;
     }
 
     public override void OnDestroyView()
     {
       this.ViewModel.OnShouldOpenKeyboard -= ShowKeyboardForAdding;
+      this.ViewModel.OnEditComment -= ViewModel_OnEditComment;
       this.ViewModel.OnEditCompleted -= UpdateReply;
+      this.ViewModel.OnCommentSet -= ViewModel_OnCommentSet;
+      this.ViewModel.OnEditCommentSet -= ViewModel_OnEditCommentSet;
       HideSoftwareKeyboard();
       base.OnDestroyView();
     }
@@ -218,6 +221,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think.Comments
     private void ShowKeyboardForAdding()
     {
       ShowSoftwareKeyboard(this.etMessage);
+    }
+
+    private async void ViewModel_OnEditComment()
+    {
+      await ShowKeyboardForEditing();
     }
 
     private async Task ShowKeyboardForEditing()
