@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Acr.UserDialogs;
@@ -371,7 +372,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
                             InputType = Android.Text.InputTypes.NumberFlagDecimal,
                             Hint = item.FormDisplayMetricName,
                             TextSize = 15,
-                            Text = templateAnswers.FirstOrDefault(ta => ta.Question.Id == item.Id)?.MetricValue.ToString()
+                            Text = templateAnswers.FirstOrDefault(ta => ta.Question.Id == item.Id)?.MetricValue?.ToString(CultureInfo.InvariantCulture)
                         };
 
                         eMetricValue.TextChanged += EText_NumericTextChanged;
@@ -543,7 +544,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
 
             if (!value_present)
             {
-                if (input[input.Length - 1] != '.')
+                if (input[input.Length - 1] != '.' || !Regex.IsMatch(input.Substring(0, input.Length - 1), "^(\\+|-)?\\d+$"))
                 {
                     (sender as EditText).Text = input.Substring(0, input.Length - 1);
                     (sender as EditText).SetSelection((sender as EditText).Text.Length);
@@ -590,7 +591,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
                         }
                         else
                         {
-                            templateValue.MetricValue = Convert.ToDecimal(uiNumericMetricsElements[i].Text);
+                            templateValue.MetricValue = Convert.ToDecimal(uiNumericMetricsElements[i].Text, CultureInfo.InvariantCulture);
                         }
 
                         newTemplateValues.Add(templateValue);
@@ -603,7 +604,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
                         }
                         else
                         {
-                            existingValue.MetricValue = Convert.ToDecimal(uiNumericMetricsElements[i].Text);
+                            existingValue.MetricValue = Convert.ToDecimal(uiNumericMetricsElements[i].Text, CultureInfo.InvariantCulture);
                         }
                         newTemplateValues.Add(existingValue);
                     }
@@ -624,7 +625,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
                     }
                     else
                     {
-                        templateValue.MetricValue = Convert.ToDecimal(uiNumericMetricsElements[i].Text);
+                        templateValue.MetricValue = Convert.ToDecimal(uiNumericMetricsElements[i].Text, CultureInfo.InvariantCulture);
                     }
                     newTemplateValues.Add(templateValue);
                 }
@@ -728,6 +729,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
             HideSoftwareKeyboard();
             rlStage.SetBackgroundResource(ChallengePhasesToBackgroundColorConverter.ConvertTo(challenge.Phase, null, null, null));
             tvStage.Text = challenge.Stage.ToString().ToUpper();
+            ibCloseChallengeDetail.Click -= HidePopupChallengeInfo;
             ibCloseChallengeDetail.Click += HidePopupChallengeInfo;
             tvChallengeName_popupInfo.Text = challenge.Name;
             tvChallengeDescription_popupInfo.SetHTML(challenge.Description);
@@ -841,6 +843,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
                 ViewModel.IsAttachmentsChanged = true;
                 ViewModel.UpdatePostEnabled();
                 ViewModel.IdeaDetail.Attachments.Remove(message2.Attachment);
+                _unsavedAttachments.Remove(message2);
             }
         }
 
@@ -852,6 +855,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
 
         private void FabAddIdeaLikeTapToSpeech_Touch(object sender, View.TouchEventArgs e)
         {
+            if (e.Event.Action != MotionEventActions.Up)
+            {
+                return;
+            }
             // ask permissions for read/write and file manager
             var isPermissionsDenied = FileProcessManager.RequestPermissionsIfNeededForSound(Activity);
             if (isPermissionsDenied)
@@ -947,12 +954,20 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
                 {"AS ATTACHMENT", async () =>
                  {
                      var resultPhotoData = await MediaPicker.CapturePhotoAsync(new MediaPickerOptions(){Title = "Take a picture"});
+                     if (resultPhotoData == null)
+                     {
+                         return;
+                     }
                      ViewModel.AttachFilePath = resultPhotoData.FullPath;
                      await FileProcessManager.PrepareFileParams(resultPhotoData, OnSaveAttachmentFileData, AttachingMode.Attachment);
                  }},
                 {"AS COVER", async () =>
                  {
                      var resultPhotoData = await MediaPicker.CapturePhotoAsync(new MediaPickerOptions(){Title = "Take a picture"});
+                     if (resultPhotoData == null)
+                     {
+                         return;
+                     }
                      ViewModel.CoverImagePath = resultPhotoData.FullPath;
                      await FileProcessManager.PrepareFileParams(resultPhotoData, OnSaveAttachmentFileData, AttachingMode.CoverImage);
                  }}
@@ -973,6 +988,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
         public override void OnDestroyView()
         {
             _messenger.Unsubscribe<OpenFileMessage>(_tokenOpenAttachment);
+            _messenger.Unsubscribe<RemoveUnsavedAttachment>(_tokenDeleteAttachment);
             ibAttachImage.Click -= IbAttachImage_Click;
             ibAttachFromGallery.Click -= IbAttachFromGallery_Click;
             ibAttachVideo.Click -= IbAttachVideo_Click;
@@ -986,11 +1002,13 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
             ViewModel.OnShowDraftInfo -= ViewModel_OnShowDraftInfo;
             ViewModel.OnClosePopupInfoAndFillData -= ViewModel_OnClosePopupInfo;
             ViewModel.OnOpenChallengeList -= ViewModel_OnOpenChallengeList;
+            ViewModel.OnInvalidateDraftListHeight -= ViewModel_OnInvalidateDraftListHeight;
+            ViewModel.OnInfoSet -= OnInfoSet;
             btnClearAll.Click -= BtnClearAll_Click;
             _messenger.Unsubscribe<ShowChallengeInfoMessage>(_tokenOpenChallengeInfo);
             _messenger.Unsubscribe<PublishDraftIdeaMessage>(_tokenPublishDraftIdeaToSelectedChallenge);
             onChallengeScrollListener.OnScrolledDownHideKeyboard -= OnScrollListener_OnScrolledDownHideKeyboard;
-            etSearchKey.EditorAction -= EtSearchKey_EditorAction;
+            etChallengeSearchKey.EditorAction -= EtSearchKey_EditorAction;
             ibCloseChallengeDetail.Click -= HidePopupChallengeInfo;
             btnChallengePopupBack.Click -= BtnChallengePopupBack_Click;
             HideSoftwareKeyboard();
