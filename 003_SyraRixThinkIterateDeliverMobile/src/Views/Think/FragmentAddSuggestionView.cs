@@ -509,6 +509,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
                 base.ViewModel.IsAttachmentsChanged = true;
                 base.ViewModel.UpdatePostEnabled();
                 base.ViewModel.Suggestion.Attachments.Remove(message.Attachment);
+                AddSuggestionViewModel.UnSavedAttachments?.Remove(message);
             }
         }
 
@@ -620,6 +621,8 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
         public override void OnDestroyView()
         {
             _messenger.Unsubscribe<OpenFileMessage>(_tokenOpenAttachment);
+            _messenger.Unsubscribe<RemoveUnsavedAttachment>(_tokenDeleteAttachment);
+            base.ViewModel.OnInfoSet -= OnInfoSet;
             
             ibAttachImage.Click -= IbAttachImage_Click;
             ibAttachFromGallery.Click -= IbAttachFromGallery_Click;
