@@ -172,6 +172,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
             bgFabMenu = ignored.FindViewById<View>(Resource.Id.bg_fab_menu);
             vCameraDialog = ignored.FindViewById<DialogCameraView>(Resource.Id.v_camera_dialog);
             vMicWidget = ignored.FindViewById<MicrophoneWidget>(Resource.Id.micVoiceAnimation);
+            isFabOpen = false;
             SetupFloatingMenu();
 
             ViewModel.OnDroidNavigate += ViewModel_OnDroidNavigate;
@@ -667,9 +668,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
         {
             var offset = Math.Abs(e.VerticalOffset);
             _isAppBarCollapsed = offset != 0;
-            var drawable = AndroidX.Core.Content.ContextCompat.GetDrawable(Activity, Resource.Drawable.ic_back);
-            drawable.SetAlpha(offset > 255 ? 255 : offset);
-            toolbar.SetNavigationIcon(Resource.Drawable.ic_back);
+            toolbar.NavigationIcon?.Mutate()?.SetAlpha(offset > 255 ? 255 : offset);
         }
         #endregion Draft
 
@@ -709,6 +708,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
             tvActiveFilter.Click -= IbMenuFilter_Click;
 
             appbar.OffsetChanged -= Appbar_OffsetChanged;
+
+            ViewModel.OnDroidNavigate -= ViewModel_OnDroidNavigate;
+            ViewModel.OnHeaderLoaded -= ViewModel_OnHeaderLoaded;
 
             OnSaveFileData -= ViewModel.SetFileData;
         }
