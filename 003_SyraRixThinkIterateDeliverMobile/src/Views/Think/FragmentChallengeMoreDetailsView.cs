@@ -337,7 +337,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
 
             var drawable = ContextCompat.GetDrawable(Activity, Resource.Drawable.ic_back);
             drawable.SetAlpha(pareteTop > 255 ? 255 : pareteTop);
-            toolbar.SetNavigationIcon(Resource.Drawable.ic_back);
+            toolbar.NavigationIcon = drawable;
         }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
