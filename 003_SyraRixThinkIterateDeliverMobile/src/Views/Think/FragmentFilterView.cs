@@ -782,6 +782,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
             {
                 rbPopularFilter.Checked = true;
             }
+            cbExternal.Checked = false;
+            cbInternal.Checked = false;
+            cbPrivate.Checked = false;
             switch (filtersTransferModel.ProjectAccessTypeFilter)
             {
                 case ProjectAccessTypes.Internal:
@@ -841,6 +844,12 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
             //set project list filter
             if (filtersTransferModel.ProjectFlowTypeFilter.Count > 0)
             {
+                cbBrainstorming.Checked = false;
+                cbIdeation.Checked = false;
+                cbIdeaBank.Checked = false;
+                cbHackathon.Checked = false;
+                cbProblemFraming.Checked = false;
+                cbOpenChallenge.Checked = false;
                 foreach (var item in filtersTransferModel.ProjectFlowTypeFilter)
                 {
                     switch (item)
@@ -877,6 +886,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
             }
             if (filtersTransferModel.ProjectStageFilter.Count > 0)
             {
+                cbLearn.Checked = false;
+                cbIdeate.Checked = false;
+                cbVote.Checked = false;
+                cbExperiment.Checked = false;
                 foreach (var item in filtersTransferModel.ProjectStageFilter)
                 {
                     switch (item)
@@ -906,6 +919,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
 
             if (filtersTransferModel.ProjectStatusFilter.Count > 0)
             {
+                cbActive.Checked = false;
+                cbUrgent.Checked = false;
+                cbOnHold.Checked = false;
+                cbClosed.Checked = false;
                 foreach (var item in filtersTransferModel.ProjectStatusFilter)
                 {
                     switch (item)
@@ -934,6 +951,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
             }
             if (filtersTransferModel.RelatedToMeFilter.Count > 0)
             {
+                cbMeCreated.Checked = false;
+                cbMeResponsible.Checked = false;
+                cbMeParticipate.Checked = false;
+                cbMeCanJoin.Checked = false;
                 foreach (var item in filtersTransferModel.RelatedToMeFilter)
                 {
                     switch (item)
