@@ -274,6 +274,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
             lRefresh.Refresh -= LRefresh_Refresh;
             btnBack.Click -= BtnBack_Click;
             bntClearSearchField.Click -= BntClearSearchField_Click;
+            if (progressIndicator != null)
+            {
+                ((MainActivity)Activity).InitialSyncState.SyncProgressChanged -= SetProgress;
+            }
 
             if (ViewModel.IsSearchEnable)
             {
