@@ -488,6 +488,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
 			HideSoftwareKeyboard();
 			rlStage.SetBackgroundResource(ChallengePhasesToBackgroundColorConverter.ConvertTo(challenge.Phase, null, null, null));
 			tvStage.Text = challenge.Stage.ToString().ToUpper();
+			ibCloseChallengeDetail.Click -= HidePopupChallengeInfo;
 			ibCloseChallengeDetail.Click += HidePopupChallengeInfo;
 			tvChallengeName_popupInfo.Text = challenge.Name;
 			tvChallengeDescription_popupInfo.SetHTML(challenge.Description);
@@ -556,6 +557,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
 
 		private void FabAddIdeaLikeTapToSpeech_Touch(object sender, Android.Views.View.TouchEventArgs e)
 		{
+			if (e.Event.Action != MotionEventActions.Up)
+			{
+				return;
+			}
 			var recordPermissionAllowed = FileProcessManager.RequestPermissionsIfNeededForSound(Activity);
 			if (recordPermissionAllowed)
 			{
@@ -677,6 +682,9 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Think
 		public override void OnDestroyView()
 		{
 			_messenger.Unsubscribe<OpenFileMessage>(_tokenOpenAttachment);
+			_messenger.Unsubscribe<RemoveUnsavedAttachment>(_tokenDeleteAttachment);
+			ViewModel.OnInfoSet -= OnInfoSet;
+			etChallengeSearchKey.EditorAction -= EtSearchKey_EditorAction;
 
             ibAttachImage.Click -= IbCamera_Click;
 			ibAttachFromGallery.Click -= IbPickFromGallery_Click;
