@@ -90,6 +90,8 @@ namespace ThinkIterateDeliver.Tests.Core
             dashboard.SetAnalyticFilter.Execute(new List<ChallengeRelatedFilter> { ChallengeRelatedFilter.All });
             Assert.True(dashboard.AnalyticsInformation.ActiveChallengeCount > 0);
             Assert.Equal(dashboard.AllAnalyticsInformation.LearnChallengeCount, dashboard.AnalyticsInformation.LearnChallengeCount);
+            Assert.False(dashboard.IsHidden);
+            Assert.Equal(dashboard.AllAnalyticsInformation.CountOpenToJoinChallenge, dashboard.CountChallengesAvailableToJoin);
             Assert.True(dashboard.UsersActivityInfo.TotalUsersCount >= dashboard.UsersActivityInfo.ActiveUsersCount);
         }
 

@@ -100,6 +100,7 @@ namespace ThinkIterateDeliver.Tests.Core
             var comments = news.DailyActivities.SelectMany(d => d.ActivitiesViewModel).Select(a => a.AdditionalData?.Comment).Where(c => c?.StartsWith(batch) == true).ToList();
             Assert.Equal(51, comments.Distinct().Count());
             Assert.Equal(51, comments.Count);
+            Assert.Equal(news.DailyActivities.Count, news.DailyActivities.Select(d => d.DailyTitle).Distinct().Count());
         }
 
         [Theory]
