@@ -1,9 +1,0 @@
-namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess.LocalStore
-{
-    public interface IEncryptionKeyManager
-    {
-        string InitializationString { get; }
-        string ActivationString { get; }
-        void ClearPreviousKey();
-    }
-}
