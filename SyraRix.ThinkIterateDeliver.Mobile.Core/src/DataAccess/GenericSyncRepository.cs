@@ -368,12 +368,6 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.DataAccess
             return await GetWithPaging<TKey>(predicate, orderBy, thenBy, descOrderBy, skip, take);
         }
 
-        private CancellationToken CreateCancellationToken()
-        {
-            var cts = new CancellationTokenSource(DefaultTimeout);
-            return cts.Token;
-        }
-
         public Task Update(T Item)
         {
             return OfflineTable.UpdateAsync(Item);

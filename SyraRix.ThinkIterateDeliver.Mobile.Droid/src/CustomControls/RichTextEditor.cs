@@ -402,13 +402,10 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
         {
             var spanLinks = EditableText.GetSpans(SelectionStart, SelectionEnd, Class.FromType(typeof(URLSpan)));
 
-            var removed = false;
             var flags = SpanTypes.ExclusiveExclusive;
 
             foreach (URLSpan l in spanLinks)
             {
-                removed = true;
-
                 //get the start and finish of the link span
                 var spanStyleStart = EditableText.GetSpanStart(l);
                 var spanStyleEnd = EditableText.GetSpanEnd(l);
