@@ -11,11 +11,11 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.UIConverters
             switch (value)
             {
                 case 1:
-                    return Resource.Mipmap.second_place;
-                case 2:
-                    return Resource.Mipmap.third_place;
-                case 3:
                     return Resource.Mipmap.first_place;
+                case 2:
+                    return Resource.Mipmap.second_place;
+                case 3:
+                    return Resource.Mipmap.third_place;
                 default:
                     return Resource.Mipmap.second_place;
             }
