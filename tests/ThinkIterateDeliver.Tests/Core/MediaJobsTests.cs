@@ -142,6 +142,21 @@ namespace ThinkIterateDeliver.Tests.Core
             Assert.Equal(cell.LocalFilePath, opened?.FilePath);
         }
 
+        [Fact]
+        public async Task A_photo_attached_to_a_new_idea_saved_as_draft_is_uploaded_with_the_draft()
+        {
+            var details = await OpenChallenge();
+            var photo = Backend.Files.Png("#3c1ea0");
+            var add = await AddIdeaWithPhoto(details, DeviceFile("sketch.png", photo), AttachingMode.Attachment);
+            await AppHarness.Until(() => add.Fullname != null);
+            var title = "Media draft " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            add.IdeaTitle = title;
+            add.SaveAsDraftCommand.Execute(null);
+            Backend.Draft Draft() { lock (Backend.Store.Gate) return Backend.Store.Data.Drafts.FirstOrDefault(d => d.Title == title && d.Attachments.Count == 1); }
+            var draft = await AppHarness.Until(Draft);
+            Assert.Equal(photo, await Download(Backend.Web.Resolve(draft.Attachments[0].Url, AppHarness.ServerUrl)));
+        }
+
         [Theory]
         [InlineData(ChallengePhases.Ideate, typeof(AddIdeaViewModel))]
         [InlineData(ChallengePhases.Learn, typeof(AddSuggestionViewModel))]

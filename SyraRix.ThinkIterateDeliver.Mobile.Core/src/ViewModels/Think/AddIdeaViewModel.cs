@@ -1131,15 +1131,18 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
                     IdeaDetail.Status = IdeaStatuses.Draft;
                 }
 
-                await AddDraftIdea();
+                var newDraftIdea = await AddDraftIdea();
                 _dialogService.SuccesfullMessage(" Idea was successfully saved as draft. ");
                 await _navigationService.Close(this, CloseResult.Idea);
                 SetupCacheAttachments();
-                await AddAttachments(IdeaDetail.Id.ToString(), BaseAttachments).ConfigureAwait(false);
+                if (newDraftIdea != null)
+                {
+                    await AddAttachments(newDraftIdea.Id.ToString(), BaseAttachments).ConfigureAwait(false);
+                }
                 _isSavePostTapped = false;
             });
 
-        public async Task AddDraftIdea()
+        public async Task<DraftIdeaListItemModel> AddDraftIdea()
         {
             CleanInformation();
 
@@ -1158,6 +1161,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
             var newDraftIdeaModel = await _draftIdeaService.AddNewItemAsync(idea);
 
             Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new UpdateDraftsTabForNewIdea(newDraftIdeaModel));
+            return newDraftIdeaModel;
         }
 
         private async Task AddAttachments(string ideaOrSuggestionId, List<Attachment> attacments)
