@@ -136,7 +136,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think.Comments
             if(_challengeDetailsViewModel.ChallengeHeader == null)
             {
                 challengeService = Mvx.IoCProvider.Resolve<IChallengeService>();
-                _challengeDetailsViewModel.ChallengeHeader = await challengeService.GetChallngeHeaderById(parameter.Item1.Id);
+                _challengeDetailsViewModel.ChallengeHeader = await challengeService.GetChallngeHeaderById(parameter.Item1.ChallengeId);
             }
 
             if(parameter.Item3 == ChallengePhases.Learn)
