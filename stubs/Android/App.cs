@@ -219,6 +219,7 @@ namespace Android.App
             DispatchState(LifecycleState.Initializing);
             State = LifecycleState.Initializing;
             OnDestroy();
+            ContentView.DispatchWindowAttachment(false);
             IsDestroyed = true;
             Each(c => c.OnActivityDestroyed(this));
             if (ActivityHost.CurrentActivity == this) ActivityHost.CurrentActivity = null;

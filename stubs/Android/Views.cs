@@ -321,6 +321,8 @@ namespace Android.Views
         public virtual void OnInitializeAccessibilityNodeInfo(AccessibilityNodeInfo info) { }
         protected virtual void OnAttachedToWindow() { }
         protected virtual void OnDetachedFromWindow() { }
+        // A view joins or leaves the window with the group it is added to or removed from, as on a device.
+        internal virtual void DispatchWindowAttachment(bool attached) { if (attached) OnAttachedToWindow(); else OnDetachedFromWindow(); }
         protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
         protected virtual void OnDraw(Canvas canvas) { }
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) { }
@@ -420,12 +422,19 @@ namespace Android.Views
             child.Parent = this;
             if (index < 0 || index > children.Count) children.Add(child); else children.Insert(index, child);
             OnViewAdded(child);
+            if (IsAttachedToWindow) child.DispatchWindowAttachment(true);
         }
         public virtual void RemoveView(View view)
         {
             if (view == null || !children.Remove(view)) return;
             view.Parent = null;
             OnViewRemoved(view);
+            if (IsAttachedToWindow) view.DispatchWindowAttachment(false);
+        }
+        internal override void DispatchWindowAttachment(bool attached)
+        {
+            base.DispatchWindowAttachment(attached);
+            foreach (var child in children.ToList()) child.DispatchWindowAttachment(attached);
         }
         public virtual void RemoveViewAt(int index) => RemoveView(GetChildAt(index));
         public virtual void RemoveAllViews()

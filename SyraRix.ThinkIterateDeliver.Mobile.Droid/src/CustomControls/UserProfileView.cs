@@ -280,6 +280,30 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls
         }
 
         /// <summary>
+        /// A view that leaves the window (its fragment's view is destroyed) stops taking permission
+        /// grants and crop replies, and takes them again when it is attached.
+        /// </summary>
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            var activity = _parentActivity as MainActivity;
+            activity.OnPermissionGranted -= PresentImagePicker;
+            activity.OnPermissionGranted += PresentImagePicker;
+            if (_tokenImageCrop == null)
+            {
+                _tokenImageCrop = _messenger.Subscribe<ResponceCropImageMessage>(UpdateAvatarImage);
+            }
+        }
+
+        protected override void OnDetachedFromWindow()
+        {
+            base.OnDetachedFromWindow();
+            (_parentActivity as MainActivity).OnPermissionGranted -= PresentImagePicker;
+            _tokenImageCrop?.Dispose();
+            _tokenImageCrop = null;
+        }
+
+        /// <summary>
         /// Placeholders are shown first, so when offline the card stays blank and the previous
         /// _userId and profile are kept.
         /// </summary>

@@ -5,6 +5,10 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Android.Graphics;
 using MvvmCross;
+using MvvmCross.Plugin.Messenger;
+using SyraRix.ThinkIterateDeliver.Mobile.Core.Messages;
+using SyraRix.ThinkIterateDeliver.Mobile.Droid.CustomControls;
+using SyraRix.ThinkIterateDeliver.Mobile.Droid.Views.Main;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Implementation;
 using SyraRix.ThinkIterateDeliver.Mobile.Core.DomainServices.Interfaces;
@@ -127,6 +131,23 @@ namespace ThinkIterateDeliver.Tests.Core
 
             await profiles.DeleteUserProfileImage(uid);
             Assert.Null((await profiles.GetUserInfoAsync(uid)).ProfileImageUrl);
+        }
+
+        // Each screen's profile card takes the crop reply of an avatar change; a card whose screen is gone takes none.
+        [Fact]
+        public async Task A_profile_card_takes_crop_replies_only_while_its_screen_is_shown()
+        {
+            await AppHarness.SignIn("alice@acme.example", "Alice123!");
+            var messenger = Mvx.IoCProvider.Resolve<IMvxMessenger>();
+            var activity = new MainActivity();
+            var card = new UserProfileView(activity);
+            var before = messenger.CountSubscriptionsFor<ResponceCropImageMessage>();
+            activity.ContentView.AddView(card);
+            Assert.Equal(before, messenger.CountSubscriptionsFor<ResponceCropImageMessage>());
+            activity.ContentView.RemoveView(card);
+            Assert.Equal(before - 1, messenger.CountSubscriptionsFor<ResponceCropImageMessage>());
+            activity.ContentView.AddView(card);
+            Assert.Equal(before, messenger.CountSubscriptionsFor<ResponceCropImageMessage>());
         }
 
         [Fact]
