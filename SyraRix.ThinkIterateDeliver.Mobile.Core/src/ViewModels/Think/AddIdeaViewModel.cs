@@ -1175,7 +1175,7 @@ namespace SyraRix.ThinkIterateDeliver.Mobile.Core.ViewModels.Think
 
             if (newHashTags != null && newHashTags.Count > 0)
             {
-                var attachmentVm = _challengeItemDetails.Where(x => x.ChallengeItem.Id == IdeaDetail.Id)
+                var attachmentVm = _challengeItemDetails.Where(x => x.ChallengeItem.Id.ToString() == ideaOrSuggestionId)
                                                     .FirstOrDefault();
                 attachmentVm?.ChallengeItem.Attachments.AddRange(newHashTags);
             }
